@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace DALTETEC.Core
+{
+	public class IntrusiveListNode<T> : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>A pooled track object prefab.</summary>
+public class StrawberryPoolObject : MonoBehaviour
+{
+}

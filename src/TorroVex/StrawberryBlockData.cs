@@ -1,0 +1,7 @@
+namespace TorroVex
+{
+	/// <summary>Per-block data of the runner track.</summary>
+	public class StrawberryBlockData
+	{
+	}
+}

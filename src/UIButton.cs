@@ -1,0 +1,18 @@
+using DALTETEC.Core;
+using UnityEngine;
+
+/// <summary>A UI button; on release it sends its targets the message given at AddTarget, with itself.</summary>
+public class UIButton : MonoBehaviour
+{
+	public enum StateType
+	{
+		Normal,
+		Active,
+		Desactive,
+		Ghost,
+	}
+
+	public MessageSignal onReleaseEvent = new MessageSignal();
+
+	public StateType State { get; set; }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>A UI notification.</summary>
+public class UINotification : MonoBehaviour
+{
+}

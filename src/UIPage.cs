@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>A UI page.</summary>
+public class UIPage : MonoBehaviour
+{
+}

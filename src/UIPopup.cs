@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>A UI popup.</summary>
+public class UIPopup : MonoBehaviour
+{
+}

@@ -1,0 +1,4 @@
+/// <summary>The flash shown while the save-me offer is up.</summary>
+public class UISaveMeFlash : Manager<UISaveMeFlash>
+{
+}

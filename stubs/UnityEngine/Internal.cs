@@ -1,0 +1,4 @@
+// Stand-in for the Unity engine (not rebuilt): the UnityEngine.Internal namespace (imported, nothing used).
+namespace UnityEngine.Internal
+{
+}
