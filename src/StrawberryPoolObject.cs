@@ -1,6 +1,7 @@
-using UnityEngine;
+using DALTETEC.Neverending;
+using TorroVex;
 
 /// <summary>A pooled track object prefab.</summary>
-public class StrawberryPoolObject : MonoBehaviour
+public class StrawberryPoolObject : NeverendingPoolObject<StrawberryObjects>
 {
 }

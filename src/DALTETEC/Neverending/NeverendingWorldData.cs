@@ -1,16 +1,31 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace DALTETEC.Neverending
 {
-	/// <summary>Base of the world description: prefabs and pools used to build the track.</summary>
+	/// <summary>Base of the world description: the prefabs the track pools, one per object type.</summary>
 	public class NeverendingWorldData<TWorld, TEnv, TObjects> : MonoBehaviour
 	{
+		public List<NeverendingPoolObject<TObjects>> poolObjects = new List<NeverendingPoolObject<TObjects>>();
+
 		public virtual void Setup()
 		{
 		}
 
+		public NeverendingPoolObject<TObjects> GetPoolObject(TObjects objectType)
+		{
+			return poolObjects.Find(p => EqualityComparer<TObjects>.Default.Equals(p.objectType, objectType));
+		}
+
+		/// <summary>Replaces the prefab of the same object type, or adds it.</summary>
 		protected void SetOrAddPoolObject(MonoBehaviour poolObject)
 		{
+			NeverendingPoolObject<TObjects> added = (NeverendingPoolObject<TObjects>)poolObject;
+			int index = poolObjects.FindIndex(p => EqualityComparer<TObjects>.Default.Equals(p.objectType, added.objectType));
+			if (index < 0)
+				poolObjects.Add(added);
+			else
+				poolObjects[index] = added;
 		}
 	}
 }
