@@ -5,5 +5,6 @@ public class SoundsManager : Manager<SoundsManager>
 {
 	public void PlaySource(AudioSource source)
 	{
+		source.Play();
 	}
 }

@@ -1003,6 +1003,7 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 			chartboostCounter = 0;
 		}
 		
+		StartCoroutine(DownloadZip());
 	}
 
 	void Start()

@@ -1,6 +1,7 @@
 using System;
+using UnityEngine;
 
-/// <summary>Game flow: starts and quits runs; owns the player camera.</summary>
+/// <summary>Game flow: starts and quits runs on the player and its camera; owns the player camera.</summary>
 public class StrawberryGame : Manager<StrawberryGame>
 {
 	/// <summary>Sent with the "StartGame" message. Bit 1 is the start scene (three names for it); bit 2 is a restart after save-me.</summary>
@@ -22,19 +23,34 @@ public class StrawberryGame : Manager<StrawberryGame>
 	public StrawberryCamera playerCamera;
 	public int abtestGroup;
 
+	/// <summary>Sends StartGame(flags), then StartRunning, to the player and its camera.</summary>
 	public void StartGame(bool showStartScene)
 	{
+		StrawberryTrack.Instance.world.BeforePlaying();
+		Send("StartGame", showStartScene ? StartGameFlags.ShowStartScene : 0);
+		Send("StartRunning", null);
 	}
 
+	/// <summary>Sends EndRunning, then QuitGame(no flags), to the player and its camera.</summary>
 	public void QuitGame()
 	{
+		Send("EndRunning", null);
+		Send("QuitGame", (QuitGameFlags)0);
 	}
 
 	public void EnableCamera()
 	{
+		playerCamera.camera.enabled = true;
 	}
 
 	public void DisableCamera()
 	{
+		playerCamera.camera.enabled = false;
+	}
+
+	void Send(string message, object arg)
+	{
+		playerCamera.player.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+		playerCamera.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
 	}
 }

@@ -430,6 +430,8 @@ public class StrawberryPlayer : NeverendingPlayer<StrawberryWorld, StrawberryEnv
 
 		if (skin.owned)
 		{
+			// A puppy hidden by an earlier reset could not start the coroutine.
+			puppy.gameObject.SetActive(true);
 			puppy.StartCoroutine(puppy.Enable(skin.id));
 		}
 		else

@@ -15,4 +15,11 @@ public class UIButton : MonoBehaviour
 	public MessageSignal onReleaseEvent = new MessageSignal();
 
 	public StateType State { get; set; }
+
+	/// <summary>The pointer is released over the button: only a Normal or Active button answers.</summary>
+	public void Release()
+	{
+		if (State == StateType.Normal || State == StateType.Active)
+			onReleaseEvent.Send(this);
+	}
 }

@@ -1,15 +1,13 @@
 using UnityEngine;
 
-/// <summary>A decoration that can be dragged onto a cake.</summary>
+/// <summary>A decoration dragged onto a cake; it lives under the pool it was taken from.</summary>
 public class UIDecoration : MonoBehaviour
 {
-	public UIDecorationPool Pool
-	{
-		get { return null; }
-	}
+	/// <summary>The pool it was taken from and goes back to.</summary>
+	public UIDecorationPool Pool { get; internal set; }
 
 	public UIDecorationPool GetDecorationPool()
 	{
-		return null;
+		return Pool;
 	}
 }

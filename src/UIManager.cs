@@ -1,37 +1,87 @@
+using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>UI navigation: pages by name and a stack of popups; has its own clock.</summary>
+/// <summary>
+/// UI navigation. Its pages (children with a UIPage) are shown one at a time by name; its popups
+/// (children with a UIPopup) form a stack over the page. Each shown page or popup gets OnShow.
+/// </summary>
 public class UIManager : Manager<UIManager>
 {
 	public Camera UICamera;
 	public LayerMask uiLayers;
+	/// <summary>The page shown when the UI starts.</summary>
+	public string firstPage = "StartPage";
 
-	public TimeSource UITimeSource { get; } = new TimeSource();
+	private Transform activePage;
+	private readonly List<UIPopup> popups = new List<UIPopup>();
+
+	/// <summary>The UI clock: real time, whatever the game's clock does.</summary>
+	public TimeSource UITimeSource
+	{
+		get { return TimeManager.Instance.UISource; }
+	}
 
 	public Transform ActivePage
 	{
-		get { return null; }
+		get { return activePage; }
+	}
+
+	/// <summary>The popups shown, bottom first.</summary>
+	public IList<UIPopup> PopupStack
+	{
+		get { return popups.AsReadOnly(); }
+	}
+
+	void Start()
+	{
+		GoToPage(firstPage);
 	}
 
 	public void GoToPage(string pageName)
 	{
+		UIPage page = transform.Find(pageName).GetComponent<UIPage>();
+		foreach (UIPage other in GetComponentsInChildren<UIPage>(true))
+		{
+			if (other != page)
+				other.gameObject.SetActive(false);
+		}
+		activePage = page.transform;
+		page.gameObject.SetActive(true);
+		page.SendMessage("OnShow", page, SendMessageOptions.DontRequireReceiver);
 	}
 
 	public void PushPopup(string popupName)
 	{
+		UIPopup popup = transform.Find(popupName).GetComponent<UIPopup>();
+		popups.Remove(popup);
+		popups.Add(popup);
+		popup.gameObject.SetActive(true);
+		popup.SendMessage("OnShow", popup, SendMessageOptions.DontRequireReceiver);
 	}
 
+	/// <summary>Hides the top popup.</summary>
 	public void PopPopup()
 	{
+		if (popups.Count > 0)
+			Hide(popups[popups.Count - 1]);
 	}
 
 	public bool IsPopupInStack(string popupName)
 	{
-		return false;
+		return popups.Exists(p => p.name == popupName);
 	}
 
 	public void RemovePopupFromStack(string popupName)
 	{
+		UIPopup popup = popups.Find(p => p.name == popupName);
+		if (popup != null)
+			Hide(popup);
+	}
+
+	void Hide(UIPopup popup)
+	{
+		popups.Remove(popup);
+		popup.gameObject.SetActive(false);
 	}
 
 	public Vector3 GetScaling(UILayoutAndScaling.ScalingType scalingType)

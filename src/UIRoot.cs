@@ -1,8 +1,10 @@
-/// <summary>Root of the UI; carries the interface sounds.</summary>
+/// <summary>Root of the UI; carries the interface sounds. While input is locked the UI handlers ignore releases.</summary>
 public class UIRoot : Manager<UIRoot>
 {
+	public bool inputLocked;
+
 	public bool IsInputLocked()
 	{
-		return false;
+		return inputLocked;
 	}
 }

@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine (not rebuilt): Application, TextAsset, WWW (real HTTP GET) and AsyncOperation.
+// Stand-in for the Unity engine (not rebuilt): Application (levels the host registers), TextAsset, WWW (real HTTP GET) and AsyncOperation.
 using System;
+using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
@@ -15,10 +16,17 @@ namespace UnityEngine
 
 		public static void ExternalEval(string script) { Debug.Log("Application.ExternalEval: " + script); }
 
-		/// <summary>No levels exist here: logs the request and returns a finished operation.</summary>
+		/// <summary>Levels by name: what creates each one's objects (EngineHost.RegisterLevel).</summary>
+		internal static readonly Dictionary<string, Func<GameObject>> levels = new Dictionary<string, Func<GameObject>>();
+
+		/// <summary>Creates at once what the host registered under that name; returns a finished operation.</summary>
 		public static AsyncOperation LoadLevelAdditiveAsync(string levelName)
 		{
-			Debug.Log("Application.LoadLevelAdditiveAsync: " + levelName);
+			Func<GameObject> create;
+			if (levels.TryGetValue(levelName, out create))
+				create();
+			else
+				Debug.LogError("Level '" + levelName + "' couldn't be loaded because it has not been added to the build settings.");
 			return new AsyncOperation(true);
 		}
 	}

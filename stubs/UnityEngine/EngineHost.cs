@@ -37,7 +37,7 @@ namespace UnityEngine
 		public static int ScreenWidth { get; set; } = 1024;
 		public static int ScreenHeight { get; set; } = 768;
 
-		/// <summary>FixedUpdate steps, Update, coroutines, LateUpdate, OnPreRender, end of frame, then deferred Destroys.</summary>
+		/// <summary>FixedUpdate steps (each followed by the physics step), Update, coroutines, animators, LateUpdate, OnPreRender, end of frame, then deferred Destroys.</summary>
 		public static void Frame(float deltaTime) { Runtime.Frame(deltaTime); }
 
 		public static void Frames(int count, float deltaTime)
@@ -77,6 +77,9 @@ namespace UnityEngine
 		public static void ApplicationPause(bool paused) { Runtime.Broadcast("OnApplicationPause", paused); }
 
 		public static void SetLayerName(int layer, string name) { LayerMask.SetName(layer, name); }
+
+		/// <summary>What Application.LoadLevelAdditiveAsync(levelName) creates (replaces an earlier registration).</summary>
+		public static void RegisterLevel(string levelName, Func<GameObject> create) { Application.levels[levelName] = create; }
 
 		/// <summary>The latest logged lines (up to 1000) with their level.</summary>
 		public static IReadOnlyList<KeyValuePair<LogType, string>> Logs { get { return Debug.logs; } }

@@ -336,12 +336,14 @@ namespace UnityEngine
 			{
 				Time.fixedNow += Time.fixedDeltaTime;
 				RunPhase("FixedUpdate");
+				Physics.Simulate(Time.fixedDeltaTime);
 			}
 			Time.inFixed = false;
 			RunPhase("Update");
 			foreach (Coroutine c in coroutines.ToArray())
 				if (Ready(c))
 					Step(c);
+			Animator.UpdateAll(deltaTime);
 			RunPhase("LateUpdate");
 			List<Camera> cameras = new List<Camera>();
 			foreach (GameObject go in objects)

@@ -26,8 +26,16 @@ namespace DALTETEC.Neverending
 			trackData = GetComponent<TrackData>();
 		}
 
+		/// <summary>Refreshes the track data from the player's position and follows the block it is in.</summary>
 		protected void LateUpdate()
 		{
+			trackData.Refresh();
+			MonoBehaviour block = trackData.IsOnToken ? trackData.Token.block : null;
+			if (block != null && block != activeBlock)
+			{
+				activeBlock = block;
+				onBlockChanged.Send(gameObject);
+			}
 		}
 	}
 }

@@ -3,9 +3,12 @@ using UnityEngine;
 
 namespace DALTETEC.Neverending
 {
-	/// <summary>Base of the world description: the prefabs the track pools, one per object type.</summary>
+	/// <summary>Base of the world description: the block prefabs the track is laid with, and the prefabs it pools, one per object type.</summary>
 	public class NeverendingWorldData<TWorld, TEnv, TObjects> : MonoBehaviour
 	{
+		public List<GameObject> blocks = new List<GameObject>();
+		/// <summary>Laid first, in order, while the in-game tutorial runs.</summary>
+		public List<GameObject> tutorialBlocks = new List<GameObject>();
 		public List<NeverendingPoolObject<TObjects>> poolObjects = new List<NeverendingPoolObject<TObjects>>();
 
 		public virtual void Setup()
