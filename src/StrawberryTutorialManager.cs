@@ -1,6 +1,7 @@
 /// <summary>
 /// Runs the in-game and cook-lab tutorials. The in-game one is active until it is finished once
-/// (saved as "firstTimeTutorial", which the start page reads too).
+/// (saved as "firstTimeTutorial", which the start page reads too); the cook-lab one until a
+/// decoration is placed once ("firstTimeCooklab").
 /// </summary>
 public class StrawberryTutorialManager : Manager<StrawberryTutorialManager>
 {
@@ -22,6 +23,7 @@ public class StrawberryTutorialManager : Manager<StrawberryTutorialManager>
 	{
 		base.Awake();
 		ingameTutorialActive = EncryptedPlayerPrefs.GetInt("firstTimeTutorial") <= 0;
+		cooklabTutorialActive = EncryptedPlayerPrefs.GetInt("firstTimeCooklab") <= 0;
 	}
 
 	public void StartTutorialAction(TutorialActions action)
@@ -41,7 +43,18 @@ public class StrawberryTutorialManager : Manager<StrawberryTutorialManager>
 		EncryptedPlayerPrefs.Save();
 	}
 
+	/// <summary>Cook-lab tutorial: a colour change unghosts the decoration pools; a placed decoration ends it.</summary>
 	public void CakePartChanged(UICakePart.Type partType)
 	{
+		if (!cooklabTutorialActive)
+			return;
+		if (partType != UICakePart.Type.Decoration)
+		{
+			UIDecorationsManager.Instance.CurrentCake.EnableDecorationsButtons();
+			return;
+		}
+		cooklabTutorialActive = false;
+		EncryptedPlayerPrefs.SetInt("firstTimeCooklab", 1);
+		EncryptedPlayerPrefs.Save();
 	}
 }

@@ -138,7 +138,9 @@ public class DataLoaderTests : World
 
 			EngineHost.Reset();
 			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-			Assert.Equal("Are you sure?", Loader().GetLocaleString("popup_areyousure"));
+			StrawberryDataLoader unknown = Loader();
+			Assert.Equal("en", unknown.GetLocaleCode());
+			Assert.Equal("Are you sure?", unknown.GetLocaleString("popup_areyousure"));
 		}
 		finally
 		{
