@@ -18,6 +18,8 @@ public static class Program
 	{
 		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "strawberry-example");
 		StrawberryPlayer player = Scene.Build();
+		Scene.Pickups();
+		Scene.Obstacles();
 		// The scene's first half second: the start page shows and the runner's dress loads.
 		EngineHost.Frames(30, FrameTime);
 		Status(player);

@@ -209,9 +209,21 @@ public static class Scene
 		return camera;
 	}
 
-	/// <summary>The UI root (inactive): its pages and popups are its named children.</summary>
+	/// <summary>The languages offered, each with its logo.</summary>
+	static readonly string[] Languages = { "en", "fr" };
+
+	/// <summary>
+	/// The UI root (inactive): its pages and popups are its named children. Also the analytics manager (its events
+	/// dropped) and the UI's sprites: blank placeholders per fruit and per language.
+	/// </summary>
 	static GameObject UI()
 	{
+		Add<StrawberryOmniataManager>("Omniata").gameObject.AddComponent<VoidOmniataImplementation>();
+		UIDatas datas = UIDatas.Instance;
+		datas.fruitSprites = Array.ConvertAll(Enum.GetNames(typeof(TorroVex.Shop.FruitType)), fruit => new Sprite { name = "fruit_" + fruit });
+		datas.logoLanguages = Languages;
+		datas.gameLogos = Array.ConvertAll(Languages, language => new Sprite { name = "logo_" + language });
+
 		GameObject root = Inactive("UIRoot");
 		root.AddComponent<UIRoot>();
 		UIManager manager = root.AddComponent<UIManager>();
@@ -229,12 +241,32 @@ public static class Scene
 		UIIngamePage ingamePage = ingame.AddComponent<UIIngamePage>();
 		ingamePage.countdown = Child(ingame.transform, "Countdown").transform;
 		ingamePage.countdown.gameObject.SetActive(false);
+		ingame.AddComponent<PauseMenu>();
+		Button(ingame.transform, "PauseButton", "Signal_OnPauseRelease");
 		Page(root, "RewardPageWEB");
 		Page(root, "ShopPage");
 		Page(root, "InAppPage").AddComponent<UIInAppPage>();
-		Page(root, "CookCategoriesPage");
-		foreach (string popup in new[] { "HelpPopup", "OptionsPopupWeb", "NotifySaveMe", "SaveMeInAppPopup", "NotifyCakeAlmostAvail", "NotifyCakeAvail" })
-			Child<UIPopup>(root.transform, popup).gameObject.SetActive(false);
+		Category(Page(root, "CookCategoriesPage").transform);
+		foreach (string popup in new[] { "HelpPopup", "OptionsPopupWeb", "NotifySaveMe", "SaveMeInAppPopup" })
+			Popup(root, popup);
+		Transform pause = Popup(root, "PausePopup").transform;
+		foreach (string answer in new[] { "GoToShop", "GoToStartPage", "GoToCategoriesPage", "GoToInAppPage", "RestartGame", "RestartCake" })
+			Child<UIButton>(pause, answer).onReleaseEvent.AddTarget(ingame, "Signal_OnAnswerRelease");
+		Transform warning = Popup(root, "WarningPopup").transform;
+		Child<UIButton>(warning, "PopupElements/OkButton");
+		Child<UITextField>(warning, "PopupElements/WarningText");
+		Button(warning, "PopupElements/ResumeButton", "Signal_OnResumeButtonRelease");
+		warning.gameObject.AddComponent<UIWarningPopup>();
+		Transform unlocked = Popup(root, "UnlockedPopup").transform;
+		UIUnlockedPopup unlockedPopup = unlocked.gameObject.AddComponent<UIUnlockedPopup>();
+		unlockedPopup.cakeButton = Button(unlocked, "CakeButton", "Signal_OnCookbookRelease");
+		unlockedPopup.resumeButton = Button(unlocked, "CloseButton", "Signal_OnCloseRelease");
+		GameObject almost = Popup(root, "NotifyCakeAlmostAvail");
+		almost.AddComponent<UICakePopup>();
+		UICakeAlmostAvail notice = almost.AddComponent<UICakeAlmostAvail>();
+		notice.counter = Child<UITextField>(almost.transform, "Counter");
+		notice.fruitIcon = Child<SpriteRenderer>(almost.transform, "FruitIcon");
+		Popup(root, "NotifyCakeAvail").AddComponent<UICakePopup>();
 		Child<UISaveMeFlash>(root.transform, "SaveMeFlash").gameObject.SetActive(false);
 		return root;
 	}
@@ -246,19 +278,68 @@ public static class Scene
 		return page;
 	}
 
-	/// <summary>The start page's layers, title, stars, logos and buttons, each button wired to its handler.</summary>
+	static GameObject Popup(GameObject root, string name)
+	{
+		GameObject popup = Child<UIPopup>(root.transform, name).gameObject;
+		popup.SetActive(false);
+		return popup;
+	}
+
+	/// <summary>A cookbook category button: its choose and disable buttons, texts, icons and rays.</summary>
+	static void Category(Transform page)
+	{
+		Transform t = Child(page, "Category").transform;
+		foreach (string path in new[] { "DisableButton", "ChooseButton" })
+			Child<UIButton>(t, path);
+		foreach (string path in new[] { "Texts/CategoryName", "Texts/CategoryDescription" })
+			Child<UITextField>(t, path);
+		foreach (string path in new[] { "Icons/IcoNormal", "Icons/IcoGhost" })
+			Child<SpriteRenderer>(t, path);
+		Child(t, "Rays");
+		t.gameObject.AddComponent<UICategoryButton>();
+	}
+
+	/// <summary>
+	/// Stand-in for the game's pause popup (its code is not in the first commit), on the in-game page: the pause button
+	/// opens "PausePopup"; each of its buttons opens the warning popup, OK wired to the answer the button's name gives.
+	/// </summary>
+	public class PauseMenu : MonoBehaviour
+	{
+		void Signal_OnPauseRelease(UIButton button)
+		{
+			UIManager.Instance.PushPopup("PausePopup");
+		}
+
+		void Signal_OnAnswerRelease(UIButton button)
+		{
+			UIManager.Instance.PushPopup("WarningPopup");
+			Transform warning = UIManager.Instance.transform.Find("WarningPopup");
+			warning.Find("PopupElements/OkButton").GetComponent<UIButton>().onReleaseEvent.AddTarget(warning.gameObject, "Signal_On" + button.name);
+		}
+	}
+
+	/// <summary>
+	/// The start page's layers, title (its animation events heard), stars, logos, language selector, store panel and
+	/// buttons, each button wired to its handler (the language button to the selector, then the page).
+	/// </summary>
 	static void StartPage(GameObject page)
 	{
 		Transform t = page.transform;
 		UIStartPage start = page.AddComponent<UIStartPage>();
 		Child(t, "SpotsBG");
-		Child<Animation>(t, "TopCenterAnchor/Background/animation_title").gameObject.SetActive(false);
+		GameObject title = Child<Animation>(t, "TopCenterAnchor/Background/animation_title").gameObject;
+		title.AddComponent<StrawberryAnimEvents>();
+		title.SetActive(false);
 		Child<SpriteRenderer>(t, "CenterAnchor/Characters").sortingOrder = 10;
 		start.gameLogoSpriteRenderer = Child<SpriteRenderer>(t, "CenterAnchor/Logo");
 		start.AGLogo = Child(t, "CenterAnchor/AGLogo");
 		start.rightBerry = Child(t, "CenterAnchor/RightBerry");
 		start.leftBerry = Child(t, "CenterAnchor/LeftBerry");
 		start.languageSelector = Child<UILanguageSelector>(t, "TopRightAnchor/LanguageSelector");
+		start.languageSelector.languages = Languages;
+		UIButton language = Child<UIButton>(t, "TopRightAnchor/LanguageSelector/LanguageButton");
+		language.onReleaseEvent.AddTarget(start.languageSelector.gameObject, "Signal_OnLanguageRelease");
+		language.onReleaseEvent.AddTarget(page, "OnLanguageChanged");
 		start.fxStarsRight = Stars(t, "FxStarsRight");
 		start.fxStarsLeft = Stars(t, "FxStarsLeft");
 		start.fxStarsBottomRight = Stars(t, "FxStarsBottomRight");
@@ -276,6 +357,24 @@ public static class Scene
 		Child<UITextField>(t, "BottomLeftAnchor/NewsButton/notificationsBadge/text");
 		start.shopButton = Button(t, "BottomRightAnchor/ShopButton", "Signal_OnShopButtonRelease");
 		start.inAppButton = Button(t, "BottomRightAnchor/InAppButton", "Signal_OnInAppButtonRelease");
+		StorePanel(t);
+	}
+
+	/// <summary>The store panel on the start page: texts, title over its particles, a button per store and more games.</summary>
+	static void StorePanel(Transform page)
+	{
+		UIStorePanel store = Child<UIStorePanel>(page, "StorePanel");
+		Transform t = store.transform;
+		store.tfTitle = Child<UITextField>(t, "Title");
+		store.tfDescription = Child<UITextField>(t, "Description");
+		store.rays = Child(t, "Rays").transform;
+		store.graphicsAnchor = Child(t, "GraphicsAnchor").transform;
+		store.BerryRushTitle = Child<SpriteRenderer>(store.graphicsAnchor, "GameTitle");
+		store.BerryRushTitle.sortingOrder = 5;
+		Child<ParticleSystem>(store.graphicsAnchor, "Sparkles").gameObject.AddComponent<Renderer>();
+		Button(t, "MoreGamesButton", "Signal_OnNorronorButtonRelease");
+		foreach (string storeName in new[] { "Android", "Amazon", "IOS", "WP8" })
+			Button(t, storeName + "Button", "Signal_" + storeName + "ButtonRelease");
 	}
 
 	static ParticleSystem Stars(Transform page, string name)
@@ -393,5 +492,129 @@ public static class Scene
 		StrawberryRecipesManager.Instance.AddCake(cake);
 		StrawberryRecipesManager.Instance.chosenCake = cake;
 		return cake;
+	}
+
+	/// <summary>
+	/// Obstacles (after Build()): layer 9 "Obstacles" joins the runner's obstaclesMask, and the world gets four more blank
+	/// ground blocks carrying, clear of their middle (where the runner waits for a run), 16 m in: a rock on the middle lane
+	/// (passed with a side step or a jump), a mushroom on it (jumped on, it bounces the runner) or a bar across the track at
+	/// 1.2 m to duck under (with its down trigger); or, in a 40 m block from 12 m to 28 m, a slide plant: a trigger over its
+	/// slide surface, on the ground layer.
+	/// </summary>
+	public static void Obstacles()
+	{
+		EngineHost.SetLayerName(9, "Obstacles");
+		StrawberryGame.Instance.playerCamera.player.obstaclesMask = LayerMask.GetMask("Obstacles");
+		TorroVex.StrawberryWorldData world = StrawberryTrack.Instance.world;
+		BoxCollider Box(GameObject go, Vector3 center, Vector3 size)
+		{
+			BoxCollider box = go.AddComponent<BoxCollider>();
+			box.center = center;
+			box.size = size;
+			return box;
+		}
+		GameObject Block(string name, string part, int layer, float length, float z)
+		{
+			GameObject block = Child(world.transform, name);
+			block.SetActive(false);
+			block.layer = 8;
+			block.AddComponent<StrawberryBlock>().length = length;
+			Box(block, new Vector3(0f, -0.5f, length * 0.5f), new Vector3(8f, 1f, length));
+			world.blocks.Add(block);
+			GameObject go = Child(block.transform, part);
+			go.layer = layer;
+			go.transform.localPosition = new Vector3(0f, 0f, z);
+			return go;
+		}
+		StrawberryCharacter.Evade[] sideOrUp = { StrawberryCharacter.Evade.Left, StrawberryCharacter.Evade.Right, StrawberryCharacter.Evade.Up };
+
+		GameObject rock = Block("BlockRock", "Rock", 9, 20f, 16f);
+		Box(rock, new Vector3(0f, 0.5f, 0f), Vector3.one);
+		rock.AddComponent<StrawberryObstacle>().validEvadeMoves = sideOrUp;
+		rock.AddComponent<StrawberryObstacleFx>().obstacleFx = Child<ParticleSystem>(rock.transform, "Fx");
+
+		GameObject mushroom = Block("BlockMushroom", "Mushroom", 9, 20f, 16f);
+		Box(mushroom, new Vector3(0f, 0.25f, 0f), new Vector3(1f, 0.5f, 2f));
+		mushroom.AddComponent<StrawberryObstacle>().validEvadeMoves = sideOrUp;
+		StrawberryMushroom bounce = mushroom.AddComponent<StrawberryMushroom>();
+		bounce.mushroomAnimation = mushroom.AddComponent<Animation>();
+		bounce.mushroomAnimation[StrawberryMushroom.jumpUpAnimation].length = 0.5f;
+		bounce.mushroomFx = Child<ParticleSystem>(mushroom.transform, "Fx");
+
+		GameObject plant = Block("BlockSlidePlant", "SlidePlant", 8, 40f, 12f);
+		Box(plant, new Vector3(0f, 1f, 8f), new Vector3(2f, 2f, 16f)).isTrigger = true;
+		Box(plant, new Vector3(0f, -0.05f, 8f), new Vector3(2f, 0.1f, 16f));
+		plant.AddComponent<StrawberrySlidePlant>();
+
+		GameObject bar = Block("BlockBar", "Bar", 9, 20f, 16f);
+		Box(bar, new Vector3(0f, 1.6f, 0f), new Vector3(8f, 0.8f, 0.5f));
+		bar.AddComponent<StrawberryObstacle>().validEvadeMoves = new[] { StrawberryCharacter.Evade.Down };
+		Box(bar, new Vector3(0f, 0.6f, 0f), new Vector3(8f, 1.2f, 1.5f)).isTrigger = true;
+		bar.AddComponent<ObstacleDownTrigger>();
+	}
+
+	/// <summary>
+	/// The pickups' placeholder content (after Build()): blank 20 m ground blocks carrying fruits, coins and each ride's
+	/// bonus, one flagged with air bonuses carrying its coins, and the pool objects the player asks the track for: the
+	/// coin (thrown up on a mushroom), the big butterfly, the rainbow bridge and the spring flower with its head. A bonus
+	/// is a blank 1 m trigger 1 m over its lane (the air bonuses 4 m, where the butterfly carries the runner); a block's
+	/// rows are 4 m apart from 4 m in (none in the middle, where the runner waits for a run), a letter per lane from
+	/// the left: f fruit, c coin, b butterfly, r rainbow, w watering can, . none. The in-game tutorial runs on blank blocks.
+	/// </summary>
+	public static void Pickups()
+	{
+		TorroVex.StrawberryWorldData world = StrawberryTrack.Instance.world;
+		Transform parent = world.transform;
+		for (int i = 0; i < 12; i++)
+			world.tutorialBlocks.Add(world.blocks[i % 3]);
+		void Bonus(GameObject go, StrawberryBonus.Type type)
+		{
+			go.AddComponent<BoxCollider>().isTrigger = true;
+			go.AddComponent<StrawberryBonus>().type = type;
+		}
+		void Block(string name, bool airBonuses, string rows)
+		{
+			GameObject block = Child(parent, name);
+			block.SetActive(false);
+			block.layer = 8;
+			block.AddComponent<StrawberryBlock>().airBonuses = airBonuses;
+			BoxCollider ground = block.AddComponent<BoxCollider>();
+			ground.size = new Vector3(8f, 1f, 20f);
+			ground.center = new Vector3(0f, -0.5f, 10f);
+			string[] row = rows.Split(' ');
+			for (int z = 0; z < row.Length; z++)
+				for (int lane = 0; lane < 3; lane++)
+				{
+					int type = "fcbrw".IndexOf(row[z][lane]);
+					if (type < 0)
+						continue;
+					GameObject bonus = new GameObject(((StrawberryBonus.Type)type).ToString());
+					bonus.transform.parent = block.transform;
+					bonus.transform.localPosition = new Vector3(StrawberryCharacter.lainTrasversals[lane] * StrawberryTrack.Instance.width * 0.5f, airBonuses ? 4f : 1f, 4f + 4f * z);
+					Bonus(bonus, (StrawberryBonus.Type)type);
+				}
+			world.blocks.Add(block);
+		}
+		Block("BlockFruits", false, "cf. cf. cf. cf.");
+		Block("BlockCoins", false, ".cf .cf .cf .cf");
+		Block("BlockButterfly", false, "c.. cb. c.. c..");
+		Block("BlockRainbow", false, ".f. .r. ... ...");
+		Block("BlockWateringCan", false, ".f. .w. ... ...");
+		Block("BlockAirBonuses", true, ".c. .c. .c. .c.");
+
+		GameObject Pooled(TorroVex.StrawberryObjects type)
+		{
+			GameObject go = Child(parent, type.ToString());
+			go.SetActive(false);
+			StrawberryPoolObject pooled = go.AddComponent<StrawberryPoolObject>();
+			pooled.objectType = type;
+			world.poolObjects.Add(pooled);
+			return go;
+		}
+		Bonus(Pooled(TorroVex.StrawberryObjects.BonusCoin), StrawberryBonus.Type.Coin);
+		Pooled(TorroVex.StrawberryObjects.BigButterfly).AddComponent<StrawberryBigButterfly>();
+		Pooled(TorroVex.StrawberryObjects.RainbowBridge).AddComponent<StrawberryRainbowBridge>();
+		GameObject flower = Pooled(TorroVex.StrawberryObjects.SpringFlower);
+		flower.AddComponent<StrawberrySpringFlower>().head = Child(flower.transform, "Head").transform;
 	}
 }

@@ -1,7 +1,10 @@
-/// <summary>Asks the player to rate the game.</summary>
+/// <summary>Asks the player to rate the game; counts the finished runs.</summary>
 public class RateItManager : Manager<RateItManager>
 {
+	public int RunsFinished { get; private set; }
+
 	public void OnRunFinished()
 	{
+		RunsFinished++;
 	}
 }

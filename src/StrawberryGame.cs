@@ -38,6 +38,14 @@ public class StrawberryGame : Manager<StrawberryGame>
 		Send("QuitGame", (QuitGameFlags)0);
 	}
 
+	/// <summary>Continues a crashed run (the save-me offer taken): QuitGame(ToSaveMe), StartGame with the save-me bit (2), StartRunning; meters, coins and fruits are kept.</summary>
+	public void SaveMe()
+	{
+		Send("QuitGame", QuitGameFlags.ToSaveMe);
+		Send("StartGame", (StartGameFlags)2);
+		Send("StartRunning", null);
+	}
+
 	public void EnableCamera()
 	{
 		playerCamera.camera.enabled = true;

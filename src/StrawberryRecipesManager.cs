@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The recipes' cakes by cookbook type (each list in recipe order), the cake chosen for the cook lab, and the single
-/// cake loaded on its own.
+/// cake: the one the player is nearest to having the fruits for.
 /// </summary>
 public class StrawberryRecipesManager : Manager<StrawberryRecipesManager>
 {
@@ -19,7 +19,6 @@ public class StrawberryRecipesManager : Manager<StrawberryRecipesManager>
 	public UICake chosenCake;
 
 	readonly Dictionary<CookbookTypes, List<UICake>> cakes = new Dictionary<CookbookTypes, List<UICake>>();
-	UICake singleCake;
 
 	/// <summary>Adds an awoken cake to those of its recipe's type.</summary>
 	public void AddCake(UICake cake)
@@ -37,20 +36,32 @@ public class StrawberryRecipesManager : Manager<StrawberryRecipesManager>
 		return cakes.TryGetValue(type, out list) ? list.AsReadOnly() : new List<UICake>().AsReadOnly();
 	}
 
-	public void SetSingleRecipe(UICake cake)
-	{
-		singleCake = cake;
-	}
-
+	/// <summary>
+	/// The cake whose recipe the player is nearest to having the fruits for: the fewest fruits still missing (some
+	/// are), the first found on a tie; null when none.
+	/// </summary>
 	public UICake GetSingleRecipe()
 	{
-		return singleCake;
+		UICake nearest = null;
+		int fewest = int.MaxValue;
+		foreach (List<UICake> list in cakes.Values)
+			foreach (UICake cake in list)
+			{
+				int missing = 0;
+				foreach (StrawberryDataLoader.RecipeIngredient ing in cake.GetIngredients())
+					missing += System.Math.Max(0, ing.count - StrawberryPersistentData.Instance.GetFruitQuantity(ing.type));
+				if (missing > 0 && missing < fewest)
+				{
+					fewest = missing;
+					nearest = cake;
+				}
+			}
+		return nearest;
 	}
 
-	/// <summary>Destroys the single cake.</summary>
+	/// <summary>Hides the single cake.</summary>
 	public void UnloadSingleCake()
 	{
-		Destroy(singleCake.gameObject);
-		singleCake = null;
+		GetSingleRecipe().Hide();
 	}
 }

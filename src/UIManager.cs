@@ -37,6 +37,13 @@ public class UIManager : Manager<UIManager>
 		GoToPage(firstPage);
 	}
 
+	/// <summary>The back key (Escape) released: the top popup hears OnAndroidBackButtonRelease.</summary>
+	void Update()
+	{
+		if (Input.GetKeyUp(KeyCode.Escape) && popups.Count > 0)
+			popups[popups.Count - 1].SendMessage("OnAndroidBackButtonRelease", SendMessageOptions.DontRequireReceiver);
+	}
+
 	public void GoToPage(string pageName)
 	{
 		UIPage page = transform.Find(pageName).GetComponent<UIPage>();

@@ -155,14 +155,20 @@ public class RunTests : World
 			Assert.InRange(time.TimeMultiplier, 0.1f, 0.99f);
 			Until(() => time.TimeMultiplier == 0f);
 			float frozenAt = time.TotalTime;
-			Frames(10);
+			// The engine's time follows a frame later. Then three seconds without the key: the runner stands still, no next prompt fires.
+			Frames(1);
+			Vector3 at = player.transform.position;
+			int errors = EngineHost.LogCount(LogType.Error);
+			Frames(180);
 			Assert.Equal(frozenAt, time.TotalTime);
+			Assert.Equal(at, player.transform.position);
+			Assert.Equal(errors, EngineHost.LogCount(LogType.Error));
 			Assert.Equal(move, tutorial.Prompt);
 			Press(keys[(int)move]);
 			Assert.Null(tutorial.Prompt);
 			Assert.True(time.TotalTime > frozenAt);
 		}
-		Frames(30);
+		Frames(60);
 		Assert.False(tutorial.ingameTutorialActive);
 		Assert.Equal(1, EncryptedPlayerPrefs.GetInt("firstTimeTutorial"));
 		Assert.Equal(1f, time.TimeMultiplier);

@@ -11,66 +11,66 @@ namespace UnityEngine
 		StopAll = 4
 	}
 
+	/// <summary>A clip's state: its time runs with the game clock while enabled; the host sets the clip's length. Copies keep the clip, stopped.</summary>
+	[Serializable]
 	public class AnimationState
 	{
-		float m_NormalizedTime;
+		float m_Time;
+		double m_At;
+		bool m_Enabled;
 
-		public string name { get; internal set; }
-		public float time { get; set; }
-		public float speed { get; set; } = 1f;
-		public float length { get; set; }
-		public bool enabled { get; set; }
+		public string name;
+		public float length;
+
+		float time
+		{
+			get { return m_Enabled ? m_Time + (float)(Time.now - m_At) : m_Time; }
+			set { m_Time = value; m_At = Time.now; }
+		}
+
+		public bool enabled
+		{
+			get { return m_Enabled; }
+			set { time = time; m_Enabled = value; }
+		}
 
 		public float normalizedTime
 		{
-			get { return length > 0f ? time / length : m_NormalizedTime; }
-			set { m_NormalizedTime = value; time = value * length; }
+			get { return length > 0f ? time / length : 0f; }
+			set { time = value * length; }
 		}
 	}
 
-	/// <summary>States are created on demand by name; Play marks one playing. No clip is evaluated.</summary>
+	/// <summary>States are created on demand by name; Play starts one (from its start if it was stopped). No clip is evaluated.</summary>
 	public class Animation : Behaviour
 	{
-		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
+		List<AnimationState> states = new List<AnimationState>();
 
 		public AnimationState this[string name]
 		{
 			get
 			{
-				AnimationState s;
-				if (!states.TryGetValue(name, out s))
-					states[name] = s = new AnimationState { name = name };
+				AnimationState s = states.Find(x => x.name == name);
+				if (s == null)
+					states.Add(s = new AnimationState { name = name });
 				return s;
 			}
 		}
 
-		public bool isPlaying
-		{
-			get
-			{
-				foreach (AnimationState s in states.Values)
-					if (s.enabled)
-						return true;
-				return false;
-			}
-		}
-
-		public bool IsPlaying(string name)
-		{
-			AnimationState s;
-			return states.TryGetValue(name, out s) && s.enabled;
-		}
-
-		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
-
+		/// <summary>Plays the state and stops the others (both modes, this stand-in has one layer).</summary>
 		public bool Play(string animation, PlayMode mode)
 		{
-			foreach (AnimationState s in states.Values)
-				s.enabled = false;
-			this[animation].enabled = true;
+			AnimationState played = this[animation];
+			foreach (AnimationState s in states)
+				if (s != played)
+					s.enabled = false;
+			if (!played.enabled)
+				played.normalizedTime = 0f;
+			played.enabled = true;
 			return true;
 		}
 
+		/// <summary>Would pose the object at the states' times; no clip is evaluated here.</summary>
 		public void Sample()
 		{
 		}

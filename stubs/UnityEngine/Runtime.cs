@@ -328,8 +328,9 @@ namespace UnityEngine
 		internal static void Frame(float deltaTime)
 		{
 			Time.frames++;
-			Time.delta = deltaTime;
-			Time.now += deltaTime;
+			Time.unscaledDelta = deltaTime;
+			Time.delta = deltaTime * Time.timeScale;
+			Time.now += Time.delta;
 			RunStarts();
 			Time.inFixed = true;
 			while (Time.fixedDeltaTime > 0f && Time.fixedNow + Time.fixedDeltaTime <= Time.now + 1e-6)
@@ -343,7 +344,7 @@ namespace UnityEngine
 			foreach (Coroutine c in coroutines.ToArray())
 				if (Ready(c))
 					Step(c);
-			Animator.UpdateAll(deltaTime);
+			Animator.UpdateAll(Time.delta);
 			RunPhase("LateUpdate");
 			List<Camera> cameras = new List<Camera>();
 			foreach (GameObject go in objects)

@@ -7,7 +7,7 @@ namespace UnityEngine
 	public static class Time
 	{
 		internal static double now, fixedNow;
-		internal static float delta;
+		internal static float delta, unscaledDelta;
 		internal static bool inFixed;
 		internal static int frames;
 		static float fixedStep = 0.02f;
@@ -15,14 +15,19 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			now = fixedNow = 0;
-			delta = 0f;
+			delta = unscaledDelta = 0f;
 			frames = 0;
 			fixedStep = 0.02f;
+			timeScale = 1f;
 		}
+
+		/// <summary>Scales time and deltaTime; fixed steps (fixedDeltaTime of scaled time), animators and WaitForSeconds follow; 0 stops them.</summary>
+		public static float timeScale { get; set; } = 1f;
 
 		/// <summary>Inside FixedUpdate these report the fixed step, as in Unity.</summary>
 		public static float time { get { return (float)(inFixed ? fixedNow : now); } }
 		public static float deltaTime { get { return inFixed ? fixedStep : delta; } }
+		public static float unscaledDeltaTime { get { return unscaledDelta; } }
 		public static float fixedTime { get { return (float)fixedNow; } }
 		public static float fixedDeltaTime { get { return fixedStep; } set { fixedStep = value; } }
 		public static int frameCount { get { return frames; } }
