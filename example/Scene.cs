@@ -62,6 +62,7 @@ public static class Scene
 					go.tag = "PlayerDress";
 					go.AddComponent<StrawberryDress>();
 					go.AddComponent<StrawberryShopItem>();
+					go.AddComponent<Renderer>().sharedMaterials = new[] { new Material() };
 					return go;
 				});
 		}

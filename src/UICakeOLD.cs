@@ -126,14 +126,13 @@ public class UICakeOLD : MonoBehaviour
 					Debug.Log("CHANGING FRUIT");
 					break;
 				
-				case CakePartTypes.Frosting:
-					// Tapping frosting cycles the _Color1 slot using the paper colours, and
-					// tapping paper cycles _Color0 using the frosting colours.
+				case CakePartTypes.Paper:
+					// Tapping paper cycles the paper slot (_Color1), tapping frosting the frosting slot (_Color0).
 					cakeMaterial.SetColor("_Color1",
 					                      paperColors[++paperColorIndex % paperColors.Length]);
 					break;
 				
-				case CakePartTypes.Paper:
+				case CakePartTypes.Frosting:
 					cakeMaterial.SetColor("_Color0",
 					                      frostingColors[++frostingColorIndex % frostingColors.Length]);
 					break;
