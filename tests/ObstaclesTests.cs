@@ -28,20 +28,6 @@ public class ObstaclesTests : World
 		Frames(60);
 	}
 
-	static void Frames(int count)
-	{
-		EngineHost.Frames(count, 1f / 60f);
-	}
-
-	static void Until(Func<bool> done)
-	{
-		for (int n = 0; !done(); n++)
-		{
-			Assert.True(n < 600);
-			Frames(1);
-		}
-	}
-
 	static void Press(KeyCode key)
 	{
 		EngineHost.KeyDown(key);

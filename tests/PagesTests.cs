@@ -26,7 +26,6 @@ public class PagesTests : World
 		Frames(2);
 	}
 
-	static void Frames(int count) { EngineHost.Frames(count, 1f / 60f); }
 	static UIButton Button(string name) { return Object.FindObjectsOfType<UIButton>(true).First(b => b.name == name); }
 	static void Click(string name) { Button(name).Release(); }
 	static bool Shown(string name) { return Button(name).gameObject.activeInHierarchy; }

@@ -24,20 +24,6 @@ public class PickupsTests : World
 		Frames(60);
 	}
 
-	static void Frames(int count)
-	{
-		EngineHost.Frames(count, 1f / 60f);
-	}
-
-	static void Until(Func<bool> done)
-	{
-		for (int n = 0; !done(); n++)
-		{
-			Assert.True(n < 2400);
-			Frames(1);
-		}
-	}
-
 	/// <summary>A blank bonus of the type ahead of the runner, side metres to its right, at its waist.</summary>
 	GameObject Place(Type type, float ahead, float side = 0f)
 	{
@@ -71,11 +57,11 @@ public class PickupsTests : World
 	{
 		Run();
 		Place(Type.Butterfly, 4f);
-		Until(character.IsOnButterfly);
+		Until(character.IsOnButterfly, 2400);
 		GameObject butterfly = player.GetBigButterfly();
 		Assert.Equal(15, Disabled());
 		// On the butterfly's loop the runner steers again, and the butterfly goes along.
-		Until(() => Disabled() == 12);
+		Until(() => Disabled() == 12, 2400);
 		EngineHost.KeyDown(KeyCode.LeftArrow);
 		Frames(1);
 		EngineHost.KeyUp(KeyCode.LeftArrow);
@@ -84,7 +70,7 @@ public class PickupsTests : World
 		Assert.Equal(player.transform.position.x, butterfly.transform.position.x, 3);
 		Assert.InRange(player.transform.position.y, 2.9f, 3.1f);
 		Assert.Contains(UnityEngine.Object.FindObjectsOfType<StrawberryBlock>(), b => b.HasAirBonuses());
-		Until(() => !character.IsOnButterfly());
+		Until(() => !character.IsOnButterfly(), 2400);
 		Assert.Equal(0, Disabled());
 		Assert.True(player.GetCoins() >= 4);
 		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<StrawberryBlock>(), b => b.HasAirBonuses());
@@ -102,15 +88,15 @@ public class PickupsTests : World
 		Run();
 		TimeSource time = TimeManager.Instance.MasterSource;
 		Place(Type.Rainbow, 4f);
-		Until(character.IsOnRainbowBridge);
+		Until(character.IsOnRainbowBridge, 2400);
 		float start = time.TotalTime;
 		Assert.Equal(15, Disabled());
 		GameObject coin = Place(Type.Coin, 5f, -1.5f);
 		Frames(60);
 		Assert.Equal(1, player.GetCoins());
 		Assert.False(coin.activeSelf);
-		Until(() => player.transform.position.y > 5f);
-		Until(() => !character.IsOnRainbowBridge());
+		Until(() => player.transform.position.y > 5f, 2400);
+		Until(() => !character.IsOnRainbowBridge(), 2400);
 		// 12 s at level 1, less the few per cent the run has sped up.
 		Assert.InRange(time.TotalTime - start, 10.5f, 12.2f);
 		Assert.Equal(0, Disabled());
@@ -127,12 +113,12 @@ public class PickupsTests : World
 		Run();
 		player.ActivateMagnetFor(Type.Coin);
 		Place(Type.WateringCan, 4f);
-		Until(character.IsWateringCanActive);
+		Until(character.IsWateringCanActive, 2400);
 		Assert.Equal(15, Disabled());
 		Assert.True(player.IsMagnetActiveFor(Type.Fruit));
-		Until(character.IsJumpingFromWateringCan);
+		Until(character.IsJumpingFromWateringCan, 2400);
 		Assert.True(player.transform.position.y > 5f);
-		Until(() => !character.IsWateringCanActive());
+		Until(() => !character.IsWateringCanActive(), 2400);
 		Assert.Equal(0, Disabled());
 		Assert.True(player.IsMagnetActiveFor(Type.Coin));
 		Assert.False(player.IsMagnetActiveFor(Type.Fruit));

@@ -13,7 +13,7 @@ public class RunTests : World
 	StrawberryCharacter character;
 	TrackData track;
 
-	/// <summary>The scene (tutorial done unless asked for), a second to settle; the runner's body as the run needs it.</summary>
+	/// <summary>The scene (tutorial done unless asked for), a second to settle.</summary>
 	void Build(bool tutorial = false)
 	{
 		if (!tutorial)
@@ -21,23 +21,7 @@ public class RunTests : World
 		player = Scene.Build();
 		character = player.GetComponent<StrawberryCharacter>();
 		track = player.GetComponent<TrackData>();
-		// Until Scene.Player() holds them: one body, its capsule standing on the ground, forces that drive it without root motion.
-		if (player.GetComponents<Rigidbody>().Length > 1)
-		{
-			Object.DestroyImmediate(player.GetComponents<Rigidbody>()[1]);
-			Object.DestroyImmediate(player.GetComponents<CapsuleCollider>()[1]);
-		}
-		player.GetComponent<CapsuleCollider>().center = Vector3.up;
-		character.forces = new Vector2(250f, 2f);
-		character.maxAccelerations = new Vector2(300f, 30f);
-		character.lateralRebound = character.lateralBounce = 20f;
-		character.extraGravity = -30f;
 		Frames(60);
-	}
-
-	static void Frames(int count)
-	{
-		EngineHost.Frames(count, 1f / 60f);
 	}
 
 	static void Press(KeyCode key)

@@ -17,6 +17,21 @@ public abstract class World : IDisposable
 		EngineHost.DataPath = dataPath;
 	}
 
+	protected static void Frames(int count)
+	{
+		EngineHost.Frames(count, 1f / 60f);
+	}
+
+	/// <summary>Runs frames until done, failing past the limit.</summary>
+	protected static void Until(Func<bool> done, int limit = 600)
+	{
+		for (int n = 0; !done(); n++)
+		{
+			Assert.True(n < limit);
+			Frames(1);
+		}
+	}
+
 	public void Dispose()
 	{
 		EngineHost.Reset();
