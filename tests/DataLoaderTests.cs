@@ -71,7 +71,7 @@ public class DataLoaderTests : World
 		Assert.Equal(new[] { "dress_strawberry_basic", "dress_strawberry_chef" }, dresses.Select(d => d.id).ToArray());
 		List<PuppySkin> puppies = null;
 		loader.FillPuppiesList(ref puppies);
-		Assert.Equal(new[] { FruitType.Strawberry, FruitType.Blueberry }, puppies.Select(p => p.fruitType).ToArray());
+		Assert.Equal(new[] { FruitType.Strawberry, FruitType.Blueberry, FruitType.Cherry, FruitType.Lemon }, puppies.Select(p => p.fruitType).ToArray());
 		List<FruitBox> boxes = null;
 		loader.FillBoxesList(ref boxes);
 		Assert.Equal(2, boxes.Count);
