@@ -16,10 +16,11 @@ public class CameraDustEffect : MonoBehaviour
 	public void PlayDust(DustType dustType)
 	{
 		StopAnyDust();
-		if ((int)dustType < dusts.Length && dusts[(int)dustType] != null)
+		ParticleSystem dust = (int)dustType < dusts.Length ? dusts[(int)dustType] : null;
+		if (dust != null)
 		{
-			dusts[(int)dustType].gameObject.SetActive(true);
-			dusts[(int)dustType].Play();
+			dust.gameObject.SetActive(true);
+			dust.Play();
 		}
 	}
 

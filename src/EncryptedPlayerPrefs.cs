@@ -42,8 +42,7 @@ public static class EncryptedPlayerPrefs
 
 	public static string GetString(string key, string defaultValue)
 	{
-		string value = GetRaw(key);
-		return value ?? defaultValue;
+		return GetRaw(key) ?? defaultValue;
 	}
 
 	public static void SetString(string key, string value)
@@ -86,14 +85,17 @@ public static class EncryptedPlayerPrefs
 		return Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(key)));
 	}
 
+	private static Aes Cipher()
+	{
+		Aes aes = Aes.Create();
+		aes.Key = aesKey;
+		return aes;
+	}
+
 	private static void SetRaw(string key, string value)
 	{
-		using (Aes aes = Aes.Create())
-		{
-			aes.Key = aesKey;
-			byte[] encrypted = aes.EncryptCbc(Encoding.UTF8.GetBytes(value ?? string.Empty), aesIV);
-			PlayerPrefs.SetString(HashKey(key), Convert.ToBase64String(encrypted));
-		}
+		using (Aes aes = Cipher())
+			PlayerPrefs.SetString(HashKey(key), Convert.ToBase64String(aes.EncryptCbc(Encoding.UTF8.GetBytes(value ?? string.Empty), aesIV)));
 	}
 
 	/// <summary>The decrypted value, or null when unset or not decryptable.</summary>
@@ -104,11 +106,8 @@ public static class EncryptedPlayerPrefs
 			return null;
 		try
 		{
-			using (Aes aes = Aes.Create())
-			{
-				aes.Key = aesKey;
+			using (Aes aes = Cipher())
 				return Encoding.UTF8.GetString(aes.DecryptCbc(Convert.FromBase64String(PlayerPrefs.GetString(hashedKey)), aesIV));
-			}
 		}
 		catch (FormatException)
 		{

@@ -1,4 +1,4 @@
-/// <summary>Asks the player to rate the game; counts the finished runs.</summary>
+/// <summary>Counts the finished runs.</summary>
 public class RateItManager : Manager<RateItManager>
 {
 	public int RunsFinished { get; private set; }

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// The recipes' cakes by cookbook type (each list in recipe order), the cake chosen for the cook lab, and the single
-/// cake: the one the player is nearest to having the fruits for.
+/// The recipes' cakes in recipe order, the cake chosen for the cook lab, and the single cake: the one the player is
+/// nearest to having the fruits for.
 /// </summary>
 public class StrawberryRecipesManager : Manager<StrawberryRecipesManager>
 {
@@ -18,44 +18,34 @@ public class StrawberryRecipesManager : Manager<StrawberryRecipesManager>
 	/// <summary>The cake of the recipe chosen for the cook lab.</summary>
 	public UICake chosenCake;
 
-	readonly Dictionary<CookbookTypes, List<UICake>> cakes = new Dictionary<CookbookTypes, List<UICake>>();
+	readonly List<UICake> cakes = new List<UICake>();
 
-	/// <summary>Adds an awoken cake to those of its recipe's type.</summary>
+	/// <summary>Adds a cake, keeping the recipe order.</summary>
 	public void AddCake(UICake cake)
 	{
-		List<UICake> list;
-		if (!cakes.TryGetValue(cake.GetRecipeType(), out list))
-			cakes[cake.GetRecipeType()] = list = new List<UICake>();
-		list.Add(cake);
-		list.Sort();
-	}
-
-	public IList<UICake> GetCakes(CookbookTypes type)
-	{
-		List<UICake> list;
-		return cakes.TryGetValue(type, out list) ? list.AsReadOnly() : new List<UICake>().AsReadOnly();
+		cakes.Add(cake);
+		cakes.Sort();
 	}
 
 	/// <summary>
 	/// The cake whose recipe the player is nearest to having the fruits for: the fewest fruits still missing (some
-	/// are), the first found on a tie; null when none.
+	/// are), the first in recipe order on a tie; null when none.
 	/// </summary>
 	public UICake GetSingleRecipe()
 	{
 		UICake nearest = null;
 		int fewest = int.MaxValue;
-		foreach (List<UICake> list in cakes.Values)
-			foreach (UICake cake in list)
+		foreach (UICake cake in cakes)
+		{
+			int missing = 0;
+			foreach (StrawberryDataLoader.RecipeIngredient ing in cake.GetIngredients())
+				missing += System.Math.Max(0, ing.count - StrawberryPersistentData.Instance.GetFruitQuantity(ing.type));
+			if (missing > 0 && missing < fewest)
 			{
-				int missing = 0;
-				foreach (StrawberryDataLoader.RecipeIngredient ing in cake.GetIngredients())
-					missing += System.Math.Max(0, ing.count - StrawberryPersistentData.Instance.GetFruitQuantity(ing.type));
-				if (missing > 0 && missing < fewest)
-				{
-					fewest = missing;
-					nearest = cake;
-				}
+				fewest = missing;
+				nearest = cake;
 			}
+		}
 		return nearest;
 	}
 

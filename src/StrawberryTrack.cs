@@ -83,7 +83,7 @@ public class StrawberryTrack : Manager<StrawberryTrack>
 		float end = tokens.Count == 0 ? -behind : tokens[tokens.Count - 1].start + tokens[tokens.Count - 1].length;
 		while (end < at + ahead)
 		{
-			bool tutorial = !tutorialEnded && laid < world.tutorialBlocks.Count && Manager<StrawberryTutorialManager>.Get().ingameTutorialActive;
+			bool tutorial = !tutorialEnded && laid < world.tutorialBlocks.Count && StrawberryTutorialManager.Instance.ingameTutorialActive;
 			GameObject prefab = tutorial ? world.tutorialBlocks[laid] : world.blocks[Random.Range(0, world.blocks.Count)];
 			StrawberryBlock block = Spawn(prefab, branch.origin + branch.direction * end, Quaternion.LookRotation(branch.direction)).GetComponent<StrawberryBlock>();
 			tokens.Add(new TrackToken { start = end, length = block.length, width = width, block = block, TrackBranch = branch });

@@ -6,8 +6,7 @@ public class TimeManager : Manager<TimeManager>
 	public TimeSource MasterSource { get; } = new TimeSource();
 	public TimeSource UISource { get; } = new TimeSource();
 
-	/// <summary>The clocks go by real time; the engine's time (physics, animators, timers) follows the master clock
-	/// from the next frame, its fixed step too, so that step is 0 while frozen, as the game's FixedUpdate and camera check.</summary>
+	/// <summary>Both clocks go by real time; from the next frame the engine's time scale and fixed step follow the master clock (0 while it is paused or its multiplier is 0).</summary>
 	void Update()
 	{
 		UISource.Advance(Time.unscaledDeltaTime);

@@ -16,10 +16,16 @@ public class UIButton : MonoBehaviour
 
 	public StateType State { get; set; }
 
-	/// <summary>The pointer is released over the button: only a Normal or Active button answers.</summary>
+	/// <summary>Only a Normal or Active button answers the pointer.</summary>
+	public bool Pressable
+	{
+		get { return State == StateType.Normal || State == StateType.Active; }
+	}
+
+	/// <summary>The pointer is released over the button.</summary>
 	public void Release()
 	{
-		if (State == StateType.Normal || State == StateType.Active)
+		if (Pressable)
 			onReleaseEvent.Send(this);
 	}
 }

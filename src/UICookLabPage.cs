@@ -2,12 +2,11 @@ using UnityEngine;
 
 /// <summary>
 /// The cook-lab page: shown, it starts the lab on the chosen recipe's cake and updates it each frame; its buttons
-/// undo the last change, confirm the cake and leave the lab.
+/// undo the last change, confirm the cake and leave the lab for the cookbook's categories.
 /// </summary>
 public class UICookLabPage : MonoBehaviour
 {
 	public bool labInputEnabled;
-	public string backPage = "CookCategoriesPage";
 
 	UICake cake;
 
@@ -66,6 +65,6 @@ public class UICookLabPage : MonoBehaviour
 		cake.EndCookLab();
 		cake.Hide();
 		cake = null;
-		UIManager.Instance.GoToPage(backPage);
+		UIManager.Instance.GoToPage("CookCategoriesPage");
 	}
 }

@@ -11,12 +11,12 @@ public class UIDecorationPool : MonoBehaviour
 	/// <summary>Sent with "OnSpawn" to a decoration taken from the pool, once its colour and sorting order are set.</summary>
 	public struct SpawnData
 	{
-		public UIDecorationPool pool;
-		public int sortingOrder;
 	}
 
-	public UIDecoration decoration;		// Decoration prefab
-	public Color color;					// Colour of the decorations
+	/// <summary>The decoration prefab.</summary>
+	public UIDecoration decoration;
+	/// <summary>The colour its copies take.</summary>
+	public Color color;
 
 	UICake cake;
 	UIDecoration held;
@@ -33,8 +33,7 @@ public class UIDecorationPool : MonoBehaviour
 		p.z = transform.position.z;
 		if (held == null)
 		{
-			UIButton.StateType state = GetComponent<UIButton>().State;
-			if (Input.GetMouseButtonDown(0) && (state == UIButton.StateType.Normal || state == UIButton.StateType.Active)
+			if (Input.GetMouseButtonDown(0) && GetComponent<UIButton>().Pressable
 				&& UIManager.Instance.ActivePage.GetComponent<UICookLabPage>().labInputEnabled && GetComponent<Collider2D>().OverlapPoint(p))
 				Take(p);
 			return;
@@ -65,7 +64,7 @@ public class UIDecorationPool : MonoBehaviour
 		// Each decoration is drawn over those placed before it.
 		r.sortingOrder = decoration.GetComponent<SpriteRenderer>().sortingOrder + ++cake.sortingOrderCounter;
 		held.gameObject.SetActive(true);
-		held.SendMessage("OnSpawn", new SpawnData { pool = this, sortingOrder = r.sortingOrder }, SendMessageOptions.DontRequireReceiver);
+		held.SendMessage("OnSpawn", new SpawnData(), SendMessageOptions.DontRequireReceiver);
 		cake.SendMessage("OnDecorationTaken");
 	}
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-/// <summary>The in-game UI page; its countdown object is shown while a run is counted back in.</summary>
+/// <summary>The in-game UI page and its countdown object.</summary>
 public class UIIngamePage : MonoBehaviour
 {
 	public Transform countdown;

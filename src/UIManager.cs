@@ -9,10 +9,7 @@ public class UIManager : Manager<UIManager>
 {
 	public Camera UICamera;
 	public LayerMask uiLayers;
-	/// <summary>The page shown when the UI starts.</summary>
-	public string firstPage = "StartPage";
 
-	private Transform activePage;
 	private readonly List<UIPopup> popups = new List<UIPopup>();
 
 	/// <summary>The UI clock: real time, whatever the game's clock does.</summary>
@@ -21,10 +18,7 @@ public class UIManager : Manager<UIManager>
 		get { return TimeManager.Instance.UISource; }
 	}
 
-	public Transform ActivePage
-	{
-		get { return activePage; }
-	}
+	public Transform ActivePage { get; private set; }
 
 	/// <summary>The popups shown, bottom first.</summary>
 	public IList<UIPopup> PopupStack
@@ -32,9 +26,10 @@ public class UIManager : Manager<UIManager>
 		get { return popups.AsReadOnly(); }
 	}
 
+	/// <summary>The UI starts on the start page.</summary>
 	void Start()
 	{
-		GoToPage(firstPage);
+		GoToPage("StartPage");
 	}
 
 	/// <summary>The back key (Escape) released: the top popup hears OnAndroidBackButtonRelease.</summary>
@@ -52,7 +47,7 @@ public class UIManager : Manager<UIManager>
 			if (other != page)
 				other.gameObject.SetActive(false);
 		}
-		activePage = page.transform;
+		ActivePage = page.transform;
 		page.gameObject.SetActive(true);
 		page.SendMessage("OnShow", page, SendMessageOptions.DontRequireReceiver);
 	}

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-/// <summary>A UI text; text and color take effect on ApplyParameters.</summary>
+/// <summary>A UI text: its text and colour.</summary>
 public class UITextField : MonoBehaviour
 {
 	public string text { get; set; }

@@ -17,14 +17,6 @@ public class DataLoaderTests : World
 	static readonly string Config = File.ReadAllText(Path.Combine(Scene.ResourcesPath, "config.xml"));
 	static readonly string Localization = File.ReadAllText(Path.Combine(Scene.ResourcesPath, "localization.xml"));
 
-	// The scene's data part, started (Start runs on the first frame).
-	static StrawberryDataLoader Loader()
-	{
-		StrawberryDataLoader loader = Scene.Data();
-		EngineHost.Frame(1f / 60);
-		return loader;
-	}
-
 	// config_v3.zip in the data folder: the shipped files at that version, with one value and one string changed.
 	void WriteZip(int version, bool withLocalization)
 	{
@@ -95,26 +87,6 @@ public class DataLoaderTests : World
 		Assert.Contains("achievement_coins", Enumerable.Range(0, EncryptedPlayerPrefs.GetInt("apc", 0)).Select(i => EncryptedPlayerPrefs.GetString("apid" + i, "")));
 		Assert.Equal((int)ItemState.Locked, EncryptedPlayerPrefs.GetInt("puppy_blueberry_state", -1));
 		Assert.Equal(1, EncryptedPlayerPrefs.GetInt("dress_lemon_basic_isNew", -1));
-	}
-
-	[Fact]
-	public void PacksGiveTheirItemsAndBuyableItemsFollowTheWalletAndUnlockedFruits()
-	{
-		StrawberryDataLoader loader = Loader();
-		// The start pack unlocks the strawberry with its free dress; a bought pack its fruit.
-		loader.GivePacks();
-		loader.GetPack("cherry_pack").owned = true;
-		loader.GivePacks();
-		Dress[] equipped = null;
-		loader.GetEquippedDresses(ref equipped);
-		Assert.Equal(new[] { "dress_strawberry_basic", null, "dress_cherry_basic", null }, equipped.Select(d => d?.id).ToArray());
-		Assert.Equal(10, StrawberryPersistentData.Instance.GetFruitQuantity(FruitType.Cherry));
-
-		StrawberryPersistentData.Instance.SetTotalCoins(100);
-		Assert.Null(loader.GetRandomBuyableItem(ItemType.Dress));
-		Assert.Equal("dress_strawberry_chef", loader.GetRandomBuyableItem(ItemType.Dress, 400).id);
-		StrawberryPersistentData.Instance.SetTotalCoins(500);
-		Assert.Equal("dress_strawberry_chef", loader.GetRandomBuyableItem(ItemType.Dress).id);
 	}
 
 	[Fact]
@@ -241,7 +213,7 @@ public class DataLoaderTests : World
 			for (int i = 0; i < 500 && !EngineHost.Logs.Any(l => l.Value.StartsWith("Download configuration")); i++)
 			{
 				Thread.Sleep(10);
-				EngineHost.Frame(1f / 60);
+				Frames(1);
 			}
 			Assert.Contains(EngineHost.Logs, l => l.Value.StartsWith("Download configuration OK"));
 			Assert.Equal(served, File.ReadAllBytes(Path.Combine(dataPath, "config_v3.zip")));

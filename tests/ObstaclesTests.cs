@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 using Evade = StrawberryCharacter.Evade;
@@ -16,23 +14,13 @@ public class ObstaclesTests : World
 	void Run()
 	{
 		EngineHost.Reset();
-		EncryptedPlayerPrefs.SetInt("firstTimeTutorial", 1);
-		player = Scene.Build();
+		player = Build();
 		Scene.Obstacles();
 		Scene.Pickups();
 		List<GameObject> blocks = StrawberryTrack.Instance.world.blocks;
 		prefabs = blocks.GetRange(3, blocks.Count - 3);
 		blocks.RemoveRange(3, prefabs.Count);
-		Frames(60);
-		StrawberryGame.Instance.StartGame(false);
-		Frames(60);
-	}
-
-	static void Press(KeyCode key)
-	{
-		EngineHost.KeyDown(key);
-		Frames(1);
-		EngineHost.KeyUp(key);
+		StartRun();
 	}
 
 	/// <summary>A copy of the example's block whose obstacle (the named child) stands that far ahead of the runner; returns the obstacle.</summary>
@@ -50,8 +38,6 @@ public class ObstaclesTests : World
 	{
 		Until(() => obstacle.GetComponent<BoxCollider>().bounds.min.z - (player.transform.position.z + 0.5f) < gap);
 	}
-
-	static string Page { get { return UIManager.Instance.ActivePage.name; } }
 
 	[Fact]
 	public void RunningIntoAnObstacleCrashesNamesItAndOpensTheRewardPageTwoSecondsLater()
@@ -83,7 +69,7 @@ public class ObstaclesTests : World
 			rock.GetComponent<StrawberryObstacle>().evadeTime = evadeTime;
 			Approach(rock, 0.4f);
 			Press(KeyCode.UpArrow);
-			Frames(60);
+			Frames(59);
 			Assert.Equal(crash, player.HasCollidedWithObstacle());
 			Assert.Contains(EngineHost.Logs, l => l.Value == "OnCollisionEnter: normal dot2 = -1");
 		}
@@ -166,7 +152,7 @@ public class ObstaclesTests : World
 		Until(() => recorder.got.Count == 1);
 		Assert.Equal(StrawberryCharacter.State.EvadingDown, player.GetComponent<StrawberryCharacter>().GetState());
 		Press(KeyCode.LeftArrow);
-		Frames(30);
+		Frames(29);
 		Assert.Equal(0f, track.Trasversal);
 		Until(() => recorder.got.Count == 2);
 		Frames(10);
@@ -174,7 +160,7 @@ public class ObstaclesTests : World
 		Until(() => recorder.got.Count == 3);
 		Assert.Equal(new[] { "Start", "Jump", "Exit" }, recorder.got);
 		Press(KeyCode.LeftArrow);
-		Frames(30);
+		Frames(29);
 		Assert.True(track.Trasversal < -0.3f);
 	}
 }

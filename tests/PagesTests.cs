@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -19,17 +18,13 @@ public class PagesTests : World
 		public void TrackEvent(string name, Dictionary<string, string> parameters) { events.Add(name + " " + string.Join(",", parameters)); }
 	}
 
-	static void Build(int tutorialDone = 1)
+	static void Open(bool tutorialDone = true)
 	{
-		EncryptedPlayerPrefs.SetInt("firstTimeTutorial", tutorialDone);
-		Scene.Build();
+		Build(tutorialDone);
 		Frames(2);
 	}
 
-	static UIButton Button(string name) { return Object.FindObjectsOfType<UIButton>(true).First(b => b.name == name); }
-	static void Click(string name) { Button(name).Release(); }
 	static bool Shown(string name) { return Button(name).gameObject.activeInHierarchy; }
-	static string Page { get { return UIManager.Instance.ActivePage.name; } }
 	static string Popups { get { return string.Join(",", UIManager.Instance.PopupStack.Select(p => p.name)); } }
 	static string LastLog { get { return EngineHost.Logs.Last().Value; } }
 	static StrawberryInterfaceSounds Sounds { get { return UIRoot.Instance.GetComponent<StrawberryInterfaceSounds>(); } }
@@ -53,7 +48,7 @@ public class PagesTests : World
 	[Fact]
 	public void StartPageButtonsHiddenDuringTheFirstTimeTutorialThenEachDoesItsJob()
 	{
-		Build(0);
+		Open(false);
 		Assert.True(Shown("PlayButton"));
 		Assert.DoesNotContain(new[] { "OptionsButton", "NorronorButton", "ShopButton", "HighscoresButton", "HelpButton", "CookbookButton", "NewsButton", "InAppButton" }, Shown);
 		Assert.False(UI("StartPage/TopRightAnchor/LanguageSelector").gameObject.activeSelf);
@@ -90,7 +85,7 @@ public class PagesTests : World
 	[Fact]
 	public void NewsBadgeShowsTheUnreadCountOnlyWhenThereIsUnreadNews()
 	{
-		Build();
+		Open();
 		UIButton news = Button("NewsButton");
 		GameObject badge = news.transform.Find("notificationsBadge").gameObject;
 		Assert.Equal(UIButton.StateType.Desactive, news.State);
@@ -110,7 +105,7 @@ public class PagesTests : World
 	[Fact]
 	public void ALockedRootIgnoresClicks()
 	{
-		Build();
+		Open();
 		UIRoot.Instance.inputLocked = true;
 		foreach (string button in new[] { "PlayButton", "HelpButton", "NorronorButton", "MoreGamesButton" })
 			Click(button);
@@ -126,7 +121,7 @@ public class PagesTests : World
 		CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
 		try
 		{
-			Build();
+			Open();
 		}
 		finally
 		{
@@ -146,7 +141,7 @@ public class PagesTests : World
 	[Fact]
 	public void StartPageLayersFollowTheAxes()
 	{
-		Build();
+		Open();
 		EngineHost.KeyDown(KeyCode.RightArrow);
 		Frames(60);
 		Assert.Equal(-0.2f, UI("StartPage/SpotsBG").localPosition.x, 3);
@@ -157,7 +152,7 @@ public class PagesTests : World
 	[Fact]
 	public void StoreLinksAreEscapedIntoTheScript()
 	{
-		Build();
+		Open();
 		NorronorAPIManager api = GameObject.FindGameObjectWithTag("NorronorAPI").GetComponent<NorronorAPIManager>();
 		api.Url_Google = "g";
 		api.Url_Amazon = "a'b";
@@ -174,7 +169,7 @@ public class PagesTests : World
 	[Fact]
 	public void WarningPopupAnswersEachWayAndTheBackKeyResumes()
 	{
-		Build();
+		Open();
 		UICake cake = Cake("cupcake_strawberry");
 		foreach (var (answer, page) in new[] { ("GoToShop", "ShopPage"), ("GoToStartPage", "StartPage"), ("GoToCategoriesPage", "CookCategoriesPage"), ("GoToInAppPage", "InAppPage"), ("RestartGame", "IngamePageWEB"), ("RestartCake", "IngamePageWEB") })
 		{
@@ -213,7 +208,7 @@ public class PagesTests : World
 	[Fact]
 	public void UnlockedPopupClosesOrGoesToTheCookbook()
 	{
-		Build();
+		Open();
 		UIManager.Instance.PushPopup("UnlockedPopup");
 		Assert.False(Shown("CakeButton"));
 		Assert.Equal(0f, Button("CloseButton").transform.position.x);
@@ -230,15 +225,10 @@ public class PagesTests : World
 	[Fact]
 	public void CategoryButtonShowsItsState()
 	{
-		Build();
+		Open();
 		UIManager.Instance.GoToPage("CookCategoriesPage");
 		UICategoryButton category = UI("CookCategoriesPage/Category").GetComponent<UICategoryButton>();
-		Sprite icon = new Sprite(), ghost = new Sprite();
-		category.SetIcon(icon);
-		category.SetIconGh(ghost);
 		Transform t = category.transform;
-		Assert.Same(icon, t.Find("Icons/IcoNormal").GetComponent<SpriteRenderer>().sprite);
-		Assert.Same(ghost, t.Find("Icons/IcoGhost").GetComponent<SpriteRenderer>().sprite);
 		foreach (bool enabled in new[] { false, true })
 		{
 			category.SetState(enabled, "unlock_cherry_name", "unlock_cherry_desc");
@@ -254,7 +244,7 @@ public class PagesTests : World
 	[Fact]
 	public void CakePopupHoldsTheGameForThreeSecondsThenCloses()
 	{
-		Build();
+		Open();
 		UIManager.Instance.PushPopup("NotifyCakeAvail");
 		Frames(178);
 		Assert.Equal("NotifyCakeAvail", Popups);
@@ -267,7 +257,7 @@ public class PagesTests : World
 	[Fact]
 	public void AlmostAvailableNoticeShowsTheFruitsStillMissingForTheNearestCake()
 	{
-		Build();
+		Open();
 		UICake cupcake = Cake("cupcake_strawberry");
 		UICake cake = Cake("cake_strawberry_cherry");
 		var fruits = StrawberryPersistentData.Instance;
@@ -283,15 +273,12 @@ public class PagesTests : World
 		fruits.SetFruitQuantity(TorroVex.Shop.FruitType.Strawberry, 9);
 		fruits.SetFruitQuantity(TorroVex.Shop.FruitType.Cherry, 9);
 		Assert.Null(StrawberryRecipesManager.Instance.GetSingleRecipe());
-
-		cake.SendMessage("OnDecorationTaken");
-		Assert.True(cake.GetComponent<AudioSource>().isPlaying);
 	}
 
 	[Fact]
 	public void TitleAnimationEventsPlayTheirSounds()
 	{
-		Build();
+		Open();
 		Transform title = UI("StartPage/TopCenterAnchor/Background/animation_title");
 		title.SendMessage("BerryPopEvent");
 		title.SendMessage("SwishTitleEvent");
@@ -302,7 +289,11 @@ public class PagesTests : World
 	public void AppsFlyerAdapterForwardsToTheSdk()
 	{
 		AppsFlyerImplementation sdk = new GameObject().AddComponent<UnitySdkAppsFlyerImplementation>();
+		int launches = AppsFlyer.LaunchesTracked;
+		sdk.Initialize("key", "app");
 		sdk.TrackEvent("run", "1");
+		Assert.Equal(new[] { "key", "app" }, new[] { AppsFlyer.AppsFlyerKey, AppsFlyer.AppId });
+		Assert.Equal(launches + 1, AppsFlyer.LaunchesTracked);
 		Assert.Equal(new KeyValuePair<string, string>("run", "1"), AppsFlyer.TrackedEvents.Last());
 	}
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -13,15 +12,12 @@ public class PickupsTests : World
 	/// <summary>A run (no tutorial, no start scene) one second in, on the default blocks with the pickups' pool objects.</summary>
 	void Run()
 	{
-		EncryptedPlayerPrefs.SetInt("firstTimeTutorial", 1);
-		player = Scene.Build();
+		player = Build();
 		character = player.GetComponent<StrawberryCharacter>();
 		Scene.Pickups();
 		TorroVex.StrawberryWorldData world = StrawberryTrack.Instance.world;
 		world.blocks.RemoveRange(3, world.blocks.Count - 3);
-		Frames(60);
-		StrawberryGame.Instance.StartGame(false);
-		Frames(60);
+		StartRun();
 	}
 
 	/// <summary>A blank bonus of the type ahead of the runner, side metres to its right, at its waist.</summary>
@@ -62,10 +58,8 @@ public class PickupsTests : World
 		Assert.Equal(15, Disabled());
 		// On the butterfly's loop the runner steers again, and the butterfly goes along.
 		Until(() => Disabled() == 12, 2400);
-		EngineHost.KeyDown(KeyCode.LeftArrow);
-		Frames(1);
-		EngineHost.KeyUp(KeyCode.LeftArrow);
-		Frames(30);
+		Press(KeyCode.LeftArrow);
+		Frames(29);
 		Assert.Equal(-0.6f, player.GetComponent<DALTETEC.Core.TrackData>().Trasversal, 1);
 		Assert.Equal(player.transform.position.x, butterfly.transform.position.x, 3);
 		Assert.InRange(player.transform.position.y, 2.9f, 3.1f);

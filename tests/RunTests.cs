@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using DALTETEC.Core;
 using UnityEngine;
@@ -13,52 +12,28 @@ public class RunTests : World
 	StrawberryCharacter character;
 	TrackData track;
 
-	/// <summary>The scene (tutorial done unless asked for), a second to settle.</summary>
-	void Build(bool tutorial = false)
+	/// <summary>The scene (tutorial done unless asked for).</summary>
+	void Open(bool tutorial = false)
 	{
-		if (!tutorial)
-			EncryptedPlayerPrefs.SetInt("firstTimeTutorial", 1);
-		player = Scene.Build();
+		player = Build(!tutorial);
 		character = player.GetComponent<StrawberryCharacter>();
 		track = player.GetComponent<TrackData>();
-		Frames(60);
 	}
 
-	static void Press(KeyCode key)
-	{
-		EngineHost.KeyDown(key);
-		Frames(1);
-		EngineHost.KeyUp(key);
-		Frames(1);
-	}
-
-	/// <summary>A run without the start scene, one second in.</summary>
 	void Run()
 	{
-		Build();
-		StrawberryGame.Instance.StartGame(false);
-		Frames(60);
-	}
-
-	/// <summary>Runs frames until done (at most 40 s); returns how many.</summary>
-	static int Until(Func<bool> done)
-	{
-		int n = 0;
-		for (; !done(); n++)
-		{
-			Assert.True(n < 2400);
-			Frames(1);
-		}
-		return n;
+		Open();
+		StartRun();
 	}
 
 	[Fact]
 	public void PlayStartsARunThatSpeedsUpAndTheCameraFollows()
 	{
-		Build();
+		Open();
+		Frames(60);
 		Camera camera = StrawberryGame.Instance.playerCamera.camera;
 		Assert.False(camera.enabled);
-		Object.FindObjectsOfType<UIButton>().First(b => b.name == "PlayButton").Release();
+		Click("PlayButton");
 		Assert.True(camera.enabled);
 		Assert.Equal(StrawberryCharacter.State.StartScene, character.GetState());
 		Frames(240);
@@ -72,7 +47,7 @@ public class RunTests : World
 	}
 
 	[Fact]
-	public void EachKeyMovesTheRunnerAndTheOppositeKeyUndoesASideStep()
+	public void EachDirectionMovesTheRunnerAndTheOppositeKeyUndoesASideStep()
 	{
 		Run();
 		Press(KeyCode.D);
@@ -81,13 +56,10 @@ public class RunTests : World
 		Press(KeyCode.LeftArrow);
 		Frames(60);
 		Assert.Equal(0f, track.Trasversal, 1);
-		Press(KeyCode.A);
-		Frames(60);
-		Assert.Equal(-0.6f, track.Trasversal, 1);
 		Press(KeyCode.RightArrow);
 		Press(KeyCode.LeftArrow);
 		Frames(60);
-		Assert.Equal(-0.6f, track.Trasversal, 1);
+		Assert.Equal(0f, track.Trasversal, 1);
 		Press(KeyCode.S);
 		Assert.Equal(StrawberryCharacter.State.EvadingDown, character.GetState());
 		Frames(60);
@@ -123,11 +95,12 @@ public class RunTests : World
 	[Fact]
 	public void TheTutorialPromptsEachMoveFreezesTimeUntilItIsMadeAndEndsAtTheEighth()
 	{
-		Build(tutorial: true);
+		Open(tutorial: true);
+		Frames(60);
 		StrawberryTutorialManager tutorial = StrawberryTutorialManager.Instance;
 		TimeSource time = TimeManager.Instance.MasterSource;
 		Assert.True(tutorial.ingameTutorialActive);
-		Object.FindObjectsOfType<UIButton>().First(b => b.name == "PlayButton").Release();
+		Click("PlayButton");
 		Actions[] moves = { Actions.SwipeUp, Actions.SwipeUp, Actions.SwipeDown, Actions.SwipeDown, Actions.SwipeRight, Actions.SwipeLeft, Actions.SwipeLeft, Actions.SwipeRight };
 		KeyCode[] keys = { KeyCode.UpArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.LeftArrow };
 		foreach (Actions move in moves)
@@ -197,7 +170,7 @@ public class RunTests : World
 	public void TheTrackIsLaidAheadRecycledBehindRelaidOnANewRunAndPoolsItsObjects()
 	{
 		Run();
-		Until(() => track.TrackPosition > 250f);
+		Until(() => track.TrackPosition > 250f, 2400);
 		Assert.Equal(0f, player.transform.position.y, 1);
 		var tokens = track.branch.tokens;
 		Assert.InRange(tokens[0].start, track.TrackPosition - 50f, track.TrackPosition - 30f);

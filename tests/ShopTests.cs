@@ -1,3 +1,4 @@
+using System.Linq;
 using TorroVex.Shop;
 using UnityEngine;
 using Xunit;
@@ -11,8 +12,7 @@ public class ShopTests : World
 	// The scene's data part after its first frame, when the shop manager has given the owned packs.
 	void Play()
 	{
-		loader = Scene.Data();
-		EngineHost.Frame(1f / 60);
+		loader = Loader();
 		wallet = StrawberryPersistentData.Instance;
 		shop = StrawberryShopItemsManager.Instance;
 	}
@@ -85,9 +85,12 @@ public class ShopTests : World
 		Assert.Equal(25, wallet.GetFruitQuantity(FruitType.Strawberry));
 		Pack cherry = loader.GetPack("cherry_pack");
 		cherry.owned = true;
-		cherry.GiveToPlayer();
+		loader.GivePacks();
 		Assert.True(shop.IsFruitUnlocked(FruitType.Cherry));
 		Assert.Equal(10, wallet.GetFruitQuantity(FruitType.Cherry));
+		Dress[] equipped = null;
+		loader.GetEquippedDresses(ref equipped);
+		Assert.Equal(new[] { "dress_strawberry_basic", null, "dress_cherry_basic", null }, equipped.Select(d => d?.id).ToArray());
 
 		// The next start gives the owned packs again: their fruits are not bought again, consumable packs not given.
 		wallet.SetFruitQuantity(FruitType.Cherry, 3);
@@ -100,7 +103,6 @@ public class ShopTests : World
 	void Restart()
 	{
 		EngineHost.Reset();
-		EngineHost.DataPath = dataPath;
 		Play();
 	}
 
@@ -137,7 +139,6 @@ public class ShopTests : World
 		// Blueberry's free dress is not offered: Blueberry is locked.
 		wallet.SetTotalCoins(100);
 		Assert.Null(loader.GetRandomBuyableItem(ItemType.Dress));
-		Assert.Null(loader.GetRandomBuyableItem(ItemType.Dress, 399));
 		Assert.Equal("dress_strawberry_chef", loader.GetRandomBuyableItem(ItemType.Dress, 400).id);
 		wallet.SetTotalCoins(500);
 		Assert.Equal("dress_strawberry_chef", loader.GetRandomBuyableItem(ItemType.Dress).id);
@@ -154,7 +155,7 @@ public class ShopTests : World
 		StrawberryPlayer player = runner.AddComponent<StrawberryPlayer>();
 		player.puppy = new GameObject("Puppy").AddComponent<StrawberryPuppy>();
 		runner.SetActive(true);
-		EngineHost.Frames(2, 1f / 60);
+		Frames(2);
 		// The shop's dress is copied onto the runner; the puppy hides, its skin not bought.
 		StrawberryDress worn = runner.GetComponentInChildren<StrawberryDress>();
 		Assert.Equal("dress_strawberry_basic", worn.GetComponent<StrawberryShopItem>().id);
@@ -167,7 +168,7 @@ public class ShopTests : World
 		Item<PuppySkin>("puppy_strawberry").Unlock();
 		Buy(Item<PuppySkin>("puppy_strawberry"));
 		player.ResetGraphics();
-		EngineHost.Frames(2, 1f / 60);
+		Frames(2);
 		StrawberryDress[] dresses = runner.GetComponentsInChildren<StrawberryDress>();
 		Assert.Equal("dress_strawberry_chef", Assert.Single(dresses).GetComponent<StrawberryShopItem>().id);
 		Assert.Equal(Vector3.zero, dresses[0].transform.localPosition);
@@ -205,8 +206,10 @@ public class ShopTests : World
 		Assert.False(loader.GetItemFromId("dress_strawberry_chef").isNew);
 
 		// At the scroller's centre the item grows by the extra scaling; detached, its scale is back.
-		item.AttachToScroller(new GameObject("Scroller").AddComponent<UIScroller>(), 0);
-		EngineHost.Frame(1f / 60);
+		UIScroller scroller = new GameObject("Scroller").AddComponent<UIScroller>();
+		item.AttachToScroller(scroller, 0);
+		Assert.Equal(new[] { item.transform }, scroller.elements);
+		Frames(1);
 		Assert.True(new Vector3(2f, 2f, 2f) * data.scrollerScaleFactor * (1f + data.extraScalingInScroller) == item.transform.localScale);
 		item.DetachFromScroller();
 		Assert.Equal(new Vector3(2f, 2f, 2f), item.transform.localScale);

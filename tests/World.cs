@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -22,15 +23,62 @@ public abstract class World : IDisposable
 		EngineHost.Frames(count, 1f / 60f);
 	}
 
-	/// <summary>Runs frames until done, failing past the limit.</summary>
-	protected static void Until(Func<bool> done, int limit = 600)
+	/// <summary>Runs frames until done, failing past the limit; returns how many.</summary>
+	protected static int Until(Func<bool> done, int limit = 600)
 	{
-		for (int n = 0; !done(); n++)
+		int n = 0;
+		for (; !done(); n++)
 		{
 			Assert.True(n < limit);
 			Frames(1);
 		}
+		return n;
 	}
+
+	/// <summary>Presses the key for a frame, then a frame with it up.</summary>
+	protected static void Press(KeyCode key)
+	{
+		EngineHost.KeyDown(key);
+		Frames(1);
+		EngineHost.KeyUp(key);
+		Frames(1);
+	}
+
+	/// <summary>The scene's data part, started (Start runs on the first frame).</summary>
+	protected static StrawberryDataLoader Loader()
+	{
+		StrawberryDataLoader loader = Scene.Data();
+		Frames(1);
+		return loader;
+	}
+
+	/// <summary>The whole scene, the first-time tutorial done unless asked for.</summary>
+	protected static StrawberryPlayer Build(bool tutorialDone = true)
+	{
+		if (tutorialDone)
+			EncryptedPlayerPrefs.SetInt("firstTimeTutorial", 1);
+		return Scene.Build();
+	}
+
+	/// <summary>A second to settle, then a run without the start scene, one second in.</summary>
+	protected static void StartRun()
+	{
+		Frames(60);
+		StrawberryGame.Instance.StartGame(false);
+		Frames(60);
+	}
+
+	protected static UIButton Button(string name)
+	{
+		return UnityEngine.Object.FindObjectsOfType<UIButton>(true).First(b => b.name == name);
+	}
+
+	protected static void Click(string name)
+	{
+		Button(name).Release();
+	}
+
+	protected static string Page { get { return UIManager.Instance.ActivePage.name; } }
 
 	public void Dispose()
 	{

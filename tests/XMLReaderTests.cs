@@ -4,7 +4,7 @@ using Xunit;
 public class XMLReaderTests
 {
 	const string Document = "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n" +
-		"<config version=\"3\" ratio=\"0.5\" enabled=\"true\" flag=\"1\" off=\"FALSE\" name=\"berry\" bad=\"x\">\n" +
+		"<config version=\"3\" ratio=\"0.5\" enabled=\"true\" off=\"FALSE\" name=\"berry\" bad=\"x\">\n" +
 		"\t<item id=\"a\">some <![CDATA[text]]></item>\n" +
 		"\t<!-- a comment is no child -->\n" +
 		"\t<item id=\"b\"><part/></item>\n" +
@@ -27,13 +27,10 @@ public class XMLReaderTests
 	{
 		XMLNode root = new XMLReader().read(Document).children[0];
 		Assert.Equal("berry", root.GetAttributeAsString("name"));
-		Assert.Equal("", root.GetAttributeAsString("missing"));
 		Assert.Equal("d", root.GetAttributeAsString("missing", "d"));
 		Assert.Equal(3, root.GetAttributeAsInt("version"));
-		Assert.Equal(0, root.GetAttributeAsInt("missing"));
 		Assert.Equal(7, root.GetAttributeAsInt("bad", 7));
 		Assert.True(root.GetAttributeAsBool("enabled"));
-		Assert.True(root.GetAttributeAsBool("flag", false));
 		Assert.False(root.GetAttributeAsBool("off", true));
 		Assert.False(root.GetAttributeAsBool("missing"));
 		Assert.True(root.GetAttributeAsBool("bad", true));

@@ -7,7 +7,6 @@ namespace UnityEngine
 {
 	public enum PlayMode
 	{
-		StopSameLayer = 0,
 		StopAll = 4
 	}
 
@@ -57,7 +56,7 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Plays the state and stops the others (both modes, this stand-in has one layer).</summary>
+		/// <summary>Plays the state and stops the others.</summary>
 		public bool Play(string animation, PlayMode mode)
 		{
 			AnimationState played = this[animation];
@@ -70,7 +69,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		/// <summary>Would pose the object at the states' times; no clip is evaluated here.</summary>
 		public void Sample()
 		{
 		}
@@ -78,8 +76,7 @@ namespace UnityEngine
 
 	public enum AnimatorCullingMode
 	{
-		AlwaysAnimate = 0,
-		BasedOnRenderers = 1
+		AlwaysAnimate = 0
 	}
 
 	public struct AnimatorStateInfo
@@ -169,7 +166,6 @@ namespace UnityEngine
 		static readonly Dictionary<int, string> names = new Dictionary<int, string>();
 		readonly Dictionary<int, float> floats = new Dictionary<int, float>();
 		readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
-		readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
 		AnimatorController m_Controller;
 		string current, next;
 		float currentTime, nextTime, fadeTime, fadeDuration;
@@ -219,7 +215,7 @@ namespace UnityEngine
 
 		public void SetTrigger(int id) { bools[id] = true; }
 		public void ResetTrigger(int id) { bools[id] = false; }
-		public void SetLayerWeight(int layerIndex, float weight) { layerWeights[layerIndex] = weight; }
+		public void SetLayerWeight(int layerIndex, float weight) { }
 
 		/// <summary>Keeps the state's time if it already plays, else starts it.</summary>
 		public void Play(int nameHash) { Play(nameHash, 0, float.NegativeInfinity); }
@@ -332,10 +328,9 @@ namespace UnityEngine
 
 		internal static void UpdateAll(float deltaTime)
 		{
-			foreach (GameObject go in Runtime.objects.ToArray())
-				foreach (Animator a in go.GetComponents<Animator>())
-					if (a.enabled && !a.m_Dead && go.activeInHierarchy)
-						a.Update(deltaTime);
+			foreach (Animator a in FindObjectsOfType<Animator>())
+				if (a.enabled)
+					a.Update(deltaTime);
 		}
 
 		public void StartRecording(int frameCount) { }
@@ -353,15 +348,13 @@ namespace UnityEngine
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return Info(current, currentTime); }
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return Info(next, nextTime); }
 
-		/// <summary>One clip per state; a state that plays no clip (no transition for next) gives none.</summary>
-		public AnimationInfo[] GetCurrentAnimationClipState(int layerIndex)
+		/// <summary>One clip per state; no state (no transition for next) gives none.</summary>
+		static AnimationInfo[] Clips(string state, float weight)
 		{
-			return current == null ? new AnimationInfo[0] : new AnimationInfo[] { new AnimationInfo { weight = 1f - Weight() } };
+			return state == null ? new AnimationInfo[0] : new AnimationInfo[] { new AnimationInfo { weight = weight } };
 		}
 
-		public AnimationInfo[] GetNextAnimationClipState(int layerIndex)
-		{
-			return next == null ? new AnimationInfo[0] : new AnimationInfo[] { new AnimationInfo { weight = Weight() } };
-		}
+		public AnimationInfo[] GetCurrentAnimationClipState(int layerIndex) { return Clips(current, 1f - Weight()); }
+		public AnimationInfo[] GetNextAnimationClipState(int layerIndex) { return Clips(next, Weight()); }
 	}
 }

@@ -5,58 +5,22 @@ namespace UnityEngine
 {
 	public struct Bounds
 	{
-		Vector3 c;
-		Vector3 e;
-
 		public Bounds(Vector3 center, Vector3 size)
 		{
-			c = center;
-			e = size * 0.5f;
+			this.center = center;
+			extents = size * 0.5f;
 		}
 
-		public Vector3 center
-		{
-			get { return c; }
-			set { c = value; }
-		}
+		public Vector3 center { get; private set; }
+		public Vector3 extents { get; private set; }
+		public Vector3 min { get { return center - extents; } }
+		public Vector3 max { get { return center + extents; } }
 
-		public Vector3 size
+		public void Encapsulate(Vector3 point)
 		{
-			get { return e * 2f; }
-			set { e = value * 0.5f; }
-		}
-
-		public Vector3 extents
-		{
-			get { return e; }
-			set { e = value; }
-		}
-
-		public Vector3 min
-		{
-			get { return c - e; }
-			set { SetMinMax(value, max); }
-		}
-
-		public Vector3 max
-		{
-			get { return c + e; }
-			set { SetMinMax(min, value); }
-		}
-
-		public void SetMinMax(Vector3 min, Vector3 max)
-		{
-			e = (max - min) * 0.5f;
-			c = min + e;
-		}
-
-		public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
-
-		/// <summary>Faces count as inside.</summary>
-		public bool Contains(Vector3 point)
-		{
-			Vector3 a = min, b = max;
-			return point.x >= a.x && point.x <= b.x && point.y >= a.y && point.y <= b.y && point.z >= a.z && point.z <= b.z;
+			Vector3 lo = Vector3.Min(min, point), hi = Vector3.Max(max, point);
+			extents = (hi - lo) * 0.5f;
+			center = lo + extents;
 		}
 
 		public bool Intersects(Bounds bounds)
@@ -73,10 +37,7 @@ namespace UnityEngine
 			distance = 0f;
 			for (int i = 0; i < 3; i++)
 			{
-				float oi = i == 0 ? o.x : (i == 1 ? o.y : o.z);
-				float di = i == 0 ? d.x : (i == 1 ? d.y : d.z);
-				float lo = i == 0 ? a.x : (i == 1 ? a.y : a.z);
-				float hi = i == 0 ? b.x : (i == 1 ? b.y : b.z);
+				float oi = o[i], di = d[i], lo = a[i], hi = b[i];
 				if (Math.Abs(di) < 1e-12f)
 				{
 					if (oi < lo || oi > hi)
@@ -84,14 +45,8 @@ namespace UnityEngine
 					continue;
 				}
 				float t1 = (lo - oi) / di, t2 = (hi - oi) / di;
-				if (t1 > t2)
-				{
-					float t = t1;
-					t1 = t2;
-					t2 = t;
-				}
-				tNear = Math.Max(tNear, t1);
-				tFar = Math.Min(tFar, t2);
+				tNear = Math.Max(tNear, Math.Min(t1, t2));
+				tFar = Math.Min(tFar, Math.Max(t1, t2));
 				if (tNear > tFar || tFar < 0f)
 					return false;
 			}

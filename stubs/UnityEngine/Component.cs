@@ -12,23 +12,17 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return m_GameObject; } }
 		public Transform transform { get { return m_GameObject.transform; } }
-		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
 
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
 
-		public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
 		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return m_GameObject.GetComponent<T>(); }
-		public T[] GetComponents<T>() where T : Component { return m_GameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() where T : Component { return m_GameObject.GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive) where T : Component { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return m_GameObject.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() where T : Component { return m_GameObject.GetComponentInParent<T>(); }
 
 		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
@@ -79,14 +73,6 @@ namespace UnityEngine
 			Runtime.Step(c);
 			return c;
 		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null && routine.owner == this)
-				Runtime.Finish(routine);
-		}
-
-		public void StopAllCoroutines() { Runtime.StopCoroutines(this); }
 	}
 
 	public class YieldInstruction
@@ -98,7 +84,6 @@ namespace UnityEngine
 		internal readonly MonoBehaviour owner;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object wait;
-		internal double resumeAt;
 		internal int yieldFrame, stamp;
 		internal bool done;
 
@@ -107,12 +92,5 @@ namespace UnityEngine
 
 	public sealed class WaitForEndOfFrame : YieldInstruction
 	{
-	}
-
-	public sealed class WaitForSeconds : YieldInstruction
-	{
-		internal readonly float seconds;
-
-		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 }

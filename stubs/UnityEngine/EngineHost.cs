@@ -9,7 +9,7 @@ namespace UnityEngine
 	{
 		static readonly string[] builtinLayers = (string[])LayerMask.names.Clone();
 
-		/// <summary>Drops every object without callbacks and puts time, input, logs, layers, screen and the PlayerPrefs cache back to their start.</summary>
+		/// <summary>Drops every object without callbacks and puts time, input, logs, layers and the PlayerPrefs cache back to their start.</summary>
 		public static void Reset()
 		{
 			Runtime.Clear();
@@ -18,8 +18,6 @@ namespace UnityEngine
 			Debug.Reset();
 			PlayerPrefs.ClearCache();
 			Array.Copy(builtinLayers, LayerMask.names, builtinLayers.Length);
-			ScreenWidth = 1024;
-			ScreenHeight = 768;
 		}
 
 		/// <summary>Application.persistentDataPath; the folder is created.</summary>
@@ -33,9 +31,6 @@ namespace UnityEngine
 				PlayerPrefs.ClearCache();
 			}
 		}
-
-		public static int ScreenWidth { get; set; } = 1024;
-		public static int ScreenHeight { get; set; } = 768;
 
 		/// <summary>FixedUpdate steps (each followed by the physics step), Update, coroutines, animators, LateUpdate, OnPreRender, end of frame, then deferred Destroys.</summary>
 		public static void Frame(float deltaTime) { Runtime.Frame(deltaTime); }
@@ -59,24 +54,15 @@ namespace UnityEngine
 			Input.up.Add(key);
 		}
 
-		public static void MouseDown(int button)
-		{
-			Input.mouseHeld.Add(button);
-			Input.mouseDown.Add(button);
-		}
-
-		public static void MouseUp(int button)
-		{
-			Input.mouseHeld.Remove(button);
-			Input.mouseUp.Add(button);
-		}
+		public static void MouseDown(int button) { Input.mouseDown.Add(button); }
+		public static void MouseUp(int button) { Input.mouseUp.Add(button); }
 
 		/// <summary>Screen pixels, origin bottom-left.</summary>
 		public static Vector3 MousePosition { get { return Input.mousePosition; } set { Input.mousePosition = value; } }
 
 		public static void ApplicationPause(bool paused) { Runtime.Broadcast("OnApplicationPause", paused); }
 
-		public static void SetLayerName(int layer, string name) { LayerMask.SetName(layer, name); }
+		public static void SetLayerName(int layer, string name) { LayerMask.names[layer] = name; }
 
 		/// <summary>What Application.LoadLevelAdditiveAsync(levelName) creates (replaces an earlier registration).</summary>
 		public static void RegisterLevel(string levelName, Func<GameObject> create) { Application.levels[levelName] = create; }

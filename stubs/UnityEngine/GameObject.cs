@@ -8,7 +8,6 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> components = new List<Component>();
 		internal bool m_ActiveSelf;
-		internal string m_Tag = "Untagged";
 		Transform m_Transform;
 
 		public GameObject() : this("New Game Object")
@@ -28,9 +27,8 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return m_Transform; } }
-		public GameObject gameObject { get { return this; } }
 		public int layer { get; set; }
-		public string tag { get { return m_Tag; } set { m_Tag = value; } }
+		public string tag { get; set; } = "Untagged";
 		public bool activeSelf { get { return m_ActiveSelf; } }
 
 		public bool activeInHierarchy
@@ -38,9 +36,6 @@ namespace UnityEngine
 			get { return m_ActiveSelf && ((object)m_Transform.m_Parent == null || m_Transform.m_Parent.m_GameObject.activeInHierarchy); }
 		}
 
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 
 		public void SetActive(bool value)
@@ -52,7 +47,7 @@ namespace UnityEngine
 			Runtime.ActiveChanged(this, was);
 		}
 
-		public bool CompareTag(string tag) { return m_Tag == tag; }
+		public bool CompareTag(string tag) { return this.tag == tag; }
 
 		public Component GetComponent(Type type)
 		{
@@ -63,15 +58,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
-
-		public T[] GetComponents<T>() where T : Component
-		{
-			List<T> found = new List<T>();
-			foreach (Component c in components)
-				if (c is T)
-					found.Add((T)c);
-			return found.ToArray();
-		}
 
 		public T GetComponentInChildren<T>() where T : Component { return GetComponentInChildren<T>(false); }
 
@@ -101,19 +87,6 @@ namespace UnityEngine
 				Collect(child.m_GameObject, includeInactive, found);
 		}
 
-		public T GetComponentInParent<T>() where T : Component
-		{
-			for (Transform t = m_Transform; (object)t != null; t = t.m_Parent)
-			{
-				T c = t.m_GameObject.activeInHierarchy ? t.m_GameObject.GetComponent<T>() : null;
-				if ((object)c != null)
-					return c;
-			}
-			return null;
-		}
-
-		public Component AddComponent(Type componentType) { return Runtime.AddComponent(this, componentType); }
-
 		public T AddComponent<T>() where T : Component { return (T)Runtime.AddComponent(this, typeof(T)); }
 
 		public void SendMessage(string methodName) { Runtime.SendMessage(this, methodName, null, SendMessageOptions.RequireReceiver); }
@@ -121,20 +94,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, SendMessageOptions options) { Runtime.SendMessage(this, methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { Runtime.SendMessage(this, methodName, value, options); }
 
-		public static GameObject Find(string name)
-		{
-			foreach (GameObject go in Runtime.objects)
-				if (go.m_Name == name && go.activeInHierarchy)
-					return go;
-			return null;
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (GameObject go in Runtime.objects)
-				if (go.m_Tag == tag && go.activeInHierarchy)
-					return go;
-			return null;
-		}
+		public static GameObject FindGameObjectWithTag(string tag) { return Array.Find(FindObjectsOfType<GameObject>(), go => go.tag == tag); }
 	}
 }

@@ -7,13 +7,7 @@ namespace UnityEngine
 	{
 		internal static readonly string[] names = BuiltinNames();
 
-		int mask;
-
-		public int value
-		{
-			get { return mask; }
-			set { mask = value; }
-		}
+		public int value { get; set; }
 
 		static string[] BuiltinNames()
 		{
@@ -26,17 +20,9 @@ namespace UnityEngine
 			return n;
 		}
 
-		/// <summary>Registers a project layer name (called by the host).</summary>
-		internal static void SetName(int layer, string name) { names[layer] = name; }
-
 		public static int NameToLayer(string layerName)
 		{
 			return string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(names, layerName);
-		}
-
-		public static string LayerToName(int layer)
-		{
-			return layer >= 0 && layer < 32 && names[layer] != null ? names[layer] : "";
 		}
 
 		public static int GetMask(params string[] layerNames)
@@ -51,13 +37,7 @@ namespace UnityEngine
 			return m;
 		}
 
-		public static implicit operator int(LayerMask mask) { return mask.mask; }
-
-		public static implicit operator LayerMask(int intVal)
-		{
-			LayerMask m;
-			m.mask = intVal;
-			return m;
-		}
+		public static implicit operator int(LayerMask mask) { return mask.value; }
+		public static implicit operator LayerMask(int intVal) { return new LayerMask { value = intVal }; }
 	}
 }

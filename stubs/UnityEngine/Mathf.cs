@@ -5,32 +5,23 @@ namespace UnityEngine
 {
 	public static class Mathf
 	{
-		public const float PI = (float)Math.PI;
-		public const float Infinity = float.PositiveInfinity;
 		public const float Epsilon = float.Epsilon;
-		public const float Deg2Rad = PI / 180f;
-		public const float Rad2Deg = 180f / PI;
+		public const float Deg2Rad = (float)Math.PI / 180f;
+		public const float Rad2Deg = 180f / (float)Math.PI;
 
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Cos(float f) { return (float)Math.Cos(f); }
 		public static float Tan(float f) { return (float)Math.Tan(f); }
 		public static float Atan(float f) { return (float)Math.Atan(f); }
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
-		public static float Acos(float f) { return (float)Math.Acos(f); }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
-		public static float Exp(float power) { return (float)Math.Exp(power); }
-		public static float Log(float f) { return (float)Math.Log(f); }
 		public static float Abs(float f) { return Math.Abs(f); }
-		public static int Abs(int value) { return Math.Abs(value); }
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
 
-		/// <summary>Rounds half to even, like System.Math.Round.</summary>
-		public static float Round(float f) { return (float)Math.Round(f); }
-		public static int RoundToInt(float f) { return (int)Math.Round(f); }
 		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
 
@@ -58,29 +49,6 @@ namespace UnityEngine
 		public static float Repeat(float t, float length)
 		{
 			return Clamp(t - (float)Math.Floor(t / length) * length, 0f, length);
-		}
-
-		public static float DeltaAngle(float current, float target)
-		{
-			float d = Repeat(target - current, 360f);
-			return d > 180f ? d - 360f : d;
-		}
-
-		public static float LerpAngle(float a, float b, float t) { return a + DeltaAngle(a, b) * Clamp01(t); }
-
-		public static bool Approximately(float a, float b)
-		{
-			return Math.Abs(b - a) < Max(1e-6f * Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
-		}
-
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
-		{
-			return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
-		}
-
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed)
-		{
-			return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
 		}
 
 		/// <summary>Critically damped spring (Game Programming Gems 4, 1.10) with the change clamped to maxSpeed * smoothTime.</summary>

@@ -12,13 +12,14 @@ namespace UnityEngine
 		internal string m_Name = "";
 		internal bool m_Dead;
 
-		public string name
-		{
-			get { Component c = this as Component; return (object)c != null && (object)c.m_GameObject != null ? c.m_GameObject.m_Name : m_Name; }
-			set { Component c = this as Component; if ((object)c != null && (object)c.m_GameObject != null) c.m_GameObject.m_Name = value; else m_Name = value; }
-		}
+		/// <summary>A component has its object's name.</summary>
+		public string name { get { return Named().m_Name; } set { Named().m_Name = value; } }
 
-		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
+		Object Named()
+		{
+			Component c = this as Component;
+			return (object)c != null && (object)c.m_GameObject != null ? c.m_GameObject : this;
+		}
 
 		/// <summary>Unity's comparison: a destroyed object equals null.</summary>
 		public static bool operator ==(Object x, Object y)
@@ -32,22 +33,17 @@ namespace UnityEngine
 
 		public static bool operator !=(Object x, Object y) { return !(x == y); }
 
-		public static implicit operator bool(Object exists) { return (object)exists != null && !exists.m_Dead; }
-
 		internal virtual Object CloneAsset() { Object o = (Object)MemberwiseClone(); o.m_Dead = false; return o; }
 
 		public static Object Instantiate(Object original) { return Clone(original, false, Vector3.zero, Quaternion.identity); }
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, true, position, rotation); }
 
-		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, false, Vector3.zero, Quaternion.identity); }
-
-		public static void Destroy(Object obj) { Destroy(obj, 0f); }
-
-		public static void Destroy(Object obj, float t)
+		/// <summary>Destroyed at the end of the frame.</summary>
+		public static void Destroy(Object obj)
 		{
 			if (obj != null)
-				Runtime.pendingDestroys.Add(new KeyValuePair<Object, double>(obj, Time.now + t));
+				Runtime.pendingDestroys.Add(obj);
 		}
 
 		public static void DestroyImmediate(Object obj) { Runtime.DestroyNow(obj); }
@@ -110,7 +106,7 @@ namespace UnityEngine
 		static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
 		{
 			GameObject go = new GameObject(src.m_Name, false);
-			go.m_Tag = src.m_Tag;
+			go.tag = src.tag;
 			go.layer = src.layer;
 			map[src] = go;
 			Transform s = src.transform, t = go.transform;
@@ -132,26 +128,25 @@ namespace UnityEngine
 			return go;
 		}
 
-		/// <summary>
-		/// Copies what Unity serializes: public fields of game classes, every field of engine classes,
-		/// never [NonSerialized] or readonly ones. Arrays, List&lt;T&gt; and [Serializable] classes are
-		/// copied deeply; references into the copied hierarchy are remapped; other references are left
-		/// as the copy's constructor made them.
-		/// </summary>
+		/// <summary>Copies what Unity serializes: public fields of game classes, every field of engine classes.</summary>
 		static void CopyFields(Object from, Object to, Dictionary<Object, Object> map)
 		{
 			for (Type type = from.GetType(); type != typeof(Component); type = type.BaseType)
+				Copy(type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly), type.Namespace == "UnityEngine", from, to, map, 0);
+		}
+
+		/// <summary>Skips [NonSerialized] and readonly fields. Arrays, List&lt;T&gt; and [Serializable] classes are copied deeply,
+		/// references into the copied hierarchy remapped, other references left as the copy's constructor made them.</summary>
+		static void Copy(FieldInfo[] fields, bool all, object from, object to, Dictionary<Object, Object> map, int depth)
+		{
+			foreach (FieldInfo f in fields)
 			{
-				bool engine = type.Namespace == "UnityEngine";
-				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || !(engine || f.IsPublic))
-						continue;
-					bool ok;
-					object value = CopyValue(f.FieldType, f.GetValue(from), map, 0, out ok);
-					if (ok)
-						f.SetValue(to, value);
-				}
+				if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || !(all || f.IsPublic))
+					continue;
+				bool ok;
+				object value = CopyValue(f.FieldType, f.GetValue(from), map, depth, out ok);
+				if (ok)
+					f.SetValue(to, value);
 			}
 		}
 
@@ -190,15 +185,7 @@ namespace UnityEngine
 					return null;
 				object result = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
 					? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type);
-				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
-				{
-					if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly)
-						continue;
-					bool fieldOk;
-					object v = CopyValue(f.FieldType, f.GetValue(value), map, depth + 1, out fieldOk);
-					if (fieldOk)
-						f.SetValue(result, v);
-				}
+				Copy(type.GetFields(BindingFlags.Instance | BindingFlags.Public), false, value, result, map, depth + 1);
 				return result;
 			}
 			ok = false;

@@ -6,7 +6,6 @@ namespace UnityEngine
 {
 	public enum ForceMode
 	{
-		Force = 0,
 		Impulse = 1,
 		VelocityChange = 2,
 		Acceleration = 5
@@ -15,16 +14,9 @@ namespace UnityEngine
 	[Flags]
 	public enum RigidbodyConstraints
 	{
-		None = 0,
 		FreezePositionX = 2,
-		FreezePositionY = 4,
 		FreezePositionZ = 8,
-		FreezeRotationX = 16,
-		FreezeRotationY = 32,
-		FreezeRotationZ = 64,
-		FreezePosition = 14,
-		FreezeRotation = 112,
-		FreezeAll = 126
+		FreezeRotation = 112
 	}
 
 	/// <summary>Position and rotation are the transform's; forces and MovePosition wait for the next physics step. No rotation is simulated.</summary>
@@ -34,23 +26,15 @@ namespace UnityEngine
 		internal bool moving;
 
 		public Vector3 velocity { get; set; }
-		public float mass { get; set; } = 1f;
 		public bool useGravity { get; set; } = true;
-		public bool isKinematic { get; set; }
 		public RigidbodyConstraints constraints { get; set; }
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+		public Quaternion rotation { get { return transform.rotation; } }
 
+		/// <summary>The mass is 1: an impulse is a velocity change.</summary>
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
-			if (mode == ForceMode.VelocityChange)
-				pendingVelocityChange += force;
-			else if (mode == ForceMode.Impulse)
-				pendingVelocityChange += force / mass;
-			else if (mode == ForceMode.Acceleration)
-				pendingVelocityChange += force * Time.fixedDeltaTime;
-			else
-				pendingVelocityChange += force * Time.fixedDeltaTime / mass;
+			pendingVelocityChange += mode == ForceMode.Acceleration ? force * Time.fixedDeltaTime : force;
 		}
 
 		public void MovePosition(Vector3 position)
@@ -59,7 +43,7 @@ namespace UnityEngine
 			moving = true;
 		}
 
-		/// <summary>MovePosition, then (unless kinematic) forces, gravity and frozen axes, then a move by velocity * dt.</summary>
+		/// <summary>MovePosition, then forces, gravity and frozen axes, then a move by velocity * dt.</summary>
 		internal void Integrate(float dt)
 		{
 			if (moving)
@@ -67,12 +51,8 @@ namespace UnityEngine
 			moving = false;
 			Vector3 v = velocity + pendingVelocityChange + (useGravity ? Physics.gravity * dt : Vector3.zero);
 			pendingVelocityChange = Vector3.zero;
-			if (isKinematic)
-				return;
 			if ((constraints & RigidbodyConstraints.FreezePositionX) != 0)
 				v.x = 0f;
-			if ((constraints & RigidbodyConstraints.FreezePositionY) != 0)
-				v.y = 0f;
 			if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0)
 				v.z = 0f;
 			velocity = v;
@@ -122,27 +102,21 @@ namespace UnityEngine
 		internal override Bounds LocalBox() { return new Bounds(center, size); }
 	}
 
-	/// <summary>Its box: height along the direction axis (at least the diameter), the diameter across.</summary>
+	/// <summary>Upright, radius 0.5: its box is the height (at least 1) along Y and 1 across.</summary>
 	public class CapsuleCollider : Collider
 	{
 		public Vector3 center { get; set; }
-		public float radius { get; set; } = 0.5f;
 		public float height { get; set; } = 2f;
-		public int direction { get; set; } = 1;
 
-		internal override Bounds LocalBox()
-		{
-			float d = radius * 2f, h = Math.Max(height, d);
-			return new Bounds(center, new Vector3(direction == 0 ? h : d, direction == 1 ? h : d, direction == 2 ? h : d));
-		}
+		internal override Bounds LocalBox() { return new Bounds(center, new Vector3(1f, Math.Max(height, 1f), 1f)); }
 	}
 
 	public struct RaycastHit
 	{
-		public Vector3 point { get; set; }
-		public Vector3 normal { get; set; }
-		public float distance { get; set; }
-		public Collider collider { get; set; }
+		public Vector3 point { get; internal set; }
+		public Vector3 normal { get; internal set; }
+		public float distance { get; internal set; }
+		public Collider collider { get; internal set; }
 	}
 
 	public struct ContactPoint
@@ -170,7 +144,7 @@ namespace UnityEngine
 		static Dictionary<KeyValuePair<Collider, Collider>, Collision> touching = new Dictionary<KeyValuePair<Collider, Collider>, Collision>();
 		static HashSet<KeyValuePair<Collider, Collider>> overlapping = new HashSet<KeyValuePair<Collider, Collider>>();
 
-		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+		internal static readonly Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
 		{
@@ -192,7 +166,7 @@ namespace UnityEngine
 				float best = float.MaxValue;
 				for (int k = 0; k < 3; k++)
 				{
-					float lo = Math.Abs(Get(p, k) - Get(b.min, k)), hi = Math.Abs(Get(b.max, k) - Get(p, k));
+					float lo = Math.Abs(p[k] - b.min[k]), hi = Math.Abs(b.max[k] - p[k]);
 					if (Math.Min(lo, hi) < best)
 					{
 						best = Math.Min(lo, hi);
@@ -204,18 +178,7 @@ namespace UnityEngine
 			return (object)hitInfo.collider != null;
 		}
 
-		static List<Collider> Colliders()
-		{
-			List<Collider> all = new List<Collider>();
-			foreach (GameObject go in Runtime.objects)
-				if (go.activeInHierarchy)
-					foreach (Component c in go.components)
-						if (c is Collider && ((Collider)c).enabled)
-							all.Add((Collider)c);
-			return all;
-		}
-
-		static float Get(Vector3 v, int k) { return k == 0 ? v.x : (k == 1 ? v.y : v.z); }
+		static List<Collider> Colliders() { return new List<Collider>(Object.FindObjectsOfType<Collider>()).FindAll(c => c.enabled); }
 
 		static Vector3 Axis(int k, float s) { return new Vector3(k == 0 ? s : 0f, k == 1 ? s : 0f, k == 2 ? s : 0f); }
 
@@ -226,7 +189,7 @@ namespace UnityEngine
 			normal = Vector3.up;
 			for (int k = 0; k < 3; k++)
 			{
-				float down = Get(a.max, k) - Get(b.min, k), up = Get(b.max, k) - Get(a.min, k);
+				float down = a.max[k] - b.min[k], up = b.max[k] - a.min[k];
 				if (Math.Min(down, up) < best)
 				{
 					best = Math.Min(down, up);
@@ -238,10 +201,8 @@ namespace UnityEngine
 
 		internal static void Simulate(float dt)
 		{
-			foreach (GameObject go in Runtime.objects)
-				if (go.activeInHierarchy)
-					foreach (Rigidbody rb in go.GetComponents<Rigidbody>())
-						rb.Integrate(dt);
+			foreach (Rigidbody rb in Object.FindObjectsOfType<Rigidbody>())
+				rb.Integrate(dt);
 			List<Collider> all = Colliders();
 			Rigidbody[] owners = all.ConvertAll(c => c.attachedRigidbody).ToArray();
 			Bounds[] boxes = all.ConvertAll(c => c.bounds).ToArray();
@@ -258,7 +219,7 @@ namespace UnityEngine
 				if ((object)body == null)
 					continue;
 				Vector3 v0 = body.velocity, n;
-				if (!a.isTrigger && !body.isKinematic)
+				if (!a.isTrigger)
 				{
 					Vector3 c0 = a.bounds.center;
 					statics.Sort((x, y) => boxes[x].SqrDistance(c0).CompareTo(boxes[y].SqrDistance(c0)));
@@ -373,14 +334,9 @@ namespace UnityEngine
 		public static int OverlapPointNonAlloc(Vector2 point, Collider2D[] results, int layerMask)
 		{
 			int n = 0;
-			foreach (GameObject go in Runtime.objects)
-				if (go.activeInHierarchy && (layerMask & (1 << go.layer)) != 0)
-					foreach (Component c in go.components)
-					{
-						Collider2D col = c as Collider2D;
-						if ((object)col != null && col.enabled && n < results.Length && col.OverlapPoint(point))
-							results[n++] = col;
-					}
+			foreach (Collider2D col in Object.FindObjectsOfType<Collider2D>())
+				if ((layerMask & (1 << col.m_GameObject.layer)) != 0 && col.enabled && n < results.Length && col.OverlapPoint(point))
+					results[n++] = col;
 			return n;
 		}
 	}

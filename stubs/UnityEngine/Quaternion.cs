@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (not rebuilt): Quaternion value type (left-handed, Y up, Z forward).
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -20,37 +19,6 @@ namespace UnityEngine
 		}
 
 		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
-
-		/// <summary>Degrees in [0, 360), decomposed as Y * X * Z like Euler.</summary>
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				float m12 = 2f * (y * z - w * x);
-				float ex, ey, ez;
-				if (Math.Abs(m12) < 0.999999f)
-				{
-					ex = (float)Math.Asin(-m12);
-					ey = (float)Math.Atan2(2f * (x * z + w * y), 1f - 2f * (x * x + y * y));
-					ez = (float)Math.Atan2(2f * (x * y + w * z), 1f - 2f * (x * x + z * z));
-				}
-				else
-				{
-					ex = m12 < 0f ? (float)Math.PI * 0.5f : -(float)Math.PI * 0.5f;
-					ey = (float)Math.Atan2(-2f * (x * z - w * y), 1f - 2f * (y * y + z * z));
-					ez = 0f;
-				}
-				return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
-			}
-		}
-
-		static float Wrap(float a)
-		{
-			a %= 360f;
-			if (a < 0f)
-				a += 360f;
-			return a >= 360f ? 0f : a;
-		}
 
 		/// <summary>Rotates z degrees around Z, then x around X, then y around Y.</summary>
 		public static Quaternion Euler(float x, float y, float z)
@@ -146,13 +114,6 @@ namespace UnityEngine
 
 		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
-		/// <summary>Angle in degrees between two rotations.</summary>
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-			return d > 0.999999f ? 0f : (float)Math.Acos(d) * 2f * Mathf.Rad2Deg;
-		}
-
 		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
 		{
 			t = Mathf.Clamp01(t);
@@ -203,24 +164,6 @@ namespace UnityEngine
 				(1f - yy - zz) * p.x + (xy - wz) * p.y + (xz + wy) * p.z,
 				(xy + wz) * p.x + (1f - xx - zz) * p.y + (yz - wx) * p.z,
 				(xz - wy) * p.x + (yz + wx) * p.y + (1f - xx - yy) * p.z);
-		}
-
-		public static bool operator ==(Quaternion a, Quaternion b) { return Math.Abs(Dot(a, b)) > 0.999999f; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
-
-		public override bool Equals(object other)
-		{
-			if (!(other is Quaternion))
-				return false;
-			Quaternion q = (Quaternion)other;
-			return x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w);
-		}
-
-		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
-
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
 		}
 	}
 }

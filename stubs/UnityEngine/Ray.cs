@@ -3,28 +3,16 @@ namespace UnityEngine
 {
 	public struct Ray
 	{
-		Vector3 o;
-		Vector3 d;
-
+		/// <summary>The direction is normalized.</summary>
 		public Ray(Vector3 origin, Vector3 direction)
 		{
-			o = origin;
-			d = direction.normalized;
+			this.origin = origin;
+			this.direction = direction.normalized;
 		}
 
-		public Vector3 origin
-		{
-			get { return o; }
-			set { o = value; }
-		}
+		public Vector3 origin { get; }
+		public Vector3 direction { get; }
 
-		/// <summary>Always unit length (normalized on set).</summary>
-		public Vector3 direction
-		{
-			get { return d; }
-			set { d = value.normalized; }
-		}
-
-		public Vector3 GetPoint(float distance) { return o + d * distance; }
+		public Vector3 GetPoint(float distance) { return origin + direction * distance; }
 	}
 }

@@ -37,7 +37,6 @@ namespace UnityEngine
 
 		internal override Object CloneAsset() { return new Material(this); }
 
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
 		public bool HasProperty(string propertyName) { return colors.ContainsKey(propertyName) || textures.ContainsKey(propertyName); }
@@ -90,33 +89,15 @@ namespace UnityEngine
 		{
 			get
 			{
-				Instance(0);
-				return sharedMaterial;
+				Material m = sharedMaterial;
+				if ((object)m != null && m.owner != this)
+				{
+					sharedMaterial = m = new Material(m);
+					m.m_Name += " (Instance)";
+					m.owner = this;
+				}
+				return m;
 			}
-			set { sharedMaterial = value; }
-		}
-
-		public Material[] materials
-		{
-			get
-			{
-				for (int i = 0; i < m_Materials.Length; i++)
-					Instance(i);
-				return sharedMaterials;
-			}
-			set { sharedMaterials = value; }
-		}
-
-		void Instance(int i)
-		{
-			Material m = i < m_Materials.Length ? m_Materials[i] : null;
-			if ((object)m == null || m.owner == this)
-				return;
-			Material copy = new Material(m);
-			copy.m_Name = m.m_Name + " (Instance)";
-			copy.owner = this;
-			m_Materials = (Material[])m_Materials.Clone();
-			m_Materials[i] = copy;
 		}
 	}
 
@@ -129,29 +110,20 @@ namespace UnityEngine
 	/// <summary>Projection math from the transform: z of screen/viewport points is the distance along the view direction.</summary>
 	public class Camera : Behaviour
 	{
-		Rect m_PixelRect;
-		bool m_PixelRectSet;
-		float m_Aspect;
-
 		public float fieldOfView { get; set; } = 60f;
 		public bool orthographic { get; set; }
-		public float orthographicSize { get; set; } = 5f;
 
-		public Rect pixelRect
-		{
-			get { return m_PixelRectSet ? m_PixelRect : new Rect(0f, 0f, EngineHost.ScreenWidth, EngineHost.ScreenHeight); }
-			set { m_PixelRect = value; m_PixelRectSet = true; }
-		}
+		/// <summary>The whole 1024x768 screen unless set.</summary>
+		public Rect pixelRect { get; set; } = new Rect(0f, 0f, 1024f, 768f);
 
 		public int pixelWidth { get { return (int)pixelRect.width; } }
 		public int pixelHeight { get { return (int)pixelRect.height; } }
-		public float aspect { get { return m_Aspect > 0f ? m_Aspect : pixelRect.width / pixelRect.height; } set { m_Aspect = value; } }
 
-		/// <summary>Half size of the view at distance z.</summary>
+		/// <summary>Half size of the view at distance z (orthographic size 5; aspect of the pixel rect).</summary>
 		Vector2 HalfSize(float z)
 		{
-			float h = orthographic ? orthographicSize : z * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-			return new Vector2(h * aspect, h);
+			float h = orthographic ? 5f : z * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			return new Vector2(h * (pixelRect.width / pixelRect.height), h);
 		}
 
 		public Vector3 ViewportToWorldPoint(Vector3 position)
@@ -193,6 +165,5 @@ namespace UnityEngine
 		public bool isPlaying { get; private set; }
 
 		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
 	}
 }

@@ -11,7 +11,7 @@ namespace UnityEngine
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		internal static readonly List<KeyValuePair<Object, double>> pendingDestroys = new List<KeyValuePair<Object, double>>();
+		internal static readonly List<Object> pendingDestroys = new List<Object>();
 		static int stamps;
 		static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> methods = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
 
@@ -42,9 +42,8 @@ namespace UnityEngine
 		internal static Component AddComponent(GameObject go, Type type)
 		{
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type t in new Type[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-					if (t != null && (object)go.GetComponent(t) == null)
-						AddComponent(go, t);
+				if ((object)go.GetComponent(req.m_Type0) == null)
+					AddComponent(go, req.m_Type0);
 			Component c = AddRaw(go, type);
 			if (go.activeInHierarchy)
 				Awaken(c);
@@ -135,8 +134,7 @@ namespace UnityEngine
 				if (comp.awoken)
 					Call(comp, "OnDestroy");
 				comp.m_GameObject.components.Remove(comp);
-				behaviours.Remove(comp as MonoBehaviour);
-				comp.m_Dead = true;
+				Bury(comp);
 			}
 			else
 				obj.m_Dead = true;
@@ -156,16 +154,20 @@ namespace UnityEngine
 			foreach (Transform child in go.transform.m_Children)
 				Kill(child.m_GameObject);
 			foreach (Component c in go.components)
-			{
-				c.m_Dead = true;
-				if (c is MonoBehaviour)
-				{
-					behaviours.Remove((MonoBehaviour)c);
-					StopCoroutines((MonoBehaviour)c);
-				}
-			}
+				Bury(c);
 			go.m_Dead = true;
 			objects.Remove(go);
+		}
+
+		static void Bury(Component c)
+		{
+			c.m_Dead = true;
+			MonoBehaviour b = c as MonoBehaviour;
+			if ((object)b != null)
+			{
+				behaviours.Remove(b);
+				StopCoroutines(b);
+			}
 		}
 
 		/// <summary>Finds an instance method by name with at most one parameter, on the type or its bases.</summary>
@@ -283,10 +285,8 @@ namespace UnityEngine
 				Coroutine inner = y as Coroutine;
 				if (inner != null && inner.done)
 					continue;
-				if (y is WaitForSeconds)
-					c.resumeAt = Time.now + ((WaitForSeconds)y).seconds;
 				c.wait = y;
-				c.yieldFrame = Time.frames;
+				c.yieldFrame = Time.frameCount;
 				c.stamp = ++stamps;
 				return;
 			}
@@ -314,44 +314,29 @@ namespace UnityEngine
 		static bool Ready(Coroutine c)
 		{
 			object y = c.wait;
-			if (c.done || c.yieldFrame >= Time.frames || y is WaitForEndOfFrame || y is Coroutine)
-				return false;
-			if (y is WaitForSeconds)
-				return Time.now + 1e-6 >= c.resumeAt;
-			if (y is AsyncOperation)
-				return ((AsyncOperation)y).isDone;
-			if (y is WWW)
-				return ((WWW)y).isDone;
-			return true;
+			return !c.done && c.yieldFrame < Time.frameCount && !(y is WaitForEndOfFrame) && !(y is Coroutine) && (!(y is WWW) || ((WWW)y).isDone);
 		}
 
 		internal static void Frame(float deltaTime)
 		{
-			Time.frames++;
-			Time.unscaledDelta = deltaTime;
-			Time.delta = deltaTime * Time.timeScale;
-			Time.now += Time.delta;
+			Time.frameCount++;
+			Time.unscaledDeltaTime = deltaTime;
+			float delta = Time.deltaTime = deltaTime * Time.timeScale;
+			Time.now += delta;
 			RunStarts();
-			Time.inFixed = true;
 			while (Time.fixedDeltaTime > 0f && Time.fixedNow + Time.fixedDeltaTime <= Time.now + 1e-6)
 			{
 				Time.fixedNow += Time.fixedDeltaTime;
 				RunPhase("FixedUpdate");
 				Physics.Simulate(Time.fixedDeltaTime);
 			}
-			Time.inFixed = false;
 			RunPhase("Update");
 			foreach (Coroutine c in coroutines.ToArray())
 				if (Ready(c))
 					Step(c);
-			Animator.UpdateAll(Time.delta);
+			Animator.UpdateAll(delta);
 			RunPhase("LateUpdate");
-			List<Camera> cameras = new List<Camera>();
-			foreach (GameObject go in objects)
-				foreach (Component c in go.components)
-					if (c is Camera && ((Camera)c).enabled && go.activeInHierarchy)
-						cameras.Add((Camera)c);
-			foreach (Camera cam in cameras)
+			foreach (Camera cam in Array.FindAll(Object.FindObjectsOfType<Camera>(), c => c.enabled))
 				foreach (Component b in cam.m_GameObject.components.ToArray())
 					if (b.live && !cam.m_Dead)
 						Call(b, "OnPreRender");
@@ -359,10 +344,10 @@ namespace UnityEngine
 			foreach (Coroutine c in coroutines.ToArray())
 				if (!c.done && c.wait is WaitForEndOfFrame && c.stamp <= stamp)
 					Step(c);
-			List<KeyValuePair<Object, double>> due = pendingDestroys.FindAll(p => p.Value <= Time.now + 1e-6);
-			pendingDestroys.RemoveAll(p => p.Value <= Time.now + 1e-6);
-			foreach (KeyValuePair<Object, double> p in due)
-				DestroyNow(p.Key);
+			Object[] due = pendingDestroys.ToArray();
+			pendingDestroys.Clear();
+			foreach (Object o in due)
+				DestroyNow(o);
 			Input.EndFrame();
 		}
 	}

@@ -7,51 +7,42 @@ namespace UnityEngine
 	public static class Time
 	{
 		internal static double now, fixedNow;
-		internal static float delta, unscaledDelta;
-		internal static bool inFixed;
-		internal static int frames;
-		static float fixedStep = 0.02f;
 
 		internal static void Reset()
 		{
 			now = fixedNow = 0;
-			delta = unscaledDelta = 0f;
-			frames = 0;
-			fixedStep = 0.02f;
+			unscaledDeltaTime = deltaTime = 0f;
+			frameCount = 0;
+			fixedDeltaTime = 0.02f;
 			timeScale = 1f;
 		}
 
-		/// <summary>Scales time and deltaTime; fixed steps (fixedDeltaTime of scaled time), animators and WaitForSeconds follow; 0 stops them.</summary>
+		/// <summary>Scales the game clock: fixed steps (fixedDeltaTime of scaled time), animators and animation states follow; 0 stops them.</summary>
 		public static float timeScale { get; set; } = 1f;
-
-		/// <summary>Inside FixedUpdate these report the fixed step, as in Unity.</summary>
-		public static float time { get { return (float)(inFixed ? fixedNow : now); } }
-		public static float deltaTime { get { return inFixed ? fixedStep : delta; } }
-		public static float unscaledDeltaTime { get { return unscaledDelta; } }
+		public static float deltaTime { get; internal set; }
+		public static float unscaledDeltaTime { get; internal set; }
+		public static float time { get { return (float)now; } }
 		public static float fixedTime { get { return (float)fixedNow; } }
-		public static float fixedDeltaTime { get { return fixedStep; } set { fixedStep = value; } }
-		public static int frameCount { get { return frames; } }
+		public static float fixedDeltaTime { get; set; } = 0.02f;
+		public static int frameCount { get; internal set; }
 	}
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Keypad0 = 256, Keypad1 = 257,
-		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276
+		Escape = 27, A = 97, C = 99, D = 100, S = 115, W = 119, Z = 122,
+		Keypad0 = 256, Keypad1 = 257, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276
 	}
 
 	public static class Input
 	{
 		internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-		internal static readonly HashSet<int> mouseHeld = new HashSet<int>(), mouseDown = new HashSet<int>(), mouseUp = new HashSet<int>();
+		internal static readonly HashSet<int> mouseDown = new HashSet<int>(), mouseUp = new HashSet<int>();
 
 		public static Vector3 mousePosition { get; internal set; }
 
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool GetMouseButton(int button) { return mouseHeld.Contains(button); }
 		public static bool GetMouseButtonDown(int button) { return mouseDown.Contains(button); }
 		public static bool GetMouseButtonUp(int button) { return mouseUp.Contains(button); }
 
@@ -82,7 +73,6 @@ namespace UnityEngine
 		{
 			EndFrame();
 			held.Clear();
-			mouseHeld.Clear();
 			mousePosition = Vector3.zero;
 		}
 	}

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (not rebuilt): Transform hierarchy and local/world conversions.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -30,27 +29,9 @@ namespace UnityEngine
 
 		public Vector3 lossyScale { get { return (object)m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
 
-		public Matrix4x4 localToWorldMatrix
-		{
-			get
-			{
-				Matrix4x4 local = Matrix4x4.TRS(m_LocalPosition, m_LocalRotation, m_LocalScale);
-				return (object)m_Parent == null ? local : m_Parent.localToWorldMatrix * local;
-			}
-		}
-
-		public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
-
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
-		public int childCount { get { return m_Children.Count; } }
-
-		public Transform GetChild(int index) { return m_Children[index]; }
-
-		public void SetParent(Transform parent) { SetParent(parent, true); }
 
 		public void SetParent(Transform parent, bool worldPositionStays)
 		{
@@ -73,12 +54,16 @@ namespace UnityEngine
 				position = p;
 				rotation = r;
 				Vector3 ps = (object)parent == null ? Vector3.one : parent.lossyScale;
-				m_LocalScale = new Vector3(Div(s.x, ps.x), Div(s.y, ps.y), Div(s.z, ps.z));
+				m_LocalScale = Div(s, ps);
 			}
 			Runtime.ActiveChanged(m_GameObject, was);
 		}
 
-		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
+		/// <summary>Per axis a / b, 0 where b is 0.</summary>
+		static Vector3 Div(Vector3 a, Vector3 b)
+		{
+			return new Vector3(b.x == 0f ? 0f : a.x / b.x, b.y == 0f ? 0f : a.y / b.y, b.z == 0f ? 0f : a.z / b.z);
+		}
 
 		public Vector3 TransformPoint(Vector3 position)
 		{
@@ -93,16 +78,12 @@ namespace UnityEngine
 		{
 			Vector3 p = (object)m_Parent == null ? position : m_Parent.InverseTransformPoint(position);
 			p = Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition);
-			return new Vector3(Div(p.x, m_LocalScale.x), Div(p.y, m_LocalScale.y), Div(p.z, m_LocalScale.z));
+			return Div(p, m_LocalScale);
 		}
 
 		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
 
 		public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
-
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
-		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
 		{
@@ -117,16 +98,9 @@ namespace UnityEngine
 			Transform t = this;
 			foreach (string part in name.Split('/'))
 			{
-				Transform next = null;
-				foreach (Transform child in t.m_Children)
-					if (child.m_GameObject.m_Name == part)
-					{
-						next = child;
-						break;
-					}
-				if ((object)next == null)
+				t = t.m_Children.Find(c => c.m_GameObject.m_Name == part);
+				if ((object)t == null)
 					return null;
-				t = next;
 			}
 			return t;
 		}

@@ -17,21 +17,15 @@ namespace UnityEngine
 			this.z = z;
 		}
 
-		public Vector3(float x, float y)
-		{
-			this.x = x;
-			this.y = y;
-			z = 0f;
-		}
-
 		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
 		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
 		public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-		public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
 		public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
 		public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
-		public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
 		public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
+
+		/// <summary>x, y or z by index 0, 1 or 2.</summary>
+		internal float this[int i] { get { return i == 0 ? x : (i == 1 ? y : z); } }
 
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
@@ -69,8 +63,6 @@ namespace UnityEngine
 			return new Vector3(lhs.y * rhs.z - lhs.z * rhs.y, lhs.z * rhs.x - lhs.x * rhs.z, lhs.x * rhs.y - lhs.y * rhs.x);
 		}
 
-		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
-
 		public static Vector3 Lerp(Vector3 from, Vector3 to, float t)
 		{
 			t = Mathf.Clamp01(t);
@@ -92,14 +84,6 @@ namespace UnityEngine
 			if (n < Mathf.Epsilon)
 				return zero;
 			return onNormal * Dot(vector, onNormal) / n;
-		}
-
-		public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal) { return vector - Project(vector, planeNormal); }
-
-		/// <summary>Unsigned angle in degrees.</summary>
-		public static float Angle(Vector3 from, Vector3 to)
-		{
-			return (float)Math.Acos(Mathf.Clamp(Dot(from.normalized, to.normalized), -1f, 1f)) * Mathf.Rad2Deg;
 		}
 
 		public static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z)); }

@@ -24,7 +24,7 @@ namespace DALTETEC.Neverending
 		protected void SetOrAddPoolObject(MonoBehaviour poolObject)
 		{
 			NeverendingPoolObject<TObjects> added = (NeverendingPoolObject<TObjects>)poolObject;
-			int index = poolObjects.FindIndex(p => EqualityComparer<TObjects>.Default.Equals(p.objectType, added.objectType));
+			int index = poolObjects.IndexOf(GetPoolObject(added.objectType));
 			if (index < 0)
 				poolObjects.Add(added);
 			else

@@ -32,11 +32,8 @@ namespace DALTETEC.XML
 		/// <summary>A missing or unparsable attribute gives the default.</summary>
 		public int GetAttributeAsInt(string name, int defaultValue)
 		{
-			string value;
 			int result;
-			if (attributes.TryGetValue(name, out value) && int.TryParse(value.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out result))
-				return result;
-			return defaultValue;
+			return int.TryParse(GetAttributeAsString(name, null), NumberStyles.Integer, CultureInfo.InvariantCulture, out result) ? result : defaultValue;
 		}
 
 		public bool GetAttributeAsBool(string name)
@@ -47,10 +44,7 @@ namespace DALTETEC.XML
 		/// <summary>Accepts true/false/1/0 in any case; anything else gives the default.</summary>
 		public bool GetAttributeAsBool(string name, bool defaultValue)
 		{
-			string value;
-			if (!attributes.TryGetValue(name, out value))
-				return defaultValue;
-			value = value.Trim();
+			string value = GetAttributeAsString(name).Trim();
 			if (value == "1" || value.Equals("true", StringComparison.OrdinalIgnoreCase))
 				return true;
 			if (value == "0" || value.Equals("false", StringComparison.OrdinalIgnoreCase))
@@ -60,11 +54,8 @@ namespace DALTETEC.XML
 
 		public float GetAttributeAsFloat(string name, float defaultValue)
 		{
-			string value;
 			float result;
-			if (attributes.TryGetValue(name, out value) && float.TryParse(value.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out result))
-				return result;
-			return defaultValue;
+			return float.TryParse(GetAttributeAsString(name, null), NumberStyles.Float, CultureInfo.InvariantCulture, out result) ? result : defaultValue;
 		}
 	}
 }
