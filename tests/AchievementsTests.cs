@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using TorroVex.Shop;
 using UnityEngine;
@@ -6,40 +5,11 @@ using Xunit;
 
 public class AchievementsTests : World
 {
-	// Four of the game's own definitions (StrawberryDataLoader.Start), one of each group kind.
+	// The game's own definitions (StrawberryDataLoader.Start), progress loaded; the free first dress is bought at start.
 	static StrawberryAchievements Define()
 	{
-		StrawberryAchievements ach = new GameObject("Achievements").AddComponent<StrawberryAchievements>();
-
-		ach.BeginAchievement("achievement_coins");
-		ach.BeginConditionGroup(StrawberryAchievements.ConditionGroupType.AndOrSum);
-		ach.AddCondition(StrawberryAchievements.Event.GatherCurrency, 0, 500);
-		ach.EndConditionGroup();
-		ach.EndAchievement();
-
-		ach.BeginAchievement("achievement_photos");
-		ach.BeginConditionGroup(StrawberryAchievements.ConditionGroupType.AndOrSum, 5);
-		for (int i = 0; i < 4; i++)
-			ach.AddCondition(StrawberryAchievements.Event.TakePhoto, i);
-		ach.EndConditionGroup();
-		ach.EndAchievement();
-
-		ach.BeginAchievement("achievement_buy_first_outfit");
-		ach.BeginConditionGroup(StrawberryAchievements.ConditionGroupType.OrOrMax, 2);
-		foreach (var v in Enum.GetValues(typeof(FruitType)))
-			ach.AddCondition(StrawberryAchievements.Event.BuyOutfit, (int)v);
-		ach.EndConditionGroup();
-		ach.EndAchievement();
-
-		ach.BeginAchievement("achievement_buy_all_outfits_one_char");
-		ach.BeginConditionGroup(StrawberryAchievements.ConditionGroupType.OrOrMax);
-		foreach (var v in Enum.GetValues(typeof(FruitType)))
-			ach.AddCondition(StrawberryAchievements.Event.BuyOutfit, (int)v, 10);
-		ach.EndConditionGroup();
-		ach.EndAchievement();
-
-		ach.LoadProgress();
-		return ach;
+		Loader();
+		return StrawberryAchievements.Instance;
 	}
 
 	// What SaveProgress wrote for that id, or -1.
@@ -80,7 +50,6 @@ public class AchievementsTests : World
 	public void OrOrMaxTakesTheBestCondition()
 	{
 		StrawberryAchievements ach = Define();
-		ach.TrackEvent(StrawberryAchievements.Event.BuyOutfit, (int)FruitType.Strawberry);
 		Assert.Equal(0.1f, Saved(ach, "achievement_buy_all_outfits_one_char"), 4);
 		Assert.Equal(0.5f, Saved(ach, "achievement_buy_first_outfit"), 4);
 
