@@ -9,6 +9,8 @@ public class UIManager : Manager<UIManager>
 {
 	public Camera UICamera;
 	public LayerMask uiLayers;
+	/// <summary>The screen size the UI was laid out for.</summary>
+	public Vector2 referenceResolution = new Vector2(1024f, 768f);
 
 	private readonly List<UIPopup> popups = new List<UIPopup>();
 
@@ -86,8 +88,10 @@ public class UIManager : Manager<UIManager>
 		popup.gameObject.SetActive(false);
 	}
 
+	/// <summary>AspectRatioScalingLocal: a uniform scale by the UI camera's aspect over the reference aspect.</summary>
 	public Vector3 GetScaling(UILayoutAndScaling.ScalingType scalingType)
 	{
-		return Vector3.one;
+		float scale = (UICamera.pixelWidth / (float)UICamera.pixelHeight) / (referenceResolution.x / referenceResolution.y);
+		return new Vector3(scale, scale, scale);
 	}
 }

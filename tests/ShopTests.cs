@@ -213,5 +213,11 @@ public class ShopTests : World
 		Assert.True(new Vector3(2f, 2f, 2f) * data.scrollerScaleFactor * (1f + data.extraScalingInScroller) == item.transform.localScale);
 		item.DetachFromScroller();
 		Assert.Equal(new Vector3(2f, 2f, 2f), item.transform.localScale);
+
+		// Items other than dresses are also scaled for the aspect ratio: a camera wider than the 4:3 reference.
+		camera.pixelRect = new Rect(0f, 0f, 1280f, 540f);
+		StrawberryShopItem puppy = ShopItem("puppy_strawberry", ItemType.PuppySkin);
+		puppy.PlaceInShop();
+		Assert.True(Vector3.one * shop.GetShopDataByItemType(ItemType.PuppySkin).shopScaleFactor * (1280f / 540f) / (4f / 3f) == puppy.transform.localScale);
 	}
 }
