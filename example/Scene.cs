@@ -130,7 +130,7 @@ public static class Scene
 		return Child(parent, path).AddComponent<T>();
 	}
 
-	/// <summary>Player: runner, track place, inputs, body, animator, shadow and puppy (inactive).</summary>
+	/// <summary>Player: runner, track place, inputs, body, animator, its sounds (blank sources), shadow and puppy (inactive).</summary>
 	static StrawberryPlayer Player()
 	{
 		GameObject go = Inactive("Player");
@@ -150,6 +150,12 @@ public static class Scene
 		character.maxAccelerations = new Vector2(300f, 30f);
 		character.lateralRebound = character.lateralBounce = 20f;
 		character.extraGravity = -30f;
+		StrawberryCharacterSounds sounds = go.AddComponent<StrawberryCharacterSounds>();
+		sounds.landing = go.AddComponent<AudioSource>();
+		sounds.jump = go.AddComponent<AudioSource>();
+		sounds.flourishJump = go.AddComponent<AudioSource>();
+		sounds.evade = go.AddComponent<AudioSource>();
+		sounds.evadeDown = go.AddComponent<AudioSource>();
 		player.shadow = Child(go.transform, "Shadow").transform;
 		player.puppy = Child<StrawberryPuppy>(go.transform, "Puppy");
 		return player;
@@ -157,7 +163,8 @@ public static class Scene
 
 	/// <summary>
 	/// The runner's animator states and transitions as StrawberryCharacter expects them; the evades drive
-	/// LateralMovement from 0 to 1 over the first 60% of their clip.
+	/// LateralMovement from 0 to 1 over the first 60% of their clip. The runner steps aside from the first frame of the
+	/// start scene's fade to Running, and a trigger waits for a fade to end: that fade is as short as a step's.
 	/// </summary>
 	public static AnimatorController PlayerAnimatorController()
 	{
@@ -178,7 +185,7 @@ public static class Scene
 		c.AddCurve("EvadeRight", "LateralMovement", lateral);
 		c.AddTransition(null, "ObstacleHitTrigger", "ObstacleHit", 0.1f);
 		c.AddTransition("Idle", "StartRunning", "Running", 0.2f);
-		c.AddTransition("StartScene1", "StartRunning", "Running", 0.3f);
+		c.AddTransition("StartScene1", "StartRunning", "Running", 0.05f);
 		foreach (string from in new[] { "Running", "EvadeDown" })
 		{
 			c.AddTransition(from, "EvadeLeftTrigger", "EvadeLeft", 0.05f);
@@ -215,10 +222,12 @@ public static class Scene
 
 	/// <summary>
 	/// The UI root (inactive): its pages and popups are its named children. Also the analytics manager (its events
-	/// dropped) and the UI's sprites: blank placeholders per fruit and per language.
+	/// dropped), the UI's sprites (blank placeholders per fruit and per language) and layer 10 "UI_DALTETEC", where
+	/// the shop shows its items.
 	/// </summary>
 	static GameObject UI()
 	{
+		EngineHost.SetLayerName(10, "UI_DALTETEC");
 		Add<StrawberryOmniataManager>("Omniata").gameObject.AddComponent<VoidOmniataImplementation>();
 		UIDatas datas = UIDatas.Instance;
 		datas.fruitSprites = Array.ConvertAll(Enum.GetNames(typeof(TorroVex.Shop.FruitType)), fruit => new Sprite { name = "fruit_" + fruit });

@@ -70,6 +70,35 @@ public class RunTests : World
 	}
 
 	[Fact]
+	public void ASideStepOnTheFirstFrameAfterTheStartSceneEndsLandsOnTheNextLane()
+	{
+		Open();
+		Frames(60);
+		Click("PlayButton");
+		Until(() => character.GetState() != StrawberryCharacter.State.StartScene);
+		Press(KeyCode.D);
+		Frames(60);
+		Assert.Equal(0.6f, track.Trasversal, 1);
+		Assert.Equal(0f, player.transform.position.y, 1);
+		Assert.True(character.IsOnGround());
+	}
+
+	[Fact]
+	public void TheRunnersMovesAreHeard()
+	{
+		Run();
+		StrawberryCharacterSounds sounds = player.GetComponent<StrawberryCharacterSounds>();
+		int errors = EngineHost.LogCount(LogType.Error);
+		Press(KeyCode.D);
+		Assert.True(sounds.evade.isPlaying);
+		Assert.False(sounds.jump.isPlaying);
+		Press(KeyCode.W);
+		Assert.True(sounds.jump.isPlaying);
+		Until(character.IsOnGround);
+		Assert.Equal(errors, EngineHost.LogCount(LogType.Error));
+	}
+
+	[Fact]
 	public void AJumpPressedInTheAirFiresOnLandingOnlyWithinTheInputBuffer()
 	{
 		Run();
