@@ -242,7 +242,6 @@ public static class Scene
 		UIIngamePage ingamePage = ingame.AddComponent<UIIngamePage>();
 		ingamePage.countdown = Child(ingame.transform, "Countdown").transform;
 		ingamePage.countdown.gameObject.SetActive(false);
-		ingame.AddComponent<PauseMenu>();
 		Button(ingame.transform, "PauseButton", "Signal_OnPauseRelease");
 		Page(root, "RewardPageWEB");
 		Page(root, "ShopPage");
@@ -251,8 +250,10 @@ public static class Scene
 		foreach (string popup in new[] { "HelpPopup", "OptionsPopupWeb", "NotifySaveMe", "SaveMeInAppPopup" })
 			Popup(root, popup);
 		Transform pause = Popup(root, "PausePopup").transform;
+		pause.gameObject.AddComponent<UIPausePopup>();
+		Button(pause, "ResumeGameButton", "Signal_OnResumeRelease");
 		foreach (string answer in new[] { "GoToShop", "GoToStartPage", "GoToCategoriesPage", "GoToInAppPage", "RestartGame", "RestartCake" })
-			Child<UIButton>(pause, answer).onReleaseEvent.AddTarget(ingame, "Signal_OnAnswerRelease");
+			Button(pause, answer, "Signal_OnAnswerRelease");
 		Transform warning = Popup(root, "WarningPopup").transform;
 		Child<UIButton>(warning, "PopupElements/OkButton");
 		Child<UITextField>(warning, "PopupElements/WarningText");
@@ -298,25 +299,6 @@ public static class Scene
 			Child<SpriteRenderer>(t, path);
 		Child(t, "Rays");
 		t.gameObject.AddComponent<UICategoryButton>();
-	}
-
-	/// <summary>
-	/// Stand-in for the game's pause popup (its code is not in the first commit), on the in-game page: the pause button
-	/// opens "PausePopup"; each of its buttons opens the warning popup, OK wired to the answer the button's name gives.
-	/// </summary>
-	public class PauseMenu : MonoBehaviour
-	{
-		void Signal_OnPauseRelease(UIButton button)
-		{
-			UIManager.Instance.PushPopup("PausePopup");
-		}
-
-		void Signal_OnAnswerRelease(UIButton button)
-		{
-			UIManager.Instance.PushPopup("WarningPopup");
-			Transform warning = UIManager.Instance.transform.Find("WarningPopup");
-			warning.Find("PopupElements/OkButton").GetComponent<UIButton>().onReleaseEvent.AddTarget(warning.gameObject, "Signal_On" + button.name);
-		}
 	}
 
 	/// <summary>

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-/// <summary>The in-game UI page and its countdown object.</summary>
+/// <summary>The in-game UI page, its countdown object and its pause button.</summary>
 public class UIIngamePage : MonoBehaviour
 {
 	public Transform countdown;
@@ -8,5 +8,11 @@ public class UIIngamePage : MonoBehaviour
 	public Component GetCountdown()
 	{
 		return countdown;
+	}
+
+	void Signal_OnPauseRelease(UIButton button)
+	{
+		Manager<UIRoot>.Get().GetComponent<StrawberryInterfaceSounds>().PlayClick();
+		Manager<UIManager>.Get().PushPopup("PausePopup");
 	}
 }

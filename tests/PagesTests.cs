@@ -166,11 +166,21 @@ public class PagesTests : World
 		Assert.Equal("Play the full game on your phone or tablet.", Text("StartPage/StorePanel/Description"));
 	}
 
+	/// <summary>The meters run in half a second, from the next frame (the engine's time scale follows the clock a frame late).</summary>
+	static float Ran(StrawberryPlayer player)
+	{
+		Frames(1);
+		float meters = player.GetMeters();
+		Frames(30);
+		return player.GetMeters() - meters;
+	}
+
 	[Fact]
-	public void WarningPopupAnswersEachWayAndTheBackKeyResumes()
+	public void PausePopupHoldsTheRunUntilResumeTheBackKeyOrAWarningAnswer()
 	{
 		Open();
 		UICake cake = Cake("cupcake_strawberry");
+		StrawberryPlayer player = Object.FindObjectOfType<StrawberryPlayer>();
 		foreach (var (answer, page) in new[] { ("GoToShop", "ShopPage"), ("GoToStartPage", "StartPage"), ("GoToCategoriesPage", "CookCategoriesPage"), ("GoToInAppPage", "InAppPage"), ("RestartGame", "IngamePageWEB"), ("RestartCake", "IngamePageWEB") })
 		{
 			if (Page != "IngamePageWEB")
@@ -182,14 +192,21 @@ public class PagesTests : World
 			cake.Show();
 			Click("PauseButton");
 			Click(answer);
+			Assert.Equal(0f, Ran(player));
 			Assert.Equal("Are you sure?", Text("WarningPopup/PopupElements/WarningText"));
 			Click("OkButton");
 			Assert.Equal(page, Page);
 			Assert.Equal("", Popups);
+			Assert.False(TimeManager.Instance.MasterSource.IsPaused);
 			Assert.Equal(!answer.StartsWith("Restart"), !cake.GetComponentInChildren<SpriteRenderer>().enabled);
 		}
 		Assert.True(Sounds.offgameMusic.isPlaying);
+		Assert.True(Ran(player) > 0f);
 
+		Click("PauseButton");
+		Assert.Equal(0f, Ran(player));
+		Click("ResumeGameButton");
+		Assert.True(Ran(player) > 0f);
 		Click("PauseButton");
 		Click("GoToShop");
 		Click("ResumeButton");
@@ -201,8 +218,10 @@ public class PagesTests : World
 		EngineHost.KeyUp(KeyCode.Escape);
 		Frames(1);
 		Assert.Equal("PausePopup", Popups);
-		Click("OkButton");
-		Assert.Equal("IngamePageWEB", Page);
+		Assert.Equal(0f, Ran(player));
+		Press(KeyCode.Escape);
+		Assert.Equal("", Popups);
+		Assert.True(Ran(player) > 0f);
 	}
 
 	[Fact]
