@@ -9,9 +9,13 @@ using UnityEngine;
 /// </summary>
 public class BonusesManager : Manager<BonusesManager>
 {
-	/// <summary>How near a bonus must be to be pulled, and how fast it moves then.</summary>
+	/// <summary>
+	/// How near a bonus must be to be pulled, and how fast it moves then.
+	/// </summary>
 	public float magnetReach = 8f, magnetSpeed = 25f;
-	/// <summary>Distance between the coins of a stripe, and their height over the track.</summary>
+	/// <summary>
+	/// Distance between the coins of a stripe, and their height over the track.
+	/// </summary>
 	public float stripeSpacing = 4f, stripeHeight = 4f;
 
 	private Transform magnetTarget;
@@ -25,7 +29,10 @@ public class BonusesManager : Manager<BonusesManager>
 		magnetPlayer = target == null ? null : target.GetComponent<StrawberryPlayer>();
 	}
 
-	/// <summary>Where a bonus of the type is pulled to: the magnet target while its player's magnet is on for the type, else null.</summary>
+	/// <summary>
+	/// Where a bonus of the type is pulled to: the magnet target while its player's magnet is on
+	/// for the type, else null.
+	/// </summary>
 	public Transform GetMagnetTarget(StrawberryBonus.Type type)
 	{
 		return magnetPlayer != null && magnetPlayer.IsMagnetActiveFor(type) ? magnetTarget : null;
@@ -57,7 +64,9 @@ public class BonusesManager : Manager<BonusesManager>
 		}
 	}
 
-	/// <summary>Takes away the stripes' coins still there and the air-bonus flags they gave.</summary>
+	/// <summary>
+	/// Takes away the stripes' coins still there and the air-bonus flags they gave.
+	/// </summary>
 	public void RemoveButterflyStripes()
 	{
 		stripes.ForEach(coin => coin.SetActive(false));

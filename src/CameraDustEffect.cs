@@ -1,6 +1,8 @@
 using UnityEngine;
 
-/// <summary>Dust particles in front of the camera: one particle system per environment's dust type.</summary>
+/// <summary>
+/// Dust particles in front of the camera: one particle system per environment's dust type.
+/// </summary>
 public class CameraDustEffect : MonoBehaviour
 {
 	public enum DustType
@@ -10,7 +12,9 @@ public class CameraDustEffect : MonoBehaviour
 		Snow,
 	}
 
-	/// <summary>Indexed by DustType; None has no system.</summary>
+	/// <summary>
+	/// Indexed by DustType; None has no system.
+	/// </summary>
 	public ParticleSystem[] dusts = new ParticleSystem[0];
 
 	public void PlayDust(DustType dustType)

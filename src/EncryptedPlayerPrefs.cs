@@ -61,7 +61,9 @@ public static class EncryptedPlayerPrefs
 		SetRaw(key, value ? "1" : "0");
 	}
 
-	/// <summary>An unset date reads as a UTC DateTime with Ticks == 0.</summary>
+	/// <summary>
+	/// An unset date reads as a UTC DateTime with Ticks == 0.
+	/// </summary>
 	public static DateTime GetUtcDate(string key)
 	{
 		long ticks;
@@ -98,7 +100,9 @@ public static class EncryptedPlayerPrefs
 			PlayerPrefs.SetString(HashKey(key), Convert.ToBase64String(aes.EncryptCbc(Encoding.UTF8.GetBytes(value ?? string.Empty), aesIV)));
 	}
 
-	/// <summary>The decrypted value, or null when unset or not decryptable.</summary>
+	/// <summary>
+	/// The decrypted value, or null when unset or not decryptable.
+	/// </summary>
 	private static string GetRaw(string key)
 	{
 		string hashedKey = HashKey(key);

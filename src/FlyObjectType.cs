@@ -1,4 +1,6 @@
-/// <summary>Flying objects the player can use.</summary>
+/// <summary>
+/// Flying objects the player can use.
+/// </summary>
 public enum FlyObjectType
 {
 	Umbrella,

@@ -1,4 +1,6 @@
-/// <summary>Counts the finished runs.</summary>
+/// <summary>
+/// Counts the finished runs.
+/// </summary>
 public class RateItManager : Manager<RateItManager>
 {
 	public int RunsFinished { get; private set; }

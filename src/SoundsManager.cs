@@ -1,6 +1,5 @@
 using UnityEngine;
 
-/// <summary>Plays sounds.</summary>
 public class SoundsManager : Manager<SoundsManager>
 {
 	public void PlaySource(AudioSource source)

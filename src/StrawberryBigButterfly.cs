@@ -75,7 +75,9 @@ public class StrawberryBigButterfly : MonoBehaviour
 		timer = 0f;
 	}
 
-	/// <summary>The run is left: the butterfly goes back to the pool.</summary>
+	/// <summary>
+	/// The run is left: the butterfly goes back to the pool.
+	/// </summary>
 	public void OnQuitGame()
 	{
 		gameObject.SetActive(false);

@@ -7,7 +7,9 @@ using UnityEngine;
 /// </summary>
 public class StrawberryBonus : MonoBehaviour
 {
-	/// <summary>Values are the declaration positions (parsed by index; used as bit index).</summary>
+	/// <summary>
+	/// Values are the declaration positions (parsed by index; used as bit index).
+	/// </summary>
 	public enum Type
 	{
 		Fruit,
@@ -21,7 +23,9 @@ public class StrawberryBonus : MonoBehaviour
 		CoinPower,
 	}
 
-	/// <summary>Sent with "OnBonusHit". Exactly these four fields: callers fill a local field by field.</summary>
+	/// <summary>
+	/// Sent with "OnBonusHit". Exactly these four fields: callers fill a local field by field.
+	/// </summary>
 	public struct BonusHit
 	{
 		public Type type;
@@ -32,9 +36,13 @@ public class StrawberryBonus : MonoBehaviour
 
 	public Type type;
 	public int increment = 1;
-	/// <summary>A doubled bonus counts twice its increment.</summary>
+	/// <summary>
+	/// A doubled bonus counts twice its increment.
+	/// </summary>
 	public bool doubled;
-	/// <summary>How fast and how long a bonus thrown up (StartGoingUp) rises before it hides.</summary>
+	/// <summary>
+	/// How fast and how long a bonus thrown up (StartGoingUp) rises before it hides.
+	/// </summary>
 	public float upSpeed = 6f, upTime = 0.5f;
 
 	private Collider trigger;
@@ -54,7 +62,9 @@ public class StrawberryBonus : MonoBehaviour
 		PoolObject_AfterPlacing();
 	}
 
-	/// <summary>Shown and takeable where the pool has just placed it.</summary>
+	/// <summary>
+	/// Shown and takeable where the pool has just placed it.
+	/// </summary>
 	void PoolObject_AfterPlacing()
 	{
 		Show(true);
@@ -62,13 +72,17 @@ public class StrawberryBonus : MonoBehaviour
 		upTimer = 0f;
 	}
 
-	/// <summary>Its place is where it has just been set up.</summary>
+	/// <summary>
+	/// Its place is where it has just been set up.
+	/// </summary>
 	void StrawberryBonus_AfterSetupBlockNode()
 	{
 		home = transform.localPosition;
 	}
 
-	/// <summary>Rises for upTime as a bonus of that type already counted (it cannot be taken), then hides.</summary>
+	/// <summary>
+	/// Rises for upTime as a bonus of that type already counted (it cannot be taken), then hides.
+	/// </summary>
 	void StartGoingUp(Type bonusType)
 	{
 		type = bonusType;
@@ -83,7 +97,9 @@ public class StrawberryBonus : MonoBehaviour
 			r.enabled = shown;
 	}
 
-	/// <summary>A bonus of its own (pooled) goes back to the pool; one on a block only hides.</summary>
+	/// <summary>
+	/// A bonus of its own (pooled) goes back to the pool; one on a block only hides.
+	/// </summary>
 	void Hide()
 	{
 		if (transform.parent == null)

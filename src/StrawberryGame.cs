@@ -1,10 +1,15 @@
 using System;
 using UnityEngine;
 
-/// <summary>Game flow: starts and quits runs on the player and its camera; owns the player camera.</summary>
+/// <summary>
+/// Game flow: starts and quits runs on the player and its camera; owns the player camera.
+/// </summary>
 public class StrawberryGame : Manager<StrawberryGame>
 {
-	/// <summary>Sent with the "StartGame" message. Bit 1 is the start scene (three names for it); bit 2 is a restart after save-me.</summary>
+	/// <summary>
+	/// Sent with the "StartGame" message. Bit 1 is the start scene (three names for it); bit 2 is a
+	/// restart after save-me.
+	/// </summary>
 	[Flags]
 	public enum StartGameFlags
 	{
@@ -13,7 +18,9 @@ public class StrawberryGame : Manager<StrawberryGame>
 		WithStartScene = 1,
 	}
 
-	/// <summary>Sent with the "QuitGame" message.</summary>
+	/// <summary>
+	/// Sent with the "QuitGame" message.
+	/// </summary>
 	[Flags]
 	public enum QuitGameFlags
 	{
@@ -23,7 +30,9 @@ public class StrawberryGame : Manager<StrawberryGame>
 	public StrawberryCamera playerCamera;
 	public int abtestGroup;
 
-	/// <summary>Sends StartGame(flags), then StartRunning, to the player and its camera.</summary>
+	/// <summary>
+	/// Sends StartGame(flags), then StartRunning, to the player and its camera.
+	/// </summary>
 	public void StartGame(bool showStartScene)
 	{
 		StrawberryTrack.Instance.world.BeforePlaying();
@@ -31,14 +40,19 @@ public class StrawberryGame : Manager<StrawberryGame>
 		Send("StartRunning", null);
 	}
 
-	/// <summary>Sends EndRunning, then QuitGame(no flags), to the player and its camera.</summary>
+	/// <summary>
+	/// Sends EndRunning, then QuitGame(no flags), to the player and its camera.
+	/// </summary>
 	public void QuitGame()
 	{
 		Send("EndRunning", null);
 		Send("QuitGame", (QuitGameFlags)0);
 	}
 
-	/// <summary>Continues a crashed run (the save-me offer taken): QuitGame(ToSaveMe), StartGame with the save-me bit (2), StartRunning; meters, coins and fruits are kept.</summary>
+	/// <summary>
+	/// Continues a crashed run (the save-me offer taken): QuitGame(ToSaveMe), StartGame with the
+	/// save-me bit (2), StartRunning; meters, coins and fruits are kept.
+	/// </summary>
 	public void SaveMe()
 	{
 		Send("QuitGame", QuitGameFlags.ToSaveMe);

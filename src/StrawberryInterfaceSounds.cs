@@ -1,6 +1,8 @@
 using UnityEngine;
 
-/// <summary>Menu sounds and music (on the UIRoot object): each call plays its audio source.</summary>
+/// <summary>
+/// Menu sounds and music (on the UIRoot object): each call plays its audio source.
+/// </summary>
 public class StrawberryInterfaceSounds : MonoBehaviour
 {
 	public AudioSource click;

@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 
-/// <summary>Analytics: builds the game's events (names and parameters from OmniataIds) and hands them to the OmniataImplementation on its object.</summary>
+/// <summary>
+/// Analytics: builds the game's events (names and parameters from OmniataIds) and hands them to the
+/// OmniataImplementation on its object.
+/// </summary>
 public class StrawberryOmniataManager : Manager<StrawberryOmniataManager>
 {
 	public void TrackUiMenu(string menu)

@@ -1,6 +1,8 @@
 using TorroVex.Shop;
 
-/// <summary>The player's wallet: coins and fruit quantities, kept in EncryptedPlayerPrefs.</summary>
+/// <summary>
+/// The player's wallet: coins and fruit quantities, kept in EncryptedPlayerPrefs.
+/// </summary>
 public class StrawberryPersistentData : Manager<StrawberryPersistentData>
 {
 	public int GetFruitQuantity(FruitType type)

@@ -1,10 +1,15 @@
 using System.Collections;
 using UnityEngine;
 
-/// <summary>The puppy that follows the player, wearing a puppy skin held by the shop.</summary>
+/// <summary>
+/// The puppy that follows the player, wearing a puppy skin held by the shop.
+/// </summary>
 public class StrawberryPuppy : MonoBehaviour
 {
-	/// <summary>Coroutine: a frame later (shop items register at Start) wears a copy of the shop's skin; hides if the shop has none.</summary>
+	/// <summary>
+	/// Coroutine: a frame later (shop items register at Start) wears a copy of the shop's skin;
+	/// hides if the shop has none.
+	/// </summary>
 	public IEnumerator Enable(string skinId)
 	{
 		yield return null;

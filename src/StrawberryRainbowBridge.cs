@@ -49,7 +49,9 @@ public class StrawberryRainbowBridge : MonoBehaviour
 		return 2f * radius * halfAngle;
 	}
 
-	/// <summary>The runner is off it: it goes back to the pool.</summary>
+	/// <summary>
+	/// The runner is off it: it goes back to the pool.
+	/// </summary>
 	void OnRainbowBridgeEnd()
 	{
 		gameObject.SetActive(false);

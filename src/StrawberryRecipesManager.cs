@@ -6,7 +6,9 @@ using System.Collections.Generic;
 /// </summary>
 public class StrawberryRecipesManager : Manager<StrawberryRecipesManager>
 {
-	/// <summary>Lower-cased names are the XML recipe types; values are the declaration positions.</summary>
+	/// <summary>
+	/// Lower-cased names are the XML recipe types; values are the declaration positions.
+	/// </summary>
 	public enum CookbookTypes
 	{
 		Cupcakes,
@@ -15,12 +17,16 @@ public class StrawberryRecipesManager : Manager<StrawberryRecipesManager>
 		GiantCakes,
 	}
 
-	/// <summary>The cake of the recipe chosen for the cook lab.</summary>
+	/// <summary>
+	/// The cake of the recipe chosen for the cook lab.
+	/// </summary>
 	public UICake chosenCake;
 
 	readonly List<UICake> cakes = new List<UICake>();
 
-	/// <summary>Adds a cake, keeping the recipe order.</summary>
+	/// <summary>
+	/// Adds a cake, keeping the recipe order.
+	/// </summary>
 	public void AddCake(UICake cake)
 	{
 		cakes.Add(cake);
@@ -49,7 +55,9 @@ public class StrawberryRecipesManager : Manager<StrawberryRecipesManager>
 		return nearest;
 	}
 
-	/// <summary>Hides the single cake.</summary>
+	/// <summary>
+	/// Hides the single cake.
+	/// </summary>
 	public void UnloadSingleCake()
 	{
 		GetSingleRecipe().Hide();

@@ -3,10 +3,14 @@ using System.Collections.Generic;
 using TorroVex.Shop;
 using UnityEngine;
 
-/// <summary>The shop's scene items and the player's current selection.</summary>
+/// <summary>
+/// The shop's scene items and the player's current selection.
+/// </summary>
 public class StrawberryShopItemsManager : Manager<StrawberryShopItemsManager>
 {
-	/// <summary>How items of one type are placed in the shop view and in the scroller.</summary>
+	/// <summary>
+	/// How items of one type are placed in the shop view and in the scroller.
+	/// </summary>
 	[Serializable]
 	public class ShopDataPerItemType
 	{
@@ -19,7 +23,9 @@ public class StrawberryShopItemsManager : Manager<StrawberryShopItemsManager>
 		public float extraScalingInScroller;
 	}
 
-	/// <summary>One entry per ItemType, indexed by its value.</summary>
+	/// <summary>
+	/// One entry per ItemType, indexed by its value.
+	/// </summary>
 	public ShopDataPerItemType[] shopDataPerItemType;
 
 	private readonly List<StrawberryShopItem> shopItems = new List<StrawberryShopItem>();
@@ -45,7 +51,9 @@ public class StrawberryShopItemsManager : Manager<StrawberryShopItemsManager>
 		shopItems.Remove(item);
 	}
 
-	/// <summary>The first registered item of that id (clones register after their original).</summary>
+	/// <summary>
+	/// The first registered item of that id (clones register after their original).
+	/// </summary>
 	public bool TryGetShopItem(string id, out StrawberryShopItem item)
 	{
 		item = shopItems.Find(i => i.id == id);
@@ -57,7 +65,9 @@ public class StrawberryShopItemsManager : Manager<StrawberryShopItemsManager>
 		return (FruitType)EncryptedPlayerPrefs.GetInt("scf", (int)FruitType.Strawberry);
 	}
 
-	/// <summary>The equipped dress of the selected fruit.</summary>
+	/// <summary>
+	/// The equipped dress of the selected fruit.
+	/// </summary>
 	public Dress GetSelectedDress()
 	{
 		Dress[] equipped = null;
@@ -65,7 +75,9 @@ public class StrawberryShopItemsManager : Manager<StrawberryShopItemsManager>
 		return equipped[ShopUtils.GetIndexFromFruitType(GetSelectedCharacterFruit())];
 	}
 
-	/// <summary>The selected fruit's puppy skin, owned or not.</summary>
+	/// <summary>
+	/// The selected fruit's puppy skin, owned or not.
+	/// </summary>
 	public PuppySkin GetSelectedPuppySkin()
 	{
 		return (PuppySkin)StrawberryDataLoader.Instance.GetItemFromFruitype(GetSelectedCharacterFruit(), ItemType.PuppySkin);
@@ -76,7 +88,10 @@ public class StrawberryShopItemsManager : Manager<StrawberryShopItemsManager>
 		return ((UnlockFruit)StrawberryDataLoader.Instance.GetItemFromFruitype(type, ItemType.UnlockFruit)).unlocked;
 	}
 
-	/// <summary>The fruit's other dresses come off and the fruit becomes the selected character; both are saved.</summary>
+	/// <summary>
+	/// The fruit's other dresses come off and the fruit becomes the selected character; both are
+	/// saved.
+	/// </summary>
 	public void OnDressEquipped(Dress dress)
 	{
 		List<Dress> dresses = null;
@@ -90,7 +105,10 @@ public class StrawberryShopItemsManager : Manager<StrawberryShopItemsManager>
 		EncryptedPlayerPrefs.SetInt("scf", (int)dress.fruitType);
 	}
 
-	/// <summary>Saves the unlock at once: a start without the save on pause would give the fruit again, resetting its fruits.</summary>
+	/// <summary>
+	/// Saves the unlock at once: a start without the save on pause would give the fruit again,
+	/// resetting its fruits.
+	/// </summary>
 	public void OnUnlockFruit(FruitType type)
 	{
 		StrawberryDataLoader.Instance.GetItemFromFruitype(type, ItemType.UnlockFruit).SaveData();

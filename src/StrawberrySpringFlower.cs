@@ -34,7 +34,9 @@ public class StrawberrySpringFlower : MonoBehaviour
 		}
 	}
 
-	/// <summary>Back to the pool.</summary>
+	/// <summary>
+	/// Back to the pool.
+	/// </summary>
 	public void Remove()
 	{
 		gameObject.SetActive(false);

@@ -11,7 +11,9 @@ public class StrawberryTrack : Manager<StrawberryTrack>
 {
 	public StrawberryWorldData world;
 	public float width = 5f;
-	/// <summary>Blocks cover the track from this far behind the runner to this far ahead of it.</summary>
+	/// <summary>
+	/// Blocks cover the track from this far behind the runner to this far ahead of it.
+	/// </summary>
 	public float behind = 30f, ahead = 150f;
 
 	private readonly TrackBranch branch = new TrackBranch();
@@ -26,14 +28,18 @@ public class StrawberryTrack : Manager<StrawberryTrack>
 		return rootBranchData;
 	}
 
-	/// <summary>An active copy of the object type's prefab, reusing an inactive one.</summary>
+	/// <summary>
+	/// An active copy of the object type's prefab, reusing an inactive one.
+	/// </summary>
 	public Object Instantiate(StrawberryObjects objectType)
 	{
 		Component prefab = world.GetPoolObject(objectType);
 		return Spawn(prefab.gameObject, prefab.transform.position, prefab.transform.rotation).GetComponent(prefab.GetType());
 	}
 
-	/// <summary>The tutorial blocks laid ahead of the runner's block give way to regular ones.</summary>
+	/// <summary>
+	/// The tutorial blocks laid ahead of the runner's block give way to regular ones.
+	/// </summary>
 	public void OnTutorialEnd()
 	{
 		tutorialEnded = true;

@@ -16,7 +16,9 @@ public class StrawberryTutorialManager : Manager<StrawberryTutorialManager>
 	public bool ingameTutorialActive;
 	public bool cooklabTutorialActive;
 
-	/// <summary>The move the runner is prompted to make, or null.</summary>
+	/// <summary>
+	/// The move the runner is prompted to make, or null.
+	/// </summary>
 	public TutorialActions? Prompt { get; private set; }
 
 	new void Awake()
@@ -43,7 +45,10 @@ public class StrawberryTutorialManager : Manager<StrawberryTutorialManager>
 		EncryptedPlayerPrefs.Save();
 	}
 
-	/// <summary>Cook-lab tutorial: a colour change unghosts the decoration pools; a placed decoration ends it.</summary>
+	/// <summary>
+	/// Cook-lab tutorial: a colour change unghosts the decoration pools; a placed decoration ends
+	/// it.
+	/// </summary>
 	public void CakePartChanged(UICakePart.Type partType)
 	{
 		if (!cooklabTutorialActive)

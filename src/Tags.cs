@@ -1,4 +1,3 @@
-/// <summary>GameObject tag names.</summary>
 public static class Tags
 {
 	public const string player = "Player";

@@ -1,12 +1,18 @@
 using UnityEngine;
 
-/// <summary>Owns the game's master clock (slowed, paused and frozen by the game) and the UI clock (always real time).</summary>
+/// <summary>
+/// Owns the game's master clock (slowed, paused and frozen by the game) and the UI clock (always
+/// real time).
+/// </summary>
 public class TimeManager : Manager<TimeManager>
 {
 	public TimeSource MasterSource { get; } = new TimeSource();
 	public TimeSource UISource { get; } = new TimeSource();
 
-	/// <summary>Both clocks go by real time; from the next frame the engine's time scale and fixed step follow the master clock (0 while it is paused or its multiplier is 0).</summary>
+	/// <summary>
+	/// Both clocks go by real time; from the next frame the engine's time scale and fixed step
+	/// follow the master clock (0 while it is paused or its multiplier is 0).
+	/// </summary>
 	void Update()
 	{
 		UISource.Advance(Time.unscaledDeltaTime);

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>A game clock that can be paused, slowed (TimeMultiplier) and given slow-motion steps.</summary>
+/// <summary>
+/// A game clock that can be paused, slowed (TimeMultiplier) and given slow-motion steps.
+/// </summary>
 public class TimeSource
 {
 	// Slow-motion steps: x is the multiplier to reach, y the duration (unscaled seconds) of the ease.
@@ -23,14 +25,19 @@ public class TimeSource
 		IsPaused = false;
 	}
 
-	/// <summary>Eases TimeMultiplier from its value now to timeMultiplier over duration; drops the queued steps.</summary>
+	/// <summary>
+	/// Eases TimeMultiplier from its value now to timeMultiplier over duration; drops the queued
+	/// steps.
+	/// </summary>
 	public void PlaySloMo(float timeMultiplier, float duration)
 	{
 		steps.Clear();
 		QueueSloMo(timeMultiplier, duration);
 	}
 
-	/// <summary>Adds an ease that starts when the ones before it end.</summary>
+	/// <summary>
+	/// Adds an ease that starts when the ones before it end.
+	/// </summary>
 	public void QueueSloMo(float timeMultiplier, float duration)
 	{
 		if (steps.Count == 0)
@@ -41,13 +48,18 @@ public class TimeSource
 		steps.Add(new Vector2(timeMultiplier, duration));
 	}
 
-	/// <summary>Drops the steps; TimeMultiplier stays where it is.</summary>
+	/// <summary>
+	/// Drops the steps; TimeMultiplier stays where it is.
+	/// </summary>
 	public void StopSloMo()
 	{
 		steps.Clear();
 	}
 
-	/// <summary>One frame: the slow-motion ease goes by the unscaled delta, the clock by delta * TimeMultiplier (nothing while paused).</summary>
+	/// <summary>
+	/// One frame: the slow-motion ease goes by the unscaled delta, the clock by delta *
+	/// TimeMultiplier (nothing while paused).
+	/// </summary>
 	internal void Advance(float unscaledDelta)
 	{
 		DeltaTime = 0f;

@@ -1,7 +1,9 @@
 using DALTETEC.Core;
 using UnityEngine;
 
-/// <summary>A UI button; on release it sends its targets the message given at AddTarget, with itself.</summary>
+/// <summary>
+/// A UI button; on release it sends its targets the message given at AddTarget, with itself.
+/// </summary>
 public class UIButton : MonoBehaviour
 {
 	public enum StateType
@@ -16,13 +18,17 @@ public class UIButton : MonoBehaviour
 
 	public StateType State { get; set; }
 
-	/// <summary>Only a Normal or Active button answers the pointer.</summary>
+	/// <summary>
+	/// Only a Normal or Active button answers the pointer.
+	/// </summary>
 	public bool Pressable
 	{
 		get { return State == StateType.Normal || State == StateType.Active; }
 	}
 
-	/// <summary>The pointer is released over the button.</summary>
+	/// <summary>
+	/// The pointer is released over the button.
+	/// </summary>
 	public void Release()
 	{
 		if (Pressable)

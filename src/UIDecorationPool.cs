@@ -8,14 +8,18 @@ using UnityEngine;
 [RequireComponent(typeof(UIButton))]
 public class UIDecorationPool : MonoBehaviour
 {
-	/// <summary>Sent with "OnSpawn" to a decoration taken from the pool, once its colour and sorting order are set.</summary>
+	/// <summary>
+	/// Sent with "OnSpawn" to a decoration taken from the pool, once its colour and sorting order
+	/// are set.
+	/// </summary>
 	public struct SpawnData
 	{
 	}
 
-	/// <summary>The decoration prefab.</summary>
 	public UIDecoration decoration;
-	/// <summary>The colour its copies take.</summary>
+	/// <summary>
+	/// The colour its copies take.
+	/// </summary>
 	public Color color;
 
 	UICake cake;
@@ -68,7 +72,9 @@ public class UIDecorationPool : MonoBehaviour
 		cake.SendMessage("OnDecorationTaken");
 	}
 
-	/// <summary>Puts every decoration of the pool back.</summary>
+	/// <summary>
+	/// Puts every decoration of the pool back.
+	/// </summary>
 	public void Reset()
 	{
 		foreach (UIDecoration d in GetComponentsInChildren<UIDecoration>())
@@ -76,14 +82,18 @@ public class UIDecorationPool : MonoBehaviour
 		held = null;
 	}
 
-	/// <summary>Passes the confirm on to the decorations on the cake.</summary>
+	/// <summary>
+	/// Passes the confirm on to the decorations on the cake.
+	/// </summary>
 	public void OnConfirmCookLab()
 	{
 		foreach (UIDecoration d in GetComponentsInChildren<UIDecoration>())
 			d.SendMessage("OnConfirmCookLab", SendMessageOptions.DontRequireReceiver);
 	}
 
-	/// <summary>An undo took one of its decorations off the cake: the next one takes its sorting order.</summary>
+	/// <summary>
+	/// An undo took one of its decorations off the cake: the next one takes its sorting order.
+	/// </summary>
 	public void OnDecorationUndo()
 	{
 		cake.sortingOrderCounter--;

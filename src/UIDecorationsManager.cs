@@ -1,4 +1,6 @@
-/// <summary>Knows the cake being decorated in the cook lab (null outside it).</summary>
+/// <summary>
+/// Knows the cake being decorated in the cook lab (null outside it).
+/// </summary>
 public class UIDecorationsManager : Manager<UIDecorationsManager>
 {
 	public UICake CurrentCake { get; private set; }

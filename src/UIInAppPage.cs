@@ -1,6 +1,5 @@
 using UnityEngine;
 
-/// <summary>The in-app purchase page.</summary>
 public class UIInAppPage : MonoBehaviour
 {
 	public enum InAppCategories

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-/// <summary>The in-game UI page and its countdown object.</summary>
+/// <summary>
+/// The in-game UI page and its countdown object.
+/// </summary>
 public class UIIngamePage : MonoBehaviour
 {
 	public Transform countdown;

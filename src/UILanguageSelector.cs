@@ -1,10 +1,16 @@
 using System;
 using UnityEngine;
 
-/// <summary>The start page's language choice: its button steps through the languages offered and keeps the choice.</summary>
+/// <summary>
+/// The start page's language choice: its button steps through the languages offered and keeps the
+/// choice.
+/// </summary>
 public class UILanguageSelector : MonoBehaviour
 {
-	/// <summary>The languages offered (each a locale of the localization), the one embedded in the build first.</summary>
+	/// <summary>
+	/// The languages offered (each a locale of the localization), the one embedded in the build
+	/// first.
+	/// </summary>
 	public string[] languages = { "en" };
 
 	public string EmbeddedLanguage
@@ -12,7 +18,9 @@ public class UILanguageSelector : MonoBehaviour
 		get { return languages[0]; }
 	}
 
-	/// <summary>The device's language when offered, else the embedded one.</summary>
+	/// <summary>
+	/// The device's language when offered, else the embedded one.
+	/// </summary>
 	public string DefaultLanguage
 	{
 		get
@@ -22,13 +30,18 @@ public class UILanguageSelector : MonoBehaviour
 		}
 	}
 
-	/// <summary>Makes the language chosen before, else the default one, the current language.</summary>
+	/// <summary>
+	/// Makes the language chosen before, else the default one, the current language.
+	/// </summary>
 	public void Initialize()
 	{
 		StrawberryDataLoader.CurrentLanguage = PlayerPrefs.GetString("language", DefaultLanguage);
 	}
 
-	/// <summary>Changes to the next language offered and keeps it; the page hears OnLanguageChanged from the same button.</summary>
+	/// <summary>
+	/// Changes to the next language offered and keeps it; the page hears OnLanguageChanged from the
+	/// same button.
+	/// </summary>
 	void Signal_OnLanguageRelease(UIButton button)
 	{
 		string next = languages[(Array.IndexOf(languages, StrawberryDataLoader.CurrentLanguage) + 1) % languages.Length];

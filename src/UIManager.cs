@@ -9,12 +9,16 @@ public class UIManager : Manager<UIManager>
 {
 	public Camera UICamera;
 	public LayerMask uiLayers;
-	/// <summary>The screen size the UI was laid out for.</summary>
+	/// <summary>
+	/// The screen size the UI was laid out for.
+	/// </summary>
 	public Vector2 referenceResolution = new Vector2(1024f, 768f);
 
 	private readonly List<UIPopup> popups = new List<UIPopup>();
 
-	/// <summary>The UI clock: real time, whatever the game's clock does.</summary>
+	/// <summary>
+	/// The UI clock: real time, whatever the game's clock does.
+	/// </summary>
 	public TimeSource UITimeSource
 	{
 		get { return TimeManager.Instance.UISource; }
@@ -22,19 +26,25 @@ public class UIManager : Manager<UIManager>
 
 	public Transform ActivePage { get; private set; }
 
-	/// <summary>The popups shown, bottom first.</summary>
+	/// <summary>
+	/// The popups shown, bottom first.
+	/// </summary>
 	public IList<UIPopup> PopupStack
 	{
 		get { return popups.AsReadOnly(); }
 	}
 
-	/// <summary>The UI starts on the start page.</summary>
+	/// <summary>
+	/// The UI starts on the start page.
+	/// </summary>
 	void Start()
 	{
 		GoToPage("StartPage");
 	}
 
-	/// <summary>The back key (Escape) released: the top popup hears OnAndroidBackButtonRelease.</summary>
+	/// <summary>
+	/// The back key (Escape) released: the top popup hears OnAndroidBackButtonRelease.
+	/// </summary>
 	void Update()
 	{
 		if (Input.GetKeyUp(KeyCode.Escape) && popups.Count > 0)
@@ -63,7 +73,9 @@ public class UIManager : Manager<UIManager>
 		popup.SendMessage("OnShow", popup, SendMessageOptions.DontRequireReceiver);
 	}
 
-	/// <summary>Hides the top popup.</summary>
+	/// <summary>
+	/// Hides the top popup.
+	/// </summary>
 	public void PopPopup()
 	{
 		if (popups.Count > 0)
@@ -88,7 +100,10 @@ public class UIManager : Manager<UIManager>
 		popup.gameObject.SetActive(false);
 	}
 
-	/// <summary>AspectRatioScalingLocal: a uniform scale by the UI camera's aspect over the reference aspect.</summary>
+	/// <summary>
+	/// AspectRatioScalingLocal: a uniform scale by the UI camera's aspect over the reference
+	/// aspect.
+	/// </summary>
 	public Vector3 GetScaling(UILayoutAndScaling.ScalingType scalingType)
 	{
 		float scale = (UICamera.pixelWidth / (float)UICamera.pixelHeight) / (referenceResolution.x / referenceResolution.y);

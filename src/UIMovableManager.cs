@@ -1,6 +1,8 @@
 using UnityEngine;
 
-/// <summary>Drag-and-drop of UI sprites: knows the area they are to be dropped on.</summary>
+/// <summary>
+/// Drag-and-drop of UI sprites: knows the area they are to be dropped on.
+/// </summary>
 public class UIMovableManager : Manager<UIMovableManager>
 {
 	public PolygonCollider2D Destination { get; private set; }

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-/// <summary>A UI notification.</summary>
 public class UINotification : MonoBehaviour
 {
 }

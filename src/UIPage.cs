@@ -1,6 +1,5 @@
 using UnityEngine;
 
-/// <summary>A UI page.</summary>
 public class UIPage : MonoBehaviour
 {
 }

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-/// <summary>A UI popup.</summary>
 public class UIPopup : MonoBehaviour
 {
 }

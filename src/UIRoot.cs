@@ -1,4 +1,7 @@
-/// <summary>Root of the UI; carries the interface sounds. While input is locked the UI handlers ignore releases.</summary>
+/// <summary>
+/// Root of the UI; carries the interface sounds. While input is locked the UI handlers ignore
+/// releases.
+/// </summary>
 public class UIRoot : Manager<UIRoot>
 {
 	public bool inputLocked;

@@ -1,4 +1,6 @@
-/// <summary>The flash shown while the save-me offer is up.</summary>
+/// <summary>
+/// The flash shown while the save-me offer is up.
+/// </summary>
 public class UISaveMeFlash : Manager<UISaveMeFlash>
 {
 }

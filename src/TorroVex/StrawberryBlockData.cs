@@ -1,6 +1,8 @@
 namespace TorroVex
 {
-	/// <summary>Per-block data of the runner track.</summary>
+	/// <summary>
+	/// Per-block data of the runner track.
+	/// </summary>
 	public class StrawberryBlockData
 	{
 	}

@@ -1,6 +1,8 @@
 namespace TorroVex
 {
-	/// <summary>Per-environment settings of a track branch.</summary>
+	/// <summary>
+	/// Per-environment settings of a track branch.
+	/// </summary>
 	public class StrawberryEnvData
 	{
 		public CameraDustEffect.DustType dustType;

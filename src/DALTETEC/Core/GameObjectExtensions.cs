@@ -4,7 +4,9 @@ namespace DALTETEC.Core
 {
 	public static class GameObjectExtensions
 	{
-		/// <summary>First T on the object itself, then on each parent up to the root; null if none.</summary>
+		/// <summary>
+		/// First T on the object itself, then on each parent up to the root; null if none.
+		/// </summary>
 		public static T GetComponentInParents<T>(this GameObject go) where T : Component
 		{
 			for (Transform t = go.transform; t != null; t = t.parent)

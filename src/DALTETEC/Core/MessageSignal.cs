@@ -3,7 +3,9 @@ using UnityEngine;
 
 namespace DALTETEC.Core
 {
-	/// <summary>A list of (object, method name) targets; Send calls the named method on each live target.</summary>
+	/// <summary>
+	/// A list of (object, method name) targets; Send calls the named method on each live target.
+	/// </summary>
 	public class MessageSignal
 	{
 		private struct Target

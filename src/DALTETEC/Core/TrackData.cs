@@ -2,16 +2,24 @@ using UnityEngine;
 
 namespace DALTETEC.Core
 {
-	/// <summary>The runner's place on the track: how far along, how far across, and the token it is on.</summary>
+	/// <summary>
+	/// The runner's place on the track: how far along, how far across, and the token it is on.
+	/// </summary>
 	public class TrackData : MonoBehaviour
 	{
-		/// <summary>The track this object runs on (set by the track).</summary>
+		/// <summary>
+		/// The track this object runs on (set by the track).
+		/// </summary>
 		public TrackBranch branch;
 
-		/// <summary>-1 (left edge) to 1 (right edge) across the track width.</summary>
+		/// <summary>
+		/// -1 (left edge) to 1 (right edge) across the track width.
+		/// </summary>
 		public float Trasversal { get; private set; }
 		public float TrackPosition { get; private set; }
-		/// <summary>The track point under the object (at its trasversal) and the track's direction there.</summary>
+		/// <summary>
+		/// The track point under the object (at its trasversal) and the track's direction there.
+		/// </summary>
 		public Vector3 TokenPosition { get; private set; }
 		public Vector3 TokenTangent { get; private set; }
 		public bool IsOnTrack { get; private set; }
@@ -26,7 +34,9 @@ namespace DALTETEC.Core
 			Token = null;
 		}
 
-		/// <summary>Recomputes the data from the object's position.</summary>
+		/// <summary>
+		/// Recomputes the data from the object's position.
+		/// </summary>
 		public void Refresh()
 		{
 			ResetData();

@@ -2,7 +2,9 @@ using UnityEngine;
 
 namespace DALTETEC.Core
 {
-	/// <summary>A piece of track the runner can be on: a block's stretch of its branch.</summary>
+	/// <summary>
+	/// A piece of track the runner can be on: a block's stretch of its branch.
+	/// </summary>
 	public class TrackToken
 	{
 		public float width;

@@ -2,10 +2,15 @@ using UnityEngine;
 
 namespace DALTETEC.Math
 {
-	/// <summary>Vector, matrix and quaternion helpers that write into a ref result (which may be the receiver's source).</summary>
+	/// <summary>
+	/// Vector, matrix and quaternion helpers that write into a ref result (which may be the
+	/// receiver's source).
+	/// </summary>
 	public static class MathExtensions
 	{
-		/// <summary>Writes v normalized (zero stays zero) and returns its magnitude.</summary>
+		/// <summary>
+		/// Writes v normalized (zero stays zero) and returns its magnitude.
+		/// </summary>
 		public static float NormalizeRetMag(this Vector3 v, ref Vector3 result)
 		{
 			float mag = Mathf.Sqrt(v.x * v.x + v.y * v.y + v.z * v.z);
@@ -13,7 +18,9 @@ namespace DALTETEC.Math
 			return mag;
 		}
 
-		/// <summary>Inverse of a rotation + translation matrix: the transposed 3x3 and -R^T t.</summary>
+		/// <summary>
+		/// Inverse of a rotation + translation matrix: the transposed 3x3 and -R^T t.
+		/// </summary>
 		public static Matrix4x4 GetFastInverse(this Matrix4x4 m)
 		{
 			Matrix4x4 r = new Matrix4x4();
@@ -42,7 +49,9 @@ namespace DALTETEC.Math
 			result = new Quaternion(q.x + other.x, q.y + other.y, q.z + other.z, q.w + other.w);
 		}
 
-		/// <summary>Writes q scaled to unit length; a zero quaternion gives identity.</summary>
+		/// <summary>
+		/// Writes q scaled to unit length; a zero quaternion gives identity.
+		/// </summary>
 		public static void Normalize(this Quaternion q, ref Quaternion result)
 		{
 			float mag = Mathf.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);

@@ -3,12 +3,16 @@ using UnityEngine;
 
 namespace DALTETEC.Neverending
 {
-	/// <summary>Base of an endless-runner player: its place on the track and the block it is in.</summary>
+	/// <summary>
+	/// Base of an endless-runner player: its place on the track and the block it is in.
+	/// </summary>
 	public class NeverendingPlayer<TWorld, TEnv, TBlockData, TBranchData, TObjects> : MonoBehaviour
 	{
 		protected TrackData trackData;
 		protected MonoBehaviour activeBlock;
-		/// <summary>Sent (with the player's GameObject) when the player enters another block.</summary>
+		/// <summary>
+		/// Sent (with the player's GameObject) when the player enters another block.
+		/// </summary>
 		protected MessageSignal onBlockChanged = new MessageSignal();
 
 		public virtual int GetDifficulty()
@@ -26,7 +30,9 @@ namespace DALTETEC.Neverending
 			trackData = GetComponent<TrackData>();
 		}
 
-		/// <summary>Refreshes the track data from the player's position and follows the block it is in.</summary>
+		/// <summary>
+		/// Refreshes the track data from the player's position and follows the block it is in.
+		/// </summary>
 		protected void LateUpdate()
 		{
 			trackData.Refresh();

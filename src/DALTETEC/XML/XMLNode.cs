@@ -4,11 +4,15 @@ using System.Globalization;
 
 namespace DALTETEC.XML
 {
-	/// <summary>An XML element (or the document): tag, attributes, text content and child elements.</summary>
+	/// <summary>
+	/// An XML element (or the document): tag, attributes, text content and child elements.
+	/// </summary>
 	public class XMLNode
 	{
 		public string tagName;
-		/// <summary>The text and CDATA directly inside the element, joined; "" when none.</summary>
+		/// <summary>
+		/// The text and CDATA directly inside the element, joined; "" when none.
+		/// </summary>
 		public string cdata = string.Empty;
 		public Dictionary<string, string> attributes = new Dictionary<string, string>();
 		public List<XMLNode> children = new List<XMLNode>();
@@ -29,7 +33,9 @@ namespace DALTETEC.XML
 			return GetAttributeAsInt(name, 0);
 		}
 
-		/// <summary>A missing or unparsable attribute gives the default.</summary>
+		/// <summary>
+		/// A missing or unparsable attribute gives the default.
+		/// </summary>
 		public int GetAttributeAsInt(string name, int defaultValue)
 		{
 			int result;
@@ -41,7 +47,9 @@ namespace DALTETEC.XML
 			return GetAttributeAsBool(name, false);
 		}
 
-		/// <summary>Accepts true/false/1/0 in any case; anything else gives the default.</summary>
+		/// <summary>
+		/// Accepts true/false/1/0 in any case; anything else gives the default.
+		/// </summary>
 		public bool GetAttributeAsBool(string name, bool defaultValue)
 		{
 			string value = GetAttributeAsString(name).Trim();

@@ -3,10 +3,14 @@ using System.Xml;
 
 namespace DALTETEC.XML
 {
-	/// <summary>Parses XML text into XMLNodes.</summary>
+	/// <summary>
+	/// Parses XML text into XMLNodes.
+	/// </summary>
 	public class XMLReader
 	{
-		/// <summary>Returns the document node ("#document"); its children[0] is the root element.</summary>
+		/// <summary>
+		/// Returns the document node ("#document"); its children[0] is the root element.
+		/// </summary>
 		public XMLNode read(string content)
 		{
 			XmlDocument document = new XmlDocument();

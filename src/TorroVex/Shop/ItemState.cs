@@ -1,6 +1,8 @@
 namespace TorroVex.Shop
 {
-	/// <summary>Saved item state bits (stored as int under "&lt;id&gt;_state").</summary>
+	/// <summary>
+	/// Saved item state bits (stored as int under "&lt;id&gt;_state").
+	/// </summary>
 	[System.Flags]
 	public enum ItemState
 	{
