@@ -10,8 +10,8 @@ using UnityEngine;
 /// </summary>
 public static class EncryptedPlayerPrefs
 {
-	private static readonly byte[] aesKey = SHA256.HashData(Encoding.UTF8.GetBytes("EncryptedPlayerPrefs/key"));
-	private static readonly byte[] aesIV = MD5.HashData(Encoding.UTF8.GetBytes("EncryptedPlayerPrefs/iv"));
+	private static readonly byte[] aesKey = Hash(SHA256.Create(), "EncryptedPlayerPrefs/key");
+	private static readonly byte[] aesIV = Hash(MD5.Create(), "EncryptedPlayerPrefs/iv");
 
 	public static int GetInt(string key)
 	{
@@ -82,22 +82,33 @@ public static class EncryptedPlayerPrefs
 		PlayerPrefs.Save();
 	}
 
+	private static byte[] Hash(HashAlgorithm algorithm, string text)
+	{
+		using (algorithm)
+			return algorithm.ComputeHash(Encoding.UTF8.GetBytes(text));
+	}
+
 	private static string HashKey(string key)
 	{
-		return Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(key)));
+		return BitConverter.ToString(Hash(MD5.Create(), key)).Replace("-", string.Empty);
 	}
 
 	private static Aes Cipher()
 	{
 		Aes aes = Aes.Create();
+		aes.Mode = CipherMode.CBC;
+		aes.Padding = PaddingMode.PKCS7;
 		aes.Key = aesKey;
+		aes.IV = aesIV;
 		return aes;
 	}
 
 	private static void SetRaw(string key, string value)
 	{
+		byte[] data = Encoding.UTF8.GetBytes(value ?? string.Empty);
 		using (Aes aes = Cipher())
-			PlayerPrefs.SetString(HashKey(key), Convert.ToBase64String(aes.EncryptCbc(Encoding.UTF8.GetBytes(value ?? string.Empty), aesIV)));
+		using (ICryptoTransform encryptor = aes.CreateEncryptor())
+			PlayerPrefs.SetString(HashKey(key), Convert.ToBase64String(encryptor.TransformFinalBlock(data, 0, data.Length)));
 	}
 
 	/// <summary>
@@ -110,8 +121,13 @@ public static class EncryptedPlayerPrefs
 			return null;
 		try
 		{
+			byte[] data = Convert.FromBase64String(PlayerPrefs.GetString(hashedKey));
+			// A cipher text holds at least the padding block; an empty one does not decrypt.
+			if (data.Length == 0)
+				return null;
 			using (Aes aes = Cipher())
-				return Encoding.UTF8.GetString(aes.DecryptCbc(Convert.FromBase64String(PlayerPrefs.GetString(hashedKey)), aesIV));
+			using (ICryptoTransform decryptor = aes.CreateDecryptor())
+				return Encoding.UTF8.GetString(decryptor.TransformFinalBlock(data, 0, data.Length));
 		}
 		catch (FormatException)
 		{

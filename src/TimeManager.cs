@@ -6,8 +6,18 @@ using UnityEngine;
 /// </summary>
 public class TimeManager : Manager<TimeManager>
 {
-	public TimeSource MasterSource { get; } = new TimeSource();
-	public TimeSource UISource { get; } = new TimeSource();
+	private readonly TimeSource masterSource = new TimeSource();
+	private readonly TimeSource uiSource = new TimeSource();
+
+	public TimeSource MasterSource
+	{
+		get { return masterSource; }
+	}
+
+	public TimeSource UISource
+	{
+		get { return uiSource; }
+	}
 
 	/// <summary>
 	/// Both clocks go by real time; from the next frame the engine's time scale and fixed step

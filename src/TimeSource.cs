@@ -9,11 +9,16 @@ public class TimeSource
 	// Slow-motion steps: x is the multiplier to reach, y the duration (unscaled seconds) of the ease.
 	private readonly List<Vector2> steps = new List<Vector2>();
 	private float stepFrom, stepTime;
+	private float multiplier = 1f;
 
 	public float TotalTime { get; private set; }
 	public float DeltaTime { get; private set; }
 	public bool IsPaused { get; private set; }
-	public float TimeMultiplier { get; set; } = 1f;
+	public float TimeMultiplier
+	{
+		get { return multiplier; }
+		set { multiplier = value; }
+	}
 
 	public void Pause()
 	{
