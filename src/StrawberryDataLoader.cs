@@ -627,7 +627,7 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 		if (!stringsHash.TryGetValue(localeCode, out localeHash))
 		{
 			if (localeCode.Length <= 2 || !stringsHash.TryGetValue(localeCode.Substring(0, 2), out localeHash))
-				localeHash = stringsHash[localeCode = "en"];
+				localeHash = stringsHash["en"];
 		}			
 	}
 	#endregion

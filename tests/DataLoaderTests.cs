@@ -111,7 +111,7 @@ public class DataLoaderTests : World
 			EngineHost.Reset();
 			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 			StrawberryDataLoader unknown = Loader();
-			Assert.Equal("en", unknown.GetLocaleCode());
+			Assert.Equal("de", unknown.GetLocaleCode());
 			Assert.Equal("Are you sure?", unknown.GetLocaleString("popup_areyousure"));
 		}
 		finally
