@@ -1,6 +1,8 @@
 using UnityEngine;
 
-/// <summary>The in-game UI page, its countdown object and its pause button.</summary>
+/// <summary>
+/// The in-game UI page, its countdown object and its pause button.
+/// </summary>
 public class UIIngamePage : MonoBehaviour
 {
 	public Transform countdown;
