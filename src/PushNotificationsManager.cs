@@ -33,12 +33,12 @@ public class PushNotificationsManager : Manager<PushNotificationsManager>
 	{
 		DateTime pushDate = DateTime.Now.AddSeconds(secondsDelay);
 
-		// Hours 22:00–06:59 count as night. A push that lands then is moved to 07:00 on the
-		// following date, plus 30 minutes for each push already moved in this pass. Example:
-		// pushes due at 23:10 and 23:40 become 07:00 and 07:30 the next day.
+		// Hours 22:00–06:59 count as night. A push that lands then is moved to the next 07:00,
+		// plus 30 minutes for each push already moved in this pass. Example: pushes due at 23:10
+		// and 23:40 become 07:00 and 07:30 the next day; one due at 01:00 becomes 07:00 that day.
 		if (pushDate.TimeOfDay.Hours >= 22 || pushDate.TimeOfDay.Hours < 7)
 		{
-			var date = pushDate.Date.AddDays(1).AddHours(7);
+			var date = pushDate.Date.AddDays(pushDate.TimeOfDay.Hours < 7 ? 0 : 1).AddHours(7);
 			pushDate = date.AddMinutes(30 * this.numDelayedNotifications);
 
 			this.numDelayedNotifications++;

@@ -68,14 +68,12 @@ public class StrawberryCamera : MonoBehaviour {
 	protected bool showStartScene = false;
 
 	protected void UpdateFieldOfView() {
-		// Integer pixel sizes give an integer division here, so aspect is whole-numbered before
-		// the compare.
-		float aspect = this.camera.pixelWidth / this.camera.pixelHeight;
-		// Keeps the horizontal view of a 2:3 frame: a wider aspect narrows the vertical FOV by
-		// tan(fov)·(2/3)/aspect.
+		float aspect = (float)this.camera.pixelWidth / this.camera.pixelHeight;
+		// Keeps the horizontal view of a 2:3 frame: a wider aspect narrows the vertical FOV, whose
+		// half-angle tangent is tan(fov/2)·(2/3)/aspect.
 		if (Mathf.Abs(aspect - (2f/3f)) > 0.001f) {
-			float ft = Mathf.Tan(baseFov * Mathf.Deg2Rad) * (2f/3f) / aspect;
-			this.camera.fieldOfView = Mathf.Atan(ft) * Mathf.Rad2Deg;
+			float ft = Mathf.Tan(baseFov * 0.5f * Mathf.Deg2Rad) * (2f/3f) / aspect;
+			this.camera.fieldOfView = 2f * Mathf.Atan(ft) * Mathf.Rad2Deg;
 		}
 	}
 	protected void InterpolateTo(Vector3 newSource, Vector3 newTarget, float duration) {
@@ -161,8 +159,8 @@ public class StrawberryCamera : MonoBehaviour {
 		// Scaling quaternion which represents fraction between angle in XZ plane and total angle 
 		// Want camera to tilt less extreme in vertical direction than horizontal
 		Quaternion scaleR = Quaternion.FromToRotation(tangentFlat, tangent);
-		// pitchMult scales only w, which raises the share of pitch that the renormalized rotation
-		// carries; the tangent is rebuilt from the flat direction.
+		// pitchMult scales only w and the quaternion is left unnormalized, so rotating the flat
+		// direction by it tilts the tangent by about pitchMult of the track's pitch.
 		if (Quaternion.Dot(scaleR, scaleR) > float.Epsilon) {
 			scaleR.w = scaleR.w * pitchMult;
 			tangent = scaleR * tangentFlat;
@@ -257,9 +255,11 @@ public class StrawberryCamera : MonoBehaviour {
 	}
 
 	public void StartNoise(float strength, float duration) {
-		// Overlapping shakes keep the strongest target, and the latest call sets the end time.
-		noiseTarget = Mathf.Max (noiseTarget, strength);
-		noiseEndTime = TimeManager.Instance.MasterSource.TotalTime + duration;
+		// Overlapping shakes keep the strongest target, and the latest call sets the end time; a
+		// shake after the last one ended takes its own strength.
+		float time = TimeManager.Instance.MasterSource.TotalTime;
+		noiseTarget = (time <= noiseEndTime) ? Mathf.Max (noiseTarget, strength) : strength;
+		noiseEndTime = time + duration;
 	}
 
 	public void EndNoise() {

@@ -662,6 +662,8 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
         if (i > -1 && i < id.Length - 1)
 		{
 			string sfx = abtestData.suffix;
+			if (sfx == null)
+				return id.Substring(i+1);
 			string sfp = sfx.Substring(0, sfx.IndexOf('@'));
 			
 			string name = id.Substring(i+1);
@@ -691,12 +693,12 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 	public void ChangeLanguage(string strLang)
 	{
 		CurrentLanguage = strLang;		
-		localeHash = stringsHash[CurrentLanguage];
 		
 		if (ForcedLang != null)
 		{
 			CurrentLanguage = ForcedLang;
 		}
+		localeHash = stringsHash[CurrentLanguage];
 	}
 
 	#region CHARTBOOST

@@ -2,6 +2,7 @@ using DALTETEC.Core;
 using DALTETEC.Shop;
 using System.Collections.Generic;
 using System;
+using System.Linq;
 using UnityEngine;
 using TorroVex.Shop;
 
@@ -69,7 +70,9 @@ public class StrawberryShopItem : IntrusiveListNode<StrawberryShopItem>
 					if (materialsData.ContainsKey(mat))
 						continue;
 
-					bool hasTexture = (null != mat.mainTexture);
+					// A texture that an earlier material already changed keeps that one's record,
+					// so its original bias is restored.
+					bool hasTexture = (null != mat.mainTexture) && !materialsData.Keys.Any(m => m.mainTexture == mat.mainTexture);
 					bool hasRimColor = mat.HasProperty("_RimColor");
 					materialsData.Add(mat, new MaterialData() {
 						hasTexture = hasTexture,

@@ -25,10 +25,13 @@ public class StrawberrySlidePlant : MonoBehaviour
   }
 
   /// <summary>
-  /// Clearing the player stops FixedUpdate from driving a player after the plant is disabled.
+  /// A player still inside gets its inputs back; clearing it stops FixedUpdate from driving a
+  /// player after the plant is disabled.
   /// </summary>
   void OnDisable()
   {
+    if (null != playerInside)
+      playerInside.EnableAllInputs();
     playerInside = null;
   }
 
@@ -51,7 +54,7 @@ public class StrawberrySlidePlant : MonoBehaviour
   void OnTriggerExit(Collider collider)
   {
     GameObject g = collider.gameObject;
-    if (g.CompareTag(Tags.player))
+    if (g.CompareTag(Tags.player) && null != playerInside)
     {
       Asserts.Assert(g.GetComponent<StrawberryPlayer>() == playerInside);
       playerInside.EnableAllInputs();

@@ -510,6 +510,7 @@ public class UICake : MonoBehaviour, IComparable<UICake>, IComparable
 		
 		UIDecorationsManager.Instance.SetCurrentCake(null);
 
+		undoAction.Clear();
 		undoDecorations.Clear();
 		
 		for(int i = 0, c = decInstances.Length; i < c; ++ i)

@@ -29,7 +29,7 @@ public class UICategoryButton : MonoBehaviour
 		}
         categoryDescription = transform.FindChild ("Texts/CategoryDescription").GetComponent<UITextField> ();
         iconNormal = transform.FindChild ("Icons/IcoNormal").gameObject;
-        // The ghost icon is optional here, but SetState and SetIconGh use it without checking.
+        // The ghost icon is optional; SetState and SetIconGh skip it when it is missing.
         if( transform.FindChild("Icons/IcoGhost") != null ){
             iconGhost = transform.FindChild ("Icons/IcoGhost").gameObject;
         }
@@ -51,7 +51,8 @@ public class UICategoryButton : MonoBehaviour
     /// </summary>
     public void SetIconGh(Sprite iconGh)
     {
-        iconGhost.GetComponent<SpriteRenderer>().sprite = iconGh;
+        if (iconGhost != null)
+            iconGhost.GetComponent<SpriteRenderer>().sprite = iconGh;
     }
 
     /// <summary>
@@ -75,7 +76,8 @@ public class UICategoryButton : MonoBehaviour
         categoryDescription.color = enabled ? Color.white : new Color(113f/255f, 55f/255f, 35f/255f);
         categoryDescription.ApplyParameters();
 
-        iconGhost.SetActive(!enabled);
+        if (iconGhost != null)
+            iconGhost.SetActive(!enabled);
         iconNormal.SetActive(enabled);
         rays.SetActive(enabled);
     }

@@ -21,13 +21,13 @@ public class UIStorePanel : MonoBehaviour
         {
             string s = StrawberryDataLoader.Instance.GetLocaleString("web_get_now");
 			Debug.Log ("********* UIStorePanel *** FillPanel "+s+" "+StrawberryDataLoader.CurrentLanguage);
-        }
 
-        tfTitle.text = StrawberryDataLoader.Instance.GetLocaleString("web_get_now");//"Get on your mobile now!"
-        // The description field is optional; the title field is required.
-        if (tfDescription != null)
-        {
-            tfDescription.text = StrawberryDataLoader.Instance.GetLocaleString("web_mobile_version");
+            tfTitle.text = StrawberryDataLoader.Instance.GetLocaleString("web_get_now");//"Get on your mobile now!"
+            // The description field is optional; the title field is required.
+            if (tfDescription != null)
+            {
+                tfDescription.text = StrawberryDataLoader.Instance.GetLocaleString("web_mobile_version");
+            }
         }
 		
     }

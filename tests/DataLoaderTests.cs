@@ -149,6 +149,16 @@ public class DataLoaderTests : World
 			Assert.Equal("bundle_small", InAppUtils.GetProductNameFromId("com.example.berry.bundle_small__A"));
 			Assert.Equal("cherry_pack", InAppUtils.GetProductNameFromId("com.example.berry.cherry_pack"));
 			Assert.Equal("", InAppUtils.GetProductNameFromId("nodot"));
+
+			// With no abtest entry, an id maps back to its whole name.
+			EngineHost.Reset();
+			GameObject loaderObject = new GameObject("DataLoader");
+			loaderObject.SetActive(false);
+			StrawberryDataLoader loader = loaderObject.AddComponent<StrawberryDataLoader>();
+			loader.configuration = loader.configurationWeb = new TextAsset(Config.Replace("<abtest active=\"true\" groups=\"2\" suffix=\"__@\"/>", ""));
+			loader.localization = loader.localizationWeb = Scene.Resource("localization.xml");
+			loaderObject.SetActive(true);
+			Assert.Equal("cherry_pack", InAppUtils.GetProductNameFromId("com.example.berry.cherry_pack"));
 		}
 		finally
 		{

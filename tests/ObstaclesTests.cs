@@ -162,5 +162,14 @@ public class ObstaclesTests : World
 		Press(KeyCode.LeftArrow);
 		Frames(29);
 		Assert.True(track.Trasversal < -0.3f);
+
+		// A plant put away with the runner inside gives the inputs back.
+		GameObject plant = Place("BlockSlidePlant", "SlidePlant", 3f);
+		Until(() => recorder.got.Count == 4);
+		plant.SetActive(false);
+		Until(() => player.GetComponent<StrawberryCharacter>().GetState() == StrawberryCharacter.State.RunningStraight);
+		Press(KeyCode.RightArrow);
+		Frames(29);
+		Assert.True(track.Trasversal > -0.3f);
 	}
 }

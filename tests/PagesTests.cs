@@ -258,6 +258,31 @@ public class PagesTests : World
 			Assert.Equal(!enabled, category.disabledButton.gameObject.activeSelf);
 			Assert.Equal(enabled, t.Find("Icons/IcoNormal").gameObject.activeSelf && t.Find("Rays").gameObject.activeSelf && !t.Find("Icons/IcoGhost").gameObject.activeSelf);
 		}
+
+		// The ghost icon is optional.
+		Object.DestroyImmediate(t.Find("Icons/IcoGhost").gameObject);
+		UICategoryButton noGhost = ((GameObject)Object.Instantiate(category.gameObject)).GetComponent<UICategoryButton>();
+		noGhost.SetState(false, "unlock_cherry_name", "unlock_cherry_desc");
+		Assert.False(noGhost.transform.Find("Icons/IcoNormal").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void StorePanelStartsWithoutTheDataLoader()
+	{
+		GameObject panel = new GameObject("StorePanel");
+		panel.SetActive(false);
+		UIStorePanel store = panel.AddComponent<UIStorePanel>();
+		store.tfTitle = new GameObject("Title").AddComponent<UITextField>();
+		store.graphicsAnchor = new GameObject("GraphicsAnchor").transform;
+		store.BerryRushTitle = new GameObject("GameTitle").AddComponent<SpriteRenderer>();
+		GameObject sparkles = new GameObject("Sparkles");
+		sparkles.transform.parent = store.graphicsAnchor;
+		sparkles.AddComponent<Renderer>();
+		ParticleSystem particles = sparkles.AddComponent<ParticleSystem>();
+		panel.SetActive(true);
+		Frames(1);
+		Assert.True(particles.isPlaying);
+		Assert.Equal(0, EngineHost.LogCount(LogType.Error));
 	}
 
 	[Fact]

@@ -33,6 +33,8 @@ public class RunTests : World
 		Frames(60);
 		Camera camera = StrawberryGame.Instance.playerCamera.camera;
 		Assert.False(camera.enabled);
+		// Its 427x640 viewport is 2:3, so the field of view stays as set.
+		Assert.Equal(60f, camera.fieldOfView, 3);
 		Click("PlayButton");
 		Assert.True(camera.enabled);
 		Assert.Equal(StrawberryCharacter.State.StartScene, character.GetState());
