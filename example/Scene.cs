@@ -353,7 +353,7 @@ public static class Scene
 	}
 
 	/// <summary>The store panel on the start page: texts, title over its particles, a button per store and more games.</summary>
-	static void StorePanel(Transform page)
+	public static void StorePanel(Transform page)
 	{
 		UIStorePanel store = Child<UIStorePanel>(page, "StorePanel");
 		Transform t = store.transform;

@@ -30,13 +30,14 @@ public class DataLoaderTests : World
 		}
 	}
 
-	// The loader object as the scene has it, left inactive: the first Instance read loads from the zip.
-	static StrawberryDataLoader LoadFromZip()
+	// The loader object as the scene has it (or with the configuration given), left inactive: the first Instance read
+	// loads from the zip, or from its own files when there is none.
+	static StrawberryDataLoader LoadFromZip(string configuration = null)
 	{
 		GameObject loaderObject = new GameObject("DataLoader");
 		loaderObject.SetActive(false);
 		StrawberryDataLoader loader = loaderObject.AddComponent<StrawberryDataLoader>();
-		loader.configuration = loader.configurationWeb = Scene.Resource("config.xml");
+		loader.configuration = loader.configurationWeb = new TextAsset(configuration ?? Config);
 		loader.localization = loader.localizationWeb = Scene.Resource("localization.xml");
 		new GameObject("PushNotifications").AddComponent<PushNotificationsManager>();
 		return StrawberryDataLoader.Instance;
@@ -152,12 +153,7 @@ public class DataLoaderTests : World
 
 			// With no abtest entry, an id maps back to its whole name.
 			EngineHost.Reset();
-			GameObject loaderObject = new GameObject("DataLoader");
-			loaderObject.SetActive(false);
-			StrawberryDataLoader loader = loaderObject.AddComponent<StrawberryDataLoader>();
-			loader.configuration = loader.configurationWeb = new TextAsset(Config.Replace("<abtest active=\"true\" groups=\"2\" suffix=\"__@\"/>", ""));
-			loader.localization = loader.localizationWeb = Scene.Resource("localization.xml");
-			loaderObject.SetActive(true);
+			LoadFromZip(Config.Replace("<abtest active=\"true\" groups=\"2\" suffix=\"__@\"/>", ""));
 			Assert.Equal("cherry_pack", InAppUtils.GetProductNameFromId("com.example.berry.cherry_pack"));
 		}
 		finally

@@ -269,19 +269,10 @@ public class PagesTests : World
 	[Fact]
 	public void StorePanelStartsWithoutTheDataLoader()
 	{
-		GameObject panel = new GameObject("StorePanel");
-		panel.SetActive(false);
-		UIStorePanel store = panel.AddComponent<UIStorePanel>();
-		store.tfTitle = new GameObject("Title").AddComponent<UITextField>();
-		store.graphicsAnchor = new GameObject("GraphicsAnchor").transform;
-		store.BerryRushTitle = new GameObject("GameTitle").AddComponent<SpriteRenderer>();
-		GameObject sparkles = new GameObject("Sparkles");
-		sparkles.transform.parent = store.graphicsAnchor;
-		sparkles.AddComponent<Renderer>();
-		ParticleSystem particles = sparkles.AddComponent<ParticleSystem>();
-		panel.SetActive(true);
+		Transform page = new GameObject("StartPage").transform;
+		Scene.StorePanel(page);
 		Frames(1);
-		Assert.True(particles.isPlaying);
+		Assert.True(page.Find("StorePanel/GraphicsAnchor/Sparkles").GetComponent<ParticleSystem>().isPlaying);
 		Assert.Equal(0, EngineHost.LogCount(LogType.Error));
 	}
 
