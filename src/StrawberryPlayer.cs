@@ -11,7 +11,7 @@ using TorroVex.Shop;
 [RequireComponent(typeof(StrawberryCharacter))]
 public class StrawberryPlayer : NeverendingPlayer<StrawberryWorld, StrawberryEnv, StrawberryBlockData, StrawberryBranchData, StrawberryObjects>
 {
-	#region Imspector interface
+	#region Inspector interface
 
 	public LayerMask obstaclesMask;
 	public Transform shadow;
