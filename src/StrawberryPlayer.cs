@@ -126,13 +126,13 @@ public class StrawberryPlayer : NeverendingPlayer<StrawberryWorld, StrawberryEnv
 	{
 		// The bit is set and the buffered press is dropped, so a disabled input is never replayed
 		// later.
-		disabledInputs |= (1 << ((int)input & 31));
+		disabledInputs |= (1 << (int)input);
 		SetLastInputTime(input, -1.0f);
 	}
 
 	void EnableInput(Input input)
 	{
-		disabledInputs &= ~(1 << ((int)input & 31));
+		disabledInputs &= ~(1 << (int)input);
 	}
 
 	void WaitForInput(Input input)
