@@ -770,14 +770,14 @@ public class StrawberryPlayer : NeverendingPlayer<StrawberryWorld, StrawberryEnv
 
 			case StrawberryBonus.Type.Rainbow:
 
-				Vector3 startPos = transform.position;
-				startPos.y = 0.0f;
+				Vector3 rainbowBridgePos = transform.position;
+				rainbowBridgePos.y = 0.0f;
 
 				StrawberryRainbowBridge rainbowBridge = ((Component)StrawberryTrack.Instance.Instantiate(StrawberryObjects.RainbowBridge)).gameObject.GetComponent<StrawberryRainbowBridge>();
 				float playTime = StrawberryBoostsManager.Instance.GetBoostValue(StrawberryBonus.Type.Rainbow);
 				// The last argument is three times the play time divided by 40 times the speed
 				// factor. At speed 1 with 10 s of play, that is 0.75.
-				rainbowBridge.Spawn(startPos, transform.rotation, playTime, playTime * 3.0f / (40.0f * this.speedFactor));
+				rainbowBridge.Spawn(rainbowBridgePos, transform.rotation, playTime, playTime * 3.0f / (40.0f * this.speedFactor));
 
 				gameObject.SendMessage("OnRainbowBridgeStart", rainbowBridge);
 				StrawberryGame.Instance.playerCamera.gameObject.SendMessage("OnRainbowBridgeStart");
