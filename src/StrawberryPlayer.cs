@@ -1092,10 +1092,10 @@ public class StrawberryPlayer : NeverendingPlayer<StrawberryWorld, StrawberryEnv
 
 		if (tutorialActive)
 		{
-			float metersSinceStart = GetTrackPosition();
+			float trackPosition = GetTrackPosition();
 			// The tutorial prompts fire every 20 m starting at 29.5 m. Time freezes 3.5 m later in
 			// each block if the player has not swiped yet, at 33, 53 and so on.
-			if (metersSinceStart >= tutorialNextTrackLen)
+			if (trackPosition >= tutorialNextTrackLen)
 			{
 				switch (tutorialCounter)
 				{
@@ -1124,7 +1124,7 @@ public class StrawberryPlayer : NeverendingPlayer<StrawberryWorld, StrawberryEnv
 				tutorialNextTrackLen += tutorialBlockLen;
 			}
 
-			if (metersSinceStart >= tutorialFreezeTrackLen)
+			if (trackPosition >= tutorialFreezeTrackLen)
 			{
 				if (tutorialWaitForInput)
 				{
