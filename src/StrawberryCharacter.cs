@@ -167,7 +167,7 @@ public class StrawberryCharacter : MonoBehaviour
 		Vector2 a = Vector2.zero;
 
 		// Damping
-		trasversal += (float)Vector3.Dot(rb.position - trackData.TokenPosition, forward) * 2f / (float)trackData.Token.width;
+		trasversal += Vector3.Dot(rb.position - trackData.TokenPosition, forward) * 2f / trackData.Token.width;
 		// Frame-rate independent damping: keeps (1 - damping) of the lateral velocity per second.
 		// With damping.x = 0.1 and dt = 0.02, about 0.2% of the velocity is removed this step.
 		a.x -= localVel.x * (1f - Mathf.Pow(1f - damping.x, dt)) * oodt;
@@ -175,7 +175,7 @@ public class StrawberryCharacter : MonoBehaviour
 
 		if (state == State.ObstacleHit)
 		{
-			float targetError = (float)targetTrasversal - trasversal;
+			float targetError = targetTrasversal - trasversal;
 			// Snaps only when the target has been passed since the last step. That happens when
 			// the error and the step toward the target have opposite signs. Without the snap, the
 			// spring force would keep overshooting around the lane centre.
@@ -213,7 +213,7 @@ public class StrawberryCharacter : MonoBehaviour
 		else
 		{
 			// Local-grid space position error
-			float targetError = (float)targetTrasversal - trasversal;
+			float targetError = targetTrasversal - trasversal;
 			if (snapOnTarget && targetError * (targetTrasversal - prevTrasversal) < 0f)
 			{
 				a.x = 0f;
