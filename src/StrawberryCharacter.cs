@@ -1225,7 +1225,7 @@ public class StrawberryCharacter : MonoBehaviour
 						if (currState.nameHash == airborneState || nextState.nameHash == airborneState|| onButterfly)
 						{
 						#region NoMetas_FixedTime
-							float lastEvadeTime = lastEvadePhysTime[state == State.EvadingLeft ? 0 : 1];
+							float lastEvadeTime = lastEvadePhysTime[state == State.EvadingLeft ? (int)Evade.Left : (int)Evade.Right];
 							// Without animation curves, the lane change finishes in 1/8 second at
 							// speed factor 1.
 							float lerpFactor = (Time.fixedTime - lastEvadeTime) * 8f * player.GetSpeedFactor();
