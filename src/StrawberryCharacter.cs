@@ -1225,10 +1225,10 @@ public class StrawberryCharacter : MonoBehaviour
 						if (currState.nameHash == airborneState || nextState.nameHash == airborneState|| onButterfly)
 						{
 						#region NoMetas_FixedTime
-							float lastEvadeTime = lastEvadePhysTime[state == State.EvadingLeft ? (int)Evade.Left : (int)Evade.Right];
+							float evadePhysTime = lastEvadePhysTime[state == State.EvadingLeft ? (int)Evade.Left : (int)Evade.Right];
 							// Without animation curves, the lane change finishes in 1/8 second at
 							// speed factor 1.
-							float lerpFactor = (Time.fixedTime - lastEvadeTime) * 8f * player.GetSpeedFactor();
+							float lerpFactor = (Time.fixedTime - evadePhysTime) * 8f * player.GetSpeedFactor();
 							float targetTrasversal = Mathf.Lerp(lainTrasversals[prevTargetLain], lainTrasversals[targetLain], Mathf.Clamp01(lerpFactor));
 							ApplyForces(targetTrasversal, lerpFactor >= 1f);
 
