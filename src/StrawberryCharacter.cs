@@ -26,8 +26,8 @@ public class StrawberryCharacter : MonoBehaviour
 	public float lateralRebound = 1.0f;
 	public float startSceneInterval = 3.0f;
 
-	protected int prevTargetLain = 1;
-	protected int targetLain = 1;
+	protected int prevTargetLane = 1;
+	protected int targetLane = 1;
 	public static float[] lainTrasversals = new[] { -0.6f, 0f, 0.6f };
 
 	// Cache hashes
@@ -484,7 +484,7 @@ public class StrawberryCharacter : MonoBehaviour
 
 	public float GetTargetTrasversalDistance()
 	{
-		float targetTrasversal = lainTrasversals[targetLain];
+		float targetTrasversal = lainTrasversals[targetLane];
 		return Mathf.Abs(targetTrasversal - prevTrasversal);
 	}
 
@@ -493,7 +493,7 @@ public class StrawberryCharacter : MonoBehaviour
 		// Check interval since last evade
 		float timeInterval = TimeManager.Instance.MasterSource.TotalTime - lastEvadeTime;
 		// Lanes are indexed 0..2. Evades are spaced at least 0.25 seconds apart.
-		return targetLain > 0 && timeInterval >= 0.25f;
+		return targetLane > 0 && timeInterval >= 0.25f;
 	}
 
 	public bool IsEvadingLeftAndCanUndo()
@@ -505,7 +505,7 @@ public class StrawberryCharacter : MonoBehaviour
 	{
 		// Check interval since last evade
 		float timeInterval = TimeManager.Instance.MasterSource.TotalTime - lastEvadeTime;
-		return targetLain < 2 && timeInterval >= 0.25f;
+		return targetLane < 2 && timeInterval >= 0.25f;
 	}
 
 	public bool IsEvadingRightAndCanUndo()
@@ -544,8 +544,8 @@ public class StrawberryCharacter : MonoBehaviour
 	public void EvadeLeft()
 	{
 		Asserts.Assert(CanEvadeLeft());
-		prevTargetLain = targetLain;
-		--targetLain;
+		prevTargetLane = targetLane;
+		--targetLane;
 
 		state = State.EvadingLeft;
 
@@ -610,8 +610,8 @@ public class StrawberryCharacter : MonoBehaviour
 	public void EvadeRight()
 	{
 		Asserts.Assert(CanEvadeRight());
-		prevTargetLain = targetLain;
-		++targetLain;
+		prevTargetLane = targetLane;
+		++targetLane;
 
 		state = State.EvadingRight;
 
@@ -675,9 +675,9 @@ public class StrawberryCharacter : MonoBehaviour
 
 		// Swapping the lanes sends the character back to where it came from. Doing it twice
 		// restores the evade.
-		int temp = targetLain;
-		targetLain = prevTargetLain;
-		prevTargetLain = temp;
+		int temp = targetLane;
+		targetLane = prevTargetLane;
+		prevTargetLane = temp;
 
 		if (state == State.EvadingLeft)
 		{
@@ -770,9 +770,9 @@ public class StrawberryCharacter : MonoBehaviour
 
 				if (state == State.EvadingLeft)
 				{
-					Asserts.Assert(targetLain < 2);
-					prevTargetLain = targetLain;
-					++targetLain;
+					Asserts.Assert(targetLane < 2);
+					prevTargetLane = targetLane;
+					++targetLane;
 					state = State.EvadingRight;
 					if (currHash != airborneState && nextHash != airborneState)
 					{
@@ -783,9 +783,9 @@ public class StrawberryCharacter : MonoBehaviour
 				}
 				else
 				{
-					Asserts.Assert(targetLain > 0);
-					prevTargetLain = targetLain;
-					--targetLain;
+					Asserts.Assert(targetLane > 0);
+					prevTargetLane = targetLane;
+					--targetLane;
 					state = State.EvadingLeft;
 					if (currHash != airborneState && nextHash != airborneState)
 					{
@@ -795,7 +795,7 @@ public class StrawberryCharacter : MonoBehaviour
 					}
 				}
 				undoEvadeValid = false;
-				Debug.Log("ResolveCollision: changing lain " + prevTargetLain + " -> " + targetLain);
+				Debug.Log("ResolveCollision: changing lain " + prevTargetLane + " -> " + targetLane);
 			}
 		}
 	}
@@ -862,7 +862,7 @@ public class StrawberryCharacter : MonoBehaviour
 			startSceneTimer = TimeManager.Instance.MasterSource.TotalTime;
 			startSceneTriggedSent = false;
 		}
-		prevTargetLain = targetLain = 1;
+		prevTargetLane = targetLane = 1;
 		onButterfly = false;
 		onButterflyEnding = false;
 		onButterflyEnabledInputs = false;
@@ -1157,7 +1157,7 @@ public class StrawberryCharacter : MonoBehaviour
 				break;
 			case State.RunningStraight:
 				// Compute target trasversal in the current frame
-				ApplyForces(lainTrasversals[targetLain], true);
+				ApplyForces(lainTrasversals[targetLane], true);
 				break;
 			case State.ObstacleHit:
 				// Disable speed and remove column forces
@@ -1210,13 +1210,13 @@ public class StrawberryCharacter : MonoBehaviour
 
 						// Check trasversal distance and cancel evade backwards if needed
 						if (undoEvadeValid && 
-							Mathf.Abs(lainTrasversals[targetLain] - prevTrasversal) < 0.3f)
+							Mathf.Abs(lainTrasversals[targetLane] - prevTrasversal) < 0.3f)
 						{
 							undoEvadeValid = false;
 						}
 
 						// Compute target trasversal in the current frame
-						float targetTrasversal = Mathf.Lerp(lainTrasversals[prevTargetLain], lainTrasversals[targetLain], prevLatMovement);
+						float targetTrasversal = Mathf.Lerp(lainTrasversals[prevTargetLane], lainTrasversals[targetLane], prevLatMovement);
 						ApplyForces(targetTrasversal, false);
 					#endregion
 					}
@@ -1229,7 +1229,7 @@ public class StrawberryCharacter : MonoBehaviour
 							// Without animation curves, the lane change finishes in 1/8 second at
 							// speed factor 1.
 							float lerpFactor = (Time.fixedTime - evadePhysTime) * 8f * player.GetSpeedFactor();
-							float targetTrasversal = Mathf.Lerp(lainTrasversals[prevTargetLain], lainTrasversals[targetLain], Mathf.Clamp01(lerpFactor));
+							float targetTrasversal = Mathf.Lerp(lainTrasversals[prevTargetLane], lainTrasversals[targetLane], Mathf.Clamp01(lerpFactor));
 							ApplyForces(targetTrasversal, lerpFactor >= 1f);
 
 							// Check if reached target and change to normal mode
@@ -1243,9 +1243,9 @@ public class StrawberryCharacter : MonoBehaviour
 						else
 						{
 						#region NoMetas_FixedTime_Else
-							ApplyForces(lainTrasversals[targetLain], true);
+							ApplyForces(lainTrasversals[targetLane], true);
 
-							if (Mathf.Abs(lainTrasversals[targetLain] - prevTrasversal) < trasversalEpsilon)
+							if (Mathf.Abs(lainTrasversals[targetLane] - prevTrasversal) < trasversalEpsilon)
 							{
 								state = onButterfly ? State.OnButterfly : State.RunningStraight;
 							}
@@ -1282,7 +1282,7 @@ public class StrawberryCharacter : MonoBehaviour
 				}
 				break;
 			case State.EvadingDown:
-				ApplyForces(lainTrasversals[targetLain], true);
+				ApplyForces(lainTrasversals[targetLane], true);
 
 				var stateInfo = animator.GetCurrentAnimatorStateInfo(0);
 				var stateInfoNext = animator.GetNextAnimatorStateInfo(0);
@@ -1293,7 +1293,7 @@ public class StrawberryCharacter : MonoBehaviour
 				}
 				break;
 			case State.OnButterfly:
-				ApplyForces(lainTrasversals[targetLain], true);
+				ApplyForces(lainTrasversals[targetLane], true);
 
 				var stateInfoCurrent = animator.GetCurrentAnimatorStateInfo(0);
 				if (!onButterflyEnabledInputs && stateInfoCurrent.nameHash == butterflyLoopState)
