@@ -111,7 +111,7 @@ public class StrawberryCharacter : MonoBehaviour
 	protected float jumpLeg;
 	protected bool showStartScene;
 	protected float startSceneTimer = -1f;
-	protected bool startSceneTriggedSent;
+	protected bool startSceneTriggerSent;
 	protected StrawberryRainbowBridge rainbowBridge;
 	protected float bridgeSpace;
 	protected StrawberrySpringFlower springFlower;
@@ -374,11 +374,11 @@ public class StrawberryCharacter : MonoBehaviour
 
 				// A value of -1 means no jump is being measured. The measurement starts in Jump
 				// and ends on landing.
-				if (jumpStartTrakPos > 0.0f)
+				if (jumpStartTrackPos > 0.0f)
 				{
-					float jumpLen = trackData.TrackPosition - jumpStartTrakPos;
+					float jumpLen = trackData.TrackPosition - jumpStartTrackPos;
 					Debug.Log("!!! jumpLen: " + jumpLen + ", jumpHeight: " + jumpHeight);
-					jumpStartTrakPos = -1.0f;
+					jumpStartTrackPos = -1.0f;
 				}
 			}
 		}
@@ -435,10 +435,10 @@ public class StrawberryCharacter : MonoBehaviour
 		float currTime = TimeManager.Instance.MasterSource.TotalTime;
 		if (startSceneTimer >= 0.0f && (currTime - startSceneTimer) > startSceneInterval)
 		{
-			if (!startSceneTriggedSent)
+			if (!startSceneTriggerSent)
 			{
 				animator.SetTrigger(startRunningTrigger);
-				startSceneTriggedSent = true;
+				startSceneTriggerSent = true;
 			}
 
 			// Switch on first frame of running animation
@@ -725,11 +725,11 @@ public class StrawberryCharacter : MonoBehaviour
 		{
 			gameObject.SendMessage("OnFlourishJump");
 		}
-		jumpStartTrakPos = trackData.TrackPosition;
+		jumpStartTrackPos = trackData.TrackPosition;
 		jumpHeight = 0f;
 	}
 
-	protected float jumpStartTrakPos = -1f;
+	protected float jumpStartTrackPos = -1f;
 
 	public void Jump()
 	{
@@ -860,7 +860,7 @@ public class StrawberryCharacter : MonoBehaviour
 		if (showStartScene)
 		{
 			startSceneTimer = TimeManager.Instance.MasterSource.TotalTime;
-			startSceneTriggedSent = false;
+			startSceneTriggerSent = false;
 		}
 		prevTargetLane = targetLane = 1;
 		onButterfly = false;
@@ -926,7 +926,7 @@ public class StrawberryCharacter : MonoBehaviour
 
 		showStartScene = false;
 		startSceneTimer = -1f;
-		startSceneTriggedSent = false;
+		startSceneTriggerSent = false;
 		jumped = false;
 		rb.useGravity = false;
 		state = State.Idle;
@@ -947,7 +947,7 @@ public class StrawberryCharacter : MonoBehaviour
 	{
 		showStartScene = false;
 		startSceneTimer = -1f;
-		startSceneTriggedSent = false;
+		startSceneTriggerSent = false;
 		state = State.RunningStraight;
 		isRunning = true;
 
