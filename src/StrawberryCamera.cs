@@ -275,7 +275,7 @@ public class StrawberryCamera : MonoBehaviour {
 
 	private void StartGame(StrawberryGame.StartGameFlags flags) {
 		// Bit 0 of the flags asks for the start-scene framing.
-		showStartScene = (((int)flags & 0x00000001) == 1);
+		showStartScene = ((flags & StrawberryGame.StartGameFlags.ShowStartScene) == StrawberryGame.StartGameFlags.ShowStartScene);
 	}
 
 	private void StartRunning() {
