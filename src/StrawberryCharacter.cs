@@ -849,7 +849,7 @@ public class StrawberryCharacter : MonoBehaviour
 
 	void StartGame(StrawberryGame.StartGameFlags flags)
 	{
-		showStartScene = (flags & StrawberryGame.StartGameFlags.HasStartSecene) == StrawberryGame.StartGameFlags.HasStartSecene;
+		showStartScene = (flags & StrawberryGame.StartGameFlags.ShowStartScene) == StrawberryGame.StartGameFlags.ShowStartScene;
 	}
 
 	void StartRunning()
