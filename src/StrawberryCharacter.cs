@@ -26,8 +26,8 @@ public class StrawberryCharacter : MonoBehaviour
 	public float lateralRebound = 1.0f;
 	public float startSceneInterval = 3.0f;
 
-	protected int prevTargetLain = 1;
-	protected int targetLain = 1;
+	protected int prevTargetLane = 1;
+	protected int targetLane = 1;
 	public static float[] lainTrasversals = new[] { -0.6f, 0f, 0.6f };
 
 	// Cache hashes
@@ -111,7 +111,7 @@ public class StrawberryCharacter : MonoBehaviour
 	protected float jumpLeg;
 	protected bool showStartScene;
 	protected float startSceneTimer = -1f;
-	protected bool startSceneTriggedSent;
+	protected bool startSceneTriggerSent;
 	protected StrawberryRainbowBridge rainbowBridge;
 	protected float bridgeSpace;
 	protected StrawberrySpringFlower springFlower;
@@ -167,7 +167,7 @@ public class StrawberryCharacter : MonoBehaviour
 		Vector2 a = Vector2.zero;
 
 		// Damping
-		trasversal += (float)Vector3.Dot(rb.position - trackData.TokenPosition, forward) * 2f / (float)trackData.Token.width;
+		trasversal += Vector3.Dot(rb.position - trackData.TokenPosition, forward) * 2f / trackData.Token.width;
 		// Frame-rate independent damping: keeps (1 - damping) of the lateral velocity per second.
 		// With damping.x = 0.1 and dt = 0.02, about 0.2% of the velocity is removed this step.
 		a.x -= localVel.x * (1f - Mathf.Pow(1f - damping.x, dt)) * oodt;
@@ -175,7 +175,7 @@ public class StrawberryCharacter : MonoBehaviour
 
 		if (state == State.ObstacleHit)
 		{
-			float targetError = (float)targetTrasversal - trasversal;
+			float targetError = targetTrasversal - trasversal;
 			// Snaps only when the target has been passed since the last step. That happens when
 			// the error and the step toward the target have opposite signs. Without the snap, the
 			// spring force would keep overshooting around the lane centre.
@@ -213,7 +213,7 @@ public class StrawberryCharacter : MonoBehaviour
 		else
 		{
 			// Local-grid space position error
-			float targetError = (float)targetTrasversal - trasversal;
+			float targetError = targetTrasversal - trasversal;
 			if (snapOnTarget && targetError * (targetTrasversal - prevTrasversal) < 0f)
 			{
 				a.x = 0f;
@@ -374,11 +374,11 @@ public class StrawberryCharacter : MonoBehaviour
 
 				// A value of -1 means no jump is being measured. The measurement starts in Jump
 				// and ends on landing.
-				if (jumpStartTrakPos > 0.0f)
+				if (jumpStartTrackPos > 0.0f)
 				{
-					float jumpLen = trackData.TrackPosition - jumpStartTrakPos;
+					float jumpLen = trackData.TrackPosition - jumpStartTrackPos;
 					Debug.Log("!!! jumpLen: " + jumpLen + ", jumpHeight: " + jumpHeight);
-					jumpStartTrakPos = -1.0f;
+					jumpStartTrackPos = -1.0f;
 				}
 			}
 		}
@@ -435,10 +435,10 @@ public class StrawberryCharacter : MonoBehaviour
 		float currTime = TimeManager.Instance.MasterSource.TotalTime;
 		if (startSceneTimer >= 0.0f && (currTime - startSceneTimer) > startSceneInterval)
 		{
-			if (!startSceneTriggedSent)
+			if (!startSceneTriggerSent)
 			{
 				animator.SetTrigger(startRunningTrigger);
-				startSceneTriggedSent = true;
+				startSceneTriggerSent = true;
 			}
 
 			// Switch on first frame of running animation
@@ -484,7 +484,7 @@ public class StrawberryCharacter : MonoBehaviour
 
 	public float GetTargetTrasversalDistance()
 	{
-		float targetTrasversal = lainTrasversals[targetLain];
+		float targetTrasversal = lainTrasversals[targetLane];
 		return Mathf.Abs(targetTrasversal - prevTrasversal);
 	}
 
@@ -493,7 +493,7 @@ public class StrawberryCharacter : MonoBehaviour
 		// Check interval since last evade
 		float timeInterval = TimeManager.Instance.MasterSource.TotalTime - lastEvadeTime;
 		// Lanes are indexed 0..2. Evades are spaced at least 0.25 seconds apart.
-		return targetLain > 0 && timeInterval >= 0.25f;
+		return targetLane > 0 && timeInterval >= 0.25f;
 	}
 
 	public bool IsEvadingLeftAndCanUndo()
@@ -505,7 +505,7 @@ public class StrawberryCharacter : MonoBehaviour
 	{
 		// Check interval since last evade
 		float timeInterval = TimeManager.Instance.MasterSource.TotalTime - lastEvadeTime;
-		return targetLain < 2 && timeInterval >= 0.25f;
+		return targetLane < 2 && timeInterval >= 0.25f;
 	}
 
 	public bool IsEvadingRightAndCanUndo()
@@ -544,8 +544,8 @@ public class StrawberryCharacter : MonoBehaviour
 	public void EvadeLeft()
 	{
 		Asserts.Assert(CanEvadeLeft());
-		prevTargetLain = targetLain;
-		--targetLain;
+		prevTargetLane = targetLane;
+		--targetLane;
 
 		state = State.EvadingLeft;
 
@@ -610,8 +610,8 @@ public class StrawberryCharacter : MonoBehaviour
 	public void EvadeRight()
 	{
 		Asserts.Assert(CanEvadeRight());
-		prevTargetLain = targetLain;
-		++targetLain;
+		prevTargetLane = targetLane;
+		++targetLane;
 
 		state = State.EvadingRight;
 
@@ -675,9 +675,9 @@ public class StrawberryCharacter : MonoBehaviour
 
 		// Swapping the lanes sends the character back to where it came from. Doing it twice
 		// restores the evade.
-		int temp = targetLain;
-		targetLain = prevTargetLain;
-		prevTargetLain = temp;
+		int temp = targetLane;
+		targetLane = prevTargetLane;
+		prevTargetLane = temp;
 
 		if (state == State.EvadingLeft)
 		{
@@ -725,11 +725,11 @@ public class StrawberryCharacter : MonoBehaviour
 		{
 			gameObject.SendMessage("OnFlourishJump");
 		}
-		jumpStartTrakPos = trackData.TrackPosition;
+		jumpStartTrackPos = trackData.TrackPosition;
 		jumpHeight = 0f;
 	}
 
-	protected float jumpStartTrakPos = -1f;
+	protected float jumpStartTrackPos = -1f;
 
 	public void Jump()
 	{
@@ -770,9 +770,9 @@ public class StrawberryCharacter : MonoBehaviour
 
 				if (state == State.EvadingLeft)
 				{
-					Asserts.Assert(targetLain < 2);
-					prevTargetLain = targetLain;
-					++targetLain;
+					Asserts.Assert(targetLane < 2);
+					prevTargetLane = targetLane;
+					++targetLane;
 					state = State.EvadingRight;
 					if (currHash != airborneState && nextHash != airborneState)
 					{
@@ -783,9 +783,9 @@ public class StrawberryCharacter : MonoBehaviour
 				}
 				else
 				{
-					Asserts.Assert(targetLain > 0);
-					prevTargetLain = targetLain;
-					--targetLain;
+					Asserts.Assert(targetLane > 0);
+					prevTargetLane = targetLane;
+					--targetLane;
 					state = State.EvadingLeft;
 					if (currHash != airborneState && nextHash != airborneState)
 					{
@@ -795,7 +795,7 @@ public class StrawberryCharacter : MonoBehaviour
 					}
 				}
 				undoEvadeValid = false;
-				Debug.Log("ResolveCollision: changing lain " + prevTargetLain + " -> " + targetLain);
+				Debug.Log("ResolveCollision: changing lain " + prevTargetLane + " -> " + targetLane);
 			}
 		}
 	}
@@ -849,7 +849,7 @@ public class StrawberryCharacter : MonoBehaviour
 
 	void StartGame(StrawberryGame.StartGameFlags flags)
 	{
-		showStartScene = (flags & StrawberryGame.StartGameFlags.HasStartSecene) == StrawberryGame.StartGameFlags.HasStartSecene;
+		showStartScene = (flags & StrawberryGame.StartGameFlags.ShowStartScene) == StrawberryGame.StartGameFlags.ShowStartScene;
 	}
 
 	void StartRunning()
@@ -860,9 +860,9 @@ public class StrawberryCharacter : MonoBehaviour
 		if (showStartScene)
 		{
 			startSceneTimer = TimeManager.Instance.MasterSource.TotalTime;
-			startSceneTriggedSent = false;
+			startSceneTriggerSent = false;
 		}
-		prevTargetLain = targetLain = 1;
+		prevTargetLane = targetLane = 1;
 		onButterfly = false;
 		onButterflyEnding = false;
 		onButterflyEnabledInputs = false;
@@ -926,7 +926,7 @@ public class StrawberryCharacter : MonoBehaviour
 
 		showStartScene = false;
 		startSceneTimer = -1f;
-		startSceneTriggedSent = false;
+		startSceneTriggerSent = false;
 		jumped = false;
 		rb.useGravity = false;
 		state = State.Idle;
@@ -947,7 +947,7 @@ public class StrawberryCharacter : MonoBehaviour
 	{
 		showStartScene = false;
 		startSceneTimer = -1f;
-		startSceneTriggedSent = false;
+		startSceneTriggerSent = false;
 		state = State.RunningStraight;
 		isRunning = true;
 
@@ -1157,7 +1157,7 @@ public class StrawberryCharacter : MonoBehaviour
 				break;
 			case State.RunningStraight:
 				// Compute target trasversal in the current frame
-				ApplyForces(lainTrasversals[targetLain], true);
+				ApplyForces(lainTrasversals[targetLane], true);
 				break;
 			case State.ObstacleHit:
 				// Disable speed and remove column forces
@@ -1210,13 +1210,13 @@ public class StrawberryCharacter : MonoBehaviour
 
 						// Check trasversal distance and cancel evade backwards if needed
 						if (undoEvadeValid && 
-							Mathf.Abs(lainTrasversals[targetLain] - prevTrasversal) < 0.3f)
+							Mathf.Abs(lainTrasversals[targetLane] - prevTrasversal) < 0.3f)
 						{
 							undoEvadeValid = false;
 						}
 
 						// Compute target trasversal in the current frame
-						float targetTrasversal = Mathf.Lerp(lainTrasversals[prevTargetLain], lainTrasversals[targetLain], prevLatMovement);
+						float targetTrasversal = Mathf.Lerp(lainTrasversals[prevTargetLane], lainTrasversals[targetLane], prevLatMovement);
 						ApplyForces(targetTrasversal, false);
 					#endregion
 					}
@@ -1225,11 +1225,11 @@ public class StrawberryCharacter : MonoBehaviour
 						if (currState.nameHash == airborneState || nextState.nameHash == airborneState|| onButterfly)
 						{
 						#region NoMetas_FixedTime
-							float lastEvadeTime = lastEvadePhysTime[state == State.EvadingLeft ? 0 : 1];
+							float evadePhysTime = lastEvadePhysTime[state == State.EvadingLeft ? (int)Evade.Left : (int)Evade.Right];
 							// Without animation curves, the lane change finishes in 1/8 second at
 							// speed factor 1.
-							float lerpFactor = (Time.fixedTime - lastEvadeTime) * 8f * player.GetSpeedFactor();
-							float targetTrasversal = Mathf.Lerp(lainTrasversals[prevTargetLain], lainTrasversals[targetLain], Mathf.Clamp01(lerpFactor));
+							float lerpFactor = (Time.fixedTime - evadePhysTime) * 8f * player.GetSpeedFactor();
+							float targetTrasversal = Mathf.Lerp(lainTrasversals[prevTargetLane], lainTrasversals[targetLane], Mathf.Clamp01(lerpFactor));
 							ApplyForces(targetTrasversal, lerpFactor >= 1f);
 
 							// Check if reached target and change to normal mode
@@ -1243,9 +1243,9 @@ public class StrawberryCharacter : MonoBehaviour
 						else
 						{
 						#region NoMetas_FixedTime_Else
-							ApplyForces(lainTrasversals[targetLain], true);
+							ApplyForces(lainTrasversals[targetLane], true);
 
-							if (Mathf.Abs(lainTrasversals[targetLain] - prevTrasversal) < trasversalEpsilon)
+							if (Mathf.Abs(lainTrasversals[targetLane] - prevTrasversal) < trasversalEpsilon)
 							{
 								state = onButterfly ? State.OnButterfly : State.RunningStraight;
 							}
@@ -1282,7 +1282,7 @@ public class StrawberryCharacter : MonoBehaviour
 				}
 				break;
 			case State.EvadingDown:
-				ApplyForces(lainTrasversals[targetLain], true);
+				ApplyForces(lainTrasversals[targetLane], true);
 
 				var stateInfo = animator.GetCurrentAnimatorStateInfo(0);
 				var stateInfoNext = animator.GetNextAnimatorStateInfo(0);
@@ -1293,7 +1293,7 @@ public class StrawberryCharacter : MonoBehaviour
 				}
 				break;
 			case State.OnButterfly:
-				ApplyForces(lainTrasversals[targetLain], true);
+				ApplyForces(lainTrasversals[targetLane], true);
 
 				var stateInfoCurrent = animator.GetCurrentAnimatorStateInfo(0);
 				if (!onButterflyEnabledInputs && stateInfoCurrent.nameHash == butterflyLoopState)
