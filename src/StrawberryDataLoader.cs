@@ -280,7 +280,7 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 		// create a hash from count of all ingredient in order
 		int hashCode = 0;		
 		for (int i = 0, e = ingredients.Length - 1, n = ingredients.Length; i < n; ++i, --e)
-			hashCode |= ((ShopUtils.GetFruitsCount() - 1 - ShopUtils.GetIndexFromFruitType(ingredients[i].type) & 0xFF) << ((e*8) & 31));
+			hashCode |= ((ShopUtils.GetFruitsCount() - 1 - ShopUtils.GetIndexFromFruitType(ingredients[i].type) & 0xFF) << (e*8));
 		return hashCode;
 	}
 	
