@@ -424,13 +424,13 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 		dataParsing = true;
 		
 		DALTETEC.XML.XMLReader reader = new DALTETEC.XML.XMLReader();
-		DALTETEC.XML.XMLNode rootNode = reader.read(dataText).children[0] as DALTETEC.XML.XMLNode;
+		DALTETEC.XML.XMLNode rootNode = reader.read(dataText).children[0];
 		
 		if (checkVersion)
 		{
 			int recVersion = rootNode.GetAttributeAsInt("version", 0);
 			
-			DALTETEC.XML.XMLNode oldNode = reader.read(configuration.text).children[0] as DALTETEC.XML.XMLNode;
+			DALTETEC.XML.XMLNode oldNode = reader.read(configuration.text).children[0];
 			int oldVersion = oldNode.GetAttributeAsInt("version", 0);
 			
 			if (oldVersion >= recVersion)
@@ -588,13 +588,13 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 	protected void ParseLocalizationXML(string localeText, bool checkVersion)
 	{
 		DALTETEC.XML.XMLReader reader 		= new DALTETEC.XML.XMLReader();		
-		DALTETEC.XML.XMLNode localeNode 	= reader.read(localeText).children[0] as DALTETEC.XML.XMLNode;
+		DALTETEC.XML.XMLNode localeNode 	= reader.read(localeText).children[0];
 		
 		if (checkVersion)
 		{
 			int recVersion = localeNode.GetAttributeAsInt("version", 0);
 			
-			DALTETEC.XML.XMLNode oldNode = reader.read(localization.text).children[0] as DALTETEC.XML.XMLNode;
+			DALTETEC.XML.XMLNode oldNode = reader.read(localization.text).children[0];
 			int oldVersion = oldNode.GetAttributeAsInt("version", 0);
 			
 			if (oldVersion >= recVersion)
