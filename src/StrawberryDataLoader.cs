@@ -797,8 +797,7 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 	public IShopItem GetItemFromFruitype(FruitType type, ItemType itemType) 
 	{
 		IShopItem res = null;
-		Dictionary<string, IShopItem>.ValueCollection list = items.Values;
-		foreach (IShopItem item in list) 
+		foreach (IShopItem item in items.Values) 
 		{
             if (itemType == item.type && type == item.fruitType) 
 			{
@@ -813,8 +812,7 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 		int playerCoins = StrawberryPersistentData.Instance.GetTotalCoins();
 		StrawberryShopItemsManager sm = StrawberryShopItemsManager.Instance;
 		IShopItem ret = null;
-		Dictionary<string, IShopItem>.ValueCollection list = items.Values;
-		foreach (IShopItem item in list)
+		foreach (IShopItem item in items.Values)
 		{
 			if (itemType == item.type && sm.IsFruitUnlocked(item.fruitType) && !item.locked && !item.owned)
 			{
@@ -839,8 +837,7 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 		
 		list.Clear();
 		
-		Dictionary<string, IShopItem>.ValueCollection values = items.Values;
-        foreach (IShopItem item in values)
+        foreach (IShopItem item in items.Values)
 		{
 			if (item.type == ItemType.Dress && fruitType == item.fruitType)
 				list.Add((Dress)item);
@@ -858,8 +855,7 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 		for (int i = 0; i < fruitsCount; ++i)
 			selectedDresses[i] = null;
 		
-		Dictionary<string, IShopItem>.ValueCollection values = items.Values;
-        foreach (IShopItem item in values)
+        foreach (IShopItem item in items.Values)
 		{
 			if (item.type == ItemType.Dress && item.equipped)
 			{
@@ -877,8 +873,7 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 		
 		list.Clear();
 		
-		Dictionary<string, IShopItem>.ValueCollection values = items.Values;
-        foreach (IShopItem item in values)
+        foreach (IShopItem item in items.Values)
 		{
 			if (item.type == ItemType.PuppySkin)
 				list.Add((PuppySkin)item);
@@ -894,8 +889,7 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 		
 		list.Clear();
 		
-		Dictionary<string, IShopItem>.ValueCollection values = items.Values;
-        foreach (IShopItem item in values)
+        foreach (IShopItem item in items.Values)
 		{
 			if (type == item.type && item.isNew)
 				list.Add(item);
@@ -911,8 +905,7 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 		
 		list.Clear();
 		
-		Dictionary<string, IShopItem>.ValueCollection values = items.Values;
-		foreach (IShopItem item in values)
+		foreach (IShopItem item in items.Values)
 		{
 			if (item.type == ItemType.FruitBox)
 				list.Add((FruitBox)item);
@@ -928,8 +921,7 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 		
 		dict.Clear();
 		
-		Dictionary<string, IShopItem>.ValueCollection values = items.Values;
-        foreach (IShopItem item in values)
+        foreach (IShopItem item in items.Values)
 		{
 			if (item.type == ItemType.UnlockFruit)
 				dict.Add(item.fruitType, (UnlockFruit)item);
@@ -939,8 +931,7 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 	public int GetCharactersNumber()
 	{
 		Dictionary<FruitType,int> fdict = new Dictionary<FruitType, int>();
-		Dictionary<string, IShopItem>.ValueCollection values = items.Values;
-		foreach (IShopItem item in values)
+		foreach (IShopItem item in items.Values)
 		{
 			if (item.type == ItemType.Dress && !fdict.ContainsKey(item.fruitType))
 				fdict.Add(item.fruitType, 0);
@@ -960,8 +951,7 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 	{
 		// For consumable packs, GiveToPlayer will be called when user buys pack in store.
 		// Mark non-consumable packs as owned on play.
-		Dictionary<string, Pack>.ValueCollection values = packs.Values;
-		foreach (Pack value in values)
+		foreach (Pack value in packs.Values)
 		{
 			if (value.consumable)
 				continue;
@@ -1148,8 +1138,7 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 	{ 
 		if (paused && dataLoaded)
 		{
-			Dictionary<string, IShopItem>.ValueCollection values = items.Values;
-			foreach (IShopItem item in values)
+			foreach (IShopItem item in items.Values)
 			{
 				item.SaveData();
 			}
