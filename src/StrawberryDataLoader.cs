@@ -558,7 +558,7 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
         InAppUtils.GetProductIdFromName = GetProductIdFromName;
         InAppUtils.GetProductNameFromId = GetProductNameFromId;
 
-        List<string> lst = new List<string>();
+        List<string> productIds = new List<string>();
         foreach (Pack p in packs.Values)
 		{
 			if (p.giveAtStart || p.id.IndexOf("__demo") == 0)
@@ -572,12 +572,12 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 					if (t > 0)
 						pid += abtestData.suffix.Replace('@', (char)('A' + t - 1));
 					
-					lst.Add(Internal_GetProductIdFromName(pid));
+					productIds.Add(Internal_GetProductIdFromName(pid));
 				}				
 			}
 			else
 			{
-				lst.Add(Internal_GetProductIdFromName(p.id));
+				productIds.Add(Internal_GetProductIdFromName(p.id));
 			}
 		}
 
