@@ -234,7 +234,7 @@ public class StrawberryAchievements : Manager<StrawberryAchievements>
 	/// should trigger a progress update. The event's own condition uses the new count, and the
 	/// others read stored counts.
 	/// </summary>
-	private bool ProcessConditionGroup(Event evnt, int param, int prevEnvCounter, int evntCounter, ConditionGroup group, ref int achievCounter, ref int achievTotal)
+	private bool ProcessConditionGroup(Event evnt, int param, int prevEvntCounter, int evntCounter, ConditionGroup group, ref int achievCounter, ref int achievTotal)
 	{
 		Condition[] conditions = group.conditions;
 		// Starts at -1. Max(0, …) treats that as zero, and in OrOrMax any real value beats it.
@@ -288,7 +288,7 @@ public class StrawberryAchievements : Manager<StrawberryAchievements>
 					} else {
 						// Forced only by the tracked condition, when it beats the best so far and
 						// its previous count was still below the total.
-						if (i == conditionIndex && conditionValue > conditionCounter && prevEnvCounter < conditionTotal) {
+						if (i == conditionIndex && conditionValue > conditionCounter && prevEvntCounter < conditionTotal) {
 							forceUpdateAchievement = true;
 						}
 						conditionCounter = Mathf.Min(conditionTotal,  Mathf.Max(conditionCounter, conditionValue));
@@ -301,7 +301,7 @@ public class StrawberryAchievements : Manager<StrawberryAchievements>
 		
 		// Reports while the counter minus this increment is below the total. Example: counter 4,
 		// total 10, increment 1 gives 3 < 10.
-		bool progressHasIncreased = group.type == ConditionGroupType.AndOrSum && conditionCounter + (prevEnvCounter - evntCounter) < conditionTotal;
+		bool progressHasIncreased = group.type == ConditionGroupType.AndOrSum && conditionCounter + (prevEvntCounter - evntCounter) < conditionTotal;
 		forceUpdateAchievement |= progressHasIncreased;
 
 		// The achievement fraction is all counters over all totals. Example: groups at 3/5 and
@@ -311,7 +311,7 @@ public class StrawberryAchievements : Manager<StrawberryAchievements>
 		
 		// The event must belong to this group. Without a group total, updates stop once the
 		// previous count reached the condition's threshold.
-		return conditionIndex > -1 && ((group.totalThreshold == 0 && prevEnvCounter < group.conditions[conditionIndex].threshold) 
+		return conditionIndex > -1 && ((group.totalThreshold == 0 && prevEvntCounter < group.conditions[conditionIndex].threshold) 
 								||	   (group.totalThreshold > 0 && forceUpdateAchievement));
 	}
 	
@@ -326,8 +326,8 @@ public class StrawberryAchievements : Manager<StrawberryAchievements>
 		
 		string eventKey = GetEventKey(evnt, param);
 		
-		int prevEvnCounter = EncryptedPlayerPrefs.GetInt(eventKey, 0);
-		int evntCounter = prevEvnCounter + increment;
+		int prevEvntCounter = EncryptedPlayerPrefs.GetInt(eventKey, 0);
+		int evntCounter = prevEvntCounter + increment;
 
 		// Saved before evaluation, so conditions reading prefs see the current count.
 		EncryptedPlayerPrefs.SetInt(eventKey, evntCounter);
@@ -355,7 +355,7 @@ public class StrawberryAchievements : Manager<StrawberryAchievements>
 				{
 					ConditionGroup group = conditionGroups[i];
 					
-					forceUpdateAchievement |= ProcessConditionGroup(evnt, param, prevEvnCounter, evntCounter, group, ref achievCounter, ref achievTotal);
+					forceUpdateAchievement |= ProcessConditionGroup(evnt, param, prevEvntCounter, evntCounter, group, ref achievCounter, ref achievTotal);
 				}
 
 				if (forceUpdateAchievement)
