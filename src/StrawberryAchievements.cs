@@ -360,7 +360,7 @@ public class StrawberryAchievements : Manager<StrawberryAchievements>
 
 				if (forceUpdateAchievement)
 				{
-					float progress = (float)achievCounter / (float)achievTotal;
+					float progress = (float)achievCounter / achievTotal;
 
 					Debug.Log("Achievement \"" + achievementId + "\" percentage: " + progress);
 					
