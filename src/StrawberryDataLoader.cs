@@ -280,7 +280,7 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 		// create a hash from count of all ingredient in order
 		int hashCode = 0;		
 		for (int i = 0, e = ingredients.Length - 1, n = ingredients.Length; i < n; ++i, --e)
-			hashCode |= ((ShopUtils.GetFruitsCount() - 1 - ShopUtils.GetIndexFromFruitType(ingredients[i].type) & 0xFF) << ((e*8) & 31));
+			hashCode |= ((ShopUtils.GetFruitsCount() - 1 - ShopUtils.GetIndexFromFruitType(ingredients[i].type) & 0xFF) << (e*8));
 		return hashCode;
 	}
 	
@@ -424,13 +424,13 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 		dataParsing = true;
 		
 		DALTETEC.XML.XMLReader reader = new DALTETEC.XML.XMLReader();
-		DALTETEC.XML.XMLNode rootNode = reader.read(dataText).children[0] as DALTETEC.XML.XMLNode;
+		DALTETEC.XML.XMLNode rootNode = reader.read(dataText).children[0];
 		
 		if (checkVersion)
 		{
 			int recVersion = rootNode.GetAttributeAsInt("version", 0);
 			
-			DALTETEC.XML.XMLNode oldNode = reader.read(configuration.text).children[0] as DALTETEC.XML.XMLNode;
+			DALTETEC.XML.XMLNode oldNode = reader.read(configuration.text).children[0];
 			int oldVersion = oldNode.GetAttributeAsInt("version", 0);
 			
 			if (oldVersion >= recVersion)
@@ -558,7 +558,7 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
         InAppUtils.GetProductIdFromName = GetProductIdFromName;
         InAppUtils.GetProductNameFromId = GetProductNameFromId;
 
-        List<string> lst = new List<string>();
+        List<string> productIds = new List<string>();
         foreach (Pack p in packs.Values)
 		{
 			if (p.giveAtStart || p.id.IndexOf("__demo") == 0)
@@ -572,12 +572,12 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 					if (t > 0)
 						pid += abtestData.suffix.Replace('@', (char)('A' + t - 1));
 					
-					lst.Add(Internal_GetProductIdFromName(pid));
+					productIds.Add(Internal_GetProductIdFromName(pid));
 				}				
 			}
 			else
 			{
-				lst.Add(Internal_GetProductIdFromName(p.id));
+				productIds.Add(Internal_GetProductIdFromName(p.id));
 			}
 		}
 
@@ -588,13 +588,13 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 	protected void ParseLocalizationXML(string localeText, bool checkVersion)
 	{
 		DALTETEC.XML.XMLReader reader 		= new DALTETEC.XML.XMLReader();		
-		DALTETEC.XML.XMLNode localeNode 	= reader.read(localeText).children[0] as DALTETEC.XML.XMLNode;
+		DALTETEC.XML.XMLNode localeNode 	= reader.read(localeText).children[0];
 		
 		if (checkVersion)
 		{
 			int recVersion = localeNode.GetAttributeAsInt("version", 0);
 			
-			DALTETEC.XML.XMLNode oldNode = reader.read(localization.text).children[0] as DALTETEC.XML.XMLNode;
+			DALTETEC.XML.XMLNode oldNode = reader.read(localization.text).children[0];
 			int oldVersion = oldNode.GetAttributeAsInt("version", 0);
 			
 			if (oldVersion >= recVersion)
@@ -797,8 +797,7 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 	public IShopItem GetItemFromFruitype(FruitType type, ItemType itemType) 
 	{
 		IShopItem res = null;
-		Dictionary<string, IShopItem>.ValueCollection list = items.Values;
-		foreach (IShopItem item in list) 
+		foreach (IShopItem item in items.Values) 
 		{
             if (itemType == item.type && type == item.fruitType) 
 			{
@@ -813,8 +812,7 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 		int playerCoins = StrawberryPersistentData.Instance.GetTotalCoins();
 		StrawberryShopItemsManager sm = StrawberryShopItemsManager.Instance;
 		IShopItem ret = null;
-		Dictionary<string, IShopItem>.ValueCollection list = items.Values;
-		foreach (IShopItem item in list)
+		foreach (IShopItem item in items.Values)
 		{
 			if (itemType == item.type && sm.IsFruitUnlocked(item.fruitType) && !item.locked && !item.owned)
 			{
@@ -839,8 +837,7 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 		
 		list.Clear();
 		
-		Dictionary<string, IShopItem>.ValueCollection values = items.Values;
-        foreach (IShopItem item in values)
+        foreach (IShopItem item in items.Values)
 		{
 			if (item.type == ItemType.Dress && fruitType == item.fruitType)
 				list.Add((Dress)item);
@@ -858,8 +855,7 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 		for (int i = 0; i < fruitsCount; ++i)
 			selectedDresses[i] = null;
 		
-		Dictionary<string, IShopItem>.ValueCollection values = items.Values;
-        foreach (IShopItem item in values)
+        foreach (IShopItem item in items.Values)
 		{
 			if (item.type == ItemType.Dress && item.equipped)
 			{
@@ -877,8 +873,7 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 		
 		list.Clear();
 		
-		Dictionary<string, IShopItem>.ValueCollection values = items.Values;
-        foreach (IShopItem item in values)
+        foreach (IShopItem item in items.Values)
 		{
 			if (item.type == ItemType.PuppySkin)
 				list.Add((PuppySkin)item);
@@ -894,8 +889,7 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 		
 		list.Clear();
 		
-		Dictionary<string, IShopItem>.ValueCollection values = items.Values;
-        foreach (IShopItem item in values)
+        foreach (IShopItem item in items.Values)
 		{
 			if (type == item.type && item.isNew)
 				list.Add(item);
@@ -911,8 +905,7 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 		
 		list.Clear();
 		
-		Dictionary<string, IShopItem>.ValueCollection values = items.Values;
-		foreach (IShopItem item in values)
+		foreach (IShopItem item in items.Values)
 		{
 			if (item.type == ItemType.FruitBox)
 				list.Add((FruitBox)item);
@@ -928,8 +921,7 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 		
 		dict.Clear();
 		
-		Dictionary<string, IShopItem>.ValueCollection values = items.Values;
-        foreach (IShopItem item in values)
+        foreach (IShopItem item in items.Values)
 		{
 			if (item.type == ItemType.UnlockFruit)
 				dict.Add(item.fruitType, (UnlockFruit)item);
@@ -939,8 +931,7 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 	public int GetCharactersNumber()
 	{
 		Dictionary<FruitType,int> fdict = new Dictionary<FruitType, int>();
-		Dictionary<string, IShopItem>.ValueCollection values = items.Values;
-		foreach (IShopItem item in values)
+		foreach (IShopItem item in items.Values)
 		{
 			if (item.type == ItemType.Dress && !fdict.ContainsKey(item.fruitType))
 				fdict.Add(item.fruitType, 0);
@@ -960,8 +951,7 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 	{
 		// For consumable packs, GiveToPlayer will be called when user buys pack in store.
 		// Mark non-consumable packs as owned on play.
-		Dictionary<string, Pack>.ValueCollection values = packs.Values;
-		foreach (Pack value in values)
+		foreach (Pack value in packs.Values)
 		{
 			if (value.consumable)
 				continue;
@@ -1148,8 +1138,7 @@ public class StrawberryDataLoader : Manager<StrawberryDataLoader> {
 	{ 
 		if (paused && dataLoaded)
 		{
-			Dictionary<string, IShopItem>.ValueCollection values = items.Values;
-			foreach (IShopItem item in values)
+			foreach (IShopItem item in items.Values)
 			{
 				item.SaveData();
 			}
