@@ -324,7 +324,7 @@ public class UIStartPage : MonoBehaviour
 		// Horizontal is doubled, clamped to ±0.8 and inverted. Vertical is clamped to -1..0.2.
 		// Both are then scaled by 0.25, so x stays in ±0.2 and y in -0.25..0.05. Example:
 		// Horizontal 0.3 gives 0.6, then -0.6, then x = -0.15.
-		Vector2 newParallaxOffset = new Vector2((float)-Mathf.Clamp(Input.GetAxis("Horizontal")*2, -0.8f, 0.8f), (float)Mathf.Clamp(Input.GetAxis("Vertical"), -1f, 0.2f)) * 0.25f;
+		Vector2 newParallaxOffset = new Vector2(-Mathf.Clamp(Input.GetAxis("Horizontal")*2, -0.8f, 0.8f), Mathf.Clamp(Input.GetAxis("Vertical"), -1f, 0.2f)) * 0.25f;
 		parallaxOffset = Vector2.Lerp(parallaxOffset, newParallaxOffset, Mathf.Min(1f, lerp * deltaTime));
 
 		//Neg 1 is on the front and <1 is quicker
