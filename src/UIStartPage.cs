@@ -283,18 +283,18 @@ public class UIStartPage : MonoBehaviour
 
 		// Zero or less means the first-time tutorial is still pending. During it, only the play
 		// path stays visible.
-		bool isFirstTimeTimeTutorial = EncryptedPlayerPrefs.GetInt("firstTimeTutorial") <=0;
+		bool isFirstTimeTutorial = EncryptedPlayerPrefs.GetInt("firstTimeTutorial") <=0;
 
-        optionsButton.gameObject.SetActive(!isFirstTimeTimeTutorial);
-        norronorButton.gameObject.SetActive(!isFirstTimeTimeTutorial);
-        shopButton.gameObject.SetActive(!isFirstTimeTimeTutorial);
+        optionsButton.gameObject.SetActive(!isFirstTimeTutorial);
+        norronorButton.gameObject.SetActive(!isFirstTimeTutorial);
+        shopButton.gameObject.SetActive(!isFirstTimeTutorial);
         // Cookbook, news and in-app buttons are always hidden on this screen, whatever the
         // tutorial state.
         cookbookButton.gameObject.SetActive(false);
         newsButton.gameObject.SetActive(false);
         inAppButton.gameObject.SetActive(false);
-        highscoresButton.gameObject.SetActive(!isFirstTimeTimeTutorial);
-        helpButton.gameObject.SetActive(!isFirstTimeTimeTutorial);
+        highscoresButton.gameObject.SetActive(!isFirstTimeTutorial);
+        helpButton.gameObject.SetActive(!isFirstTimeTutorial);
         rightBerry.SetActive(false);
         leftBerry.SetActive(false);
         AGLogo.SetActive(true);
