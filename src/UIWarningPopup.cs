@@ -14,10 +14,10 @@ public class UIWarningPopup : MonoBehaviour {
 
     void OnEnable()
     {
-        UITextField tfTemp = transform.FindChild("PopupElements/WarningText").gameObject.GetComponent<UITextField>();
+        UITextField warningText = transform.FindChild("PopupElements/WarningText").gameObject.GetComponent<UITextField>();
 
         // The same confirmation text is shown whatever action the popup confirms.
-        tfTemp.text = StrawberryDataLoader.Instance.GetLocaleString("popup_areyousure");
+        warningText.text = StrawberryDataLoader.Instance.GetLocaleString("popup_areyousure");
 		
     }
 
