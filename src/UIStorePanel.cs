@@ -61,26 +61,26 @@ public class UIStorePanel : MonoBehaviour
     {
         // Store URLs come from the NorronorAPIManager and are escaped before they are placed
         // inside a single-quoted script string.
-        NorronorAPIManager mm = GameObject.FindGameObjectWithTag("NorronorAPI").GetComponent<NorronorAPIManager>();
-        Application.ExternalEval("window.open('"+EscapeForScript(mm.Url_Google)+"','_blank')");
+        NorronorAPIManager norronorAPI = GameObject.FindGameObjectWithTag("NorronorAPI").GetComponent<NorronorAPIManager>();
+        Application.ExternalEval("window.open('"+EscapeForScript(norronorAPI.Url_Google)+"','_blank')");
     }
 	
 	void Signal_AmazonButtonRelease(UIButton button) 
 	{	
-            NorronorAPIManager mm = GameObject.FindGameObjectWithTag("NorronorAPI").GetComponent<NorronorAPIManager>();
-			Application.ExternalEval("window.open('"+EscapeForScript(mm.Url_Amazon)+"','_blank')");
+            NorronorAPIManager norronorAPI = GameObject.FindGameObjectWithTag("NorronorAPI").GetComponent<NorronorAPIManager>();
+			Application.ExternalEval("window.open('"+EscapeForScript(norronorAPI.Url_Amazon)+"','_blank')");
 	}
 	
 	void Signal_IOSButtonRelease(UIButton button) 
 	{
-            NorronorAPIManager mm = GameObject.FindGameObjectWithTag("NorronorAPI").GetComponent<NorronorAPIManager>();
-			Application.ExternalEval("window.open('"+EscapeForScript(mm.Url_IOS)+"','_blank')");
+            NorronorAPIManager norronorAPI = GameObject.FindGameObjectWithTag("NorronorAPI").GetComponent<NorronorAPIManager>();
+			Application.ExternalEval("window.open('"+EscapeForScript(norronorAPI.Url_IOS)+"','_blank')");
 	}
 	
 	void Signal_WP8ButtonRelease(UIButton button)
 	{
-            NorronorAPIManager mm = GameObject.FindGameObjectWithTag("NorronorAPI").GetComponent<NorronorAPIManager>();
-			Application.ExternalEval("window.open('"+EscapeForScript(mm.Url_Windows)+"','_blank')");
+            NorronorAPIManager norronorAPI = GameObject.FindGameObjectWithTag("NorronorAPI").GetComponent<NorronorAPIManager>();
+			Application.ExternalEval("window.open('"+EscapeForScript(norronorAPI.Url_Windows)+"','_blank')");
 	}
 
 	/// <summary>
