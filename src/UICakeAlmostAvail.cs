@@ -27,13 +27,13 @@ public class UICakeAlmostAvail: MonoBehaviour
         StrawberryDataLoader.RecipeIngredient[] recipeIng = recipe.GetIngredients();
         foreach (StrawberryDataLoader.RecipeIngredient ing in recipeIng)
         {
-            int hasFruits = StrawberryPersistentData.Instance.GetFruitQuantity(ing.type);
+            int ownedFruits = StrawberryPersistentData.Instance.GetFruitQuantity(ing.type);
             // Only the first ingredient still short is shown, as the number of fruits missing,
             // e.g. needing 5 and having 2 shows 3.
-            if (hasFruits < ing.count)
+            if (ownedFruits < ing.count)
             {
                 // set the counter and the fruit icon
-                counter.text = (ing.count - hasFruits).ToString(CultureInfo.InvariantCulture);
+                counter.text = (ing.count - ownedFruits).ToString(CultureInfo.InvariantCulture);
                 fruitIcon.sprite = Manager<UIDatas>.Get().GetFruitSprite(ing.type);
                 break;
             }// End if
