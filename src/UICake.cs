@@ -156,7 +156,7 @@ public class UICake : MonoBehaviour, IComparable<UICake>, IComparable
 		undoAction.Push(UICakePart.Type.Decoration);
 		undoDecorations.Push(decoration);
 		
-		// increment the number of decorations in the cockLab page
+		// increment the number of decorations in the cook-lab page
 		Transform t = Manager<UIManager>.Get().ActivePage;
 		// Assumes the active page is the cook-lab page; any other page has no UICookLabPage and
 		// this call fails.
@@ -478,7 +478,7 @@ public class UICake : MonoBehaviour, IComparable<UICake>, IComparable
 		
 		decoration.GetDecorationPool().OnDecorationUndo();
 		
-		// decrement the number of decorations in the cockLab page
+		// decrement the number of decorations in the cook-lab page
 		Transform t = Manager<UIManager>.Get().ActivePage;
 		t.GetComponent<UICookLabPage>().OnDecorationRemoved();
 	}// End of UndoDecoration.

@@ -23,7 +23,7 @@ public class UICakeOLD : MonoBehaviour
 		Paper,
 		Fruit,
 		Decoration,
-	}// End of CakeParTypes.
+	}// End of CakePartTypes.
 
 	public Color[] frostingColors;						// Colors of the frosting
 	public Color[] paperColors;							// Colors of the paper
