@@ -20,7 +20,7 @@ namespace TorroVex
 			private string[] abtestPrices;
 			#endregion // Private Members
 			/// <summary>
-			/// Only ever set to true in the shown code.
+			/// Starts true and is only ever set to true.
 			/// </summary>
 			static public bool hasDonePurchase = true;
 			public string id { get; internal set; }
