@@ -582,7 +582,7 @@ public static class Scene
 						continue;
 					GameObject bonus = new GameObject(((StrawberryBonus.Type)type).ToString());
 					bonus.transform.parent = block.transform;
-					bonus.transform.localPosition = new Vector3(StrawberryCharacter.lainTrasversals[lane] * StrawberryTrack.Instance.width * 0.5f, airBonuses ? 4f : 1f, 4f + 4f * z);
+					bonus.transform.localPosition = new Vector3(StrawberryCharacter.laneTrasversals[lane] * StrawberryTrack.Instance.width * 0.5f, airBonuses ? 4f : 1f, 4f + 4f * z);
 					Bonus(bonus, (StrawberryBonus.Type)type);
 				}
 			world.blocks.Add(block);

@@ -51,7 +51,7 @@ public class BonusesManager : Manager<BonusesManager>
 			if (token.start <= at || token.start > at + meters || block.airBonuses)
 				continue;
 			block.airBonuses = true;
-			float lane = StrawberryCharacter.lainTrasversals[stripeBlocks.Count % 3];
+			float lane = StrawberryCharacter.laneTrasversals[stripeBlocks.Count % 3];
 			stripeBlocks.Add(block);
 			for (float z = stripeSpacing * 0.5f; z < token.length; z += stripeSpacing)
 			{

@@ -28,7 +28,7 @@ public class StrawberryCharacter : MonoBehaviour
 
 	protected int prevTargetLane = 1;
 	protected int targetLane = 1;
-	public static float[] lainTrasversals = new[] { -0.6f, 0f, 0.6f };
+	public static float[] laneTrasversals = new[] { -0.6f, 0f, 0.6f };
 
 	// Cache hashes
 	public static int runningState = Animator.StringToHash("Base Layer.Running");
@@ -484,7 +484,7 @@ public class StrawberryCharacter : MonoBehaviour
 
 	public float GetTargetTrasversalDistance()
 	{
-		float targetTrasversal = lainTrasversals[targetLane];
+		float targetTrasversal = laneTrasversals[targetLane];
 		return Mathf.Abs(targetTrasversal - prevTrasversal);
 	}
 
@@ -795,7 +795,7 @@ public class StrawberryCharacter : MonoBehaviour
 					}
 				}
 				undoEvadeValid = false;
-				Debug.Log("ResolveCollision: changing lain " + prevTargetLane + " -> " + targetLane);
+				Debug.Log("ResolveCollision: changing lane " + prevTargetLane + " -> " + targetLane);
 			}
 		}
 	}
@@ -1157,7 +1157,7 @@ public class StrawberryCharacter : MonoBehaviour
 				break;
 			case State.RunningStraight:
 				// Compute target trasversal in the current frame
-				ApplyForces(lainTrasversals[targetLane], true);
+				ApplyForces(laneTrasversals[targetLane], true);
 				break;
 			case State.ObstacleHit:
 				// Disable speed and remove column forces
@@ -1210,13 +1210,13 @@ public class StrawberryCharacter : MonoBehaviour
 
 						// Check trasversal distance and cancel evade backwards if needed
 						if (undoEvadeValid && 
-							Mathf.Abs(lainTrasversals[targetLane] - prevTrasversal) < 0.3f)
+							Mathf.Abs(laneTrasversals[targetLane] - prevTrasversal) < 0.3f)
 						{
 							undoEvadeValid = false;
 						}
 
 						// Compute target trasversal in the current frame
-						float targetTrasversal = Mathf.Lerp(lainTrasversals[prevTargetLane], lainTrasversals[targetLane], prevLatMovement);
+						float targetTrasversal = Mathf.Lerp(laneTrasversals[prevTargetLane], laneTrasversals[targetLane], prevLatMovement);
 						ApplyForces(targetTrasversal, false);
 					#endregion
 					}
@@ -1229,7 +1229,7 @@ public class StrawberryCharacter : MonoBehaviour
 							// Without animation curves, the lane change finishes in 1/8 second at
 							// speed factor 1.
 							float lerpFactor = (Time.fixedTime - evadePhysTime) * 8f * player.GetSpeedFactor();
-							float targetTrasversal = Mathf.Lerp(lainTrasversals[prevTargetLane], lainTrasversals[targetLane], Mathf.Clamp01(lerpFactor));
+							float targetTrasversal = Mathf.Lerp(laneTrasversals[prevTargetLane], laneTrasversals[targetLane], Mathf.Clamp01(lerpFactor));
 							ApplyForces(targetTrasversal, lerpFactor >= 1f);
 
 							// Check if reached target and change to normal mode
@@ -1243,9 +1243,9 @@ public class StrawberryCharacter : MonoBehaviour
 						else
 						{
 						#region NoMetas_FixedTime_Else
-							ApplyForces(lainTrasversals[targetLane], true);
+							ApplyForces(laneTrasversals[targetLane], true);
 
-							if (Mathf.Abs(lainTrasversals[targetLane] - prevTrasversal) < trasversalEpsilon)
+							if (Mathf.Abs(laneTrasversals[targetLane] - prevTrasversal) < trasversalEpsilon)
 							{
 								state = onButterfly ? State.OnButterfly : State.RunningStraight;
 							}
@@ -1282,7 +1282,7 @@ public class StrawberryCharacter : MonoBehaviour
 				}
 				break;
 			case State.EvadingDown:
-				ApplyForces(lainTrasversals[targetLane], true);
+				ApplyForces(laneTrasversals[targetLane], true);
 
 				var stateInfo = animator.GetCurrentAnimatorStateInfo(0);
 				var stateInfoNext = animator.GetNextAnimatorStateInfo(0);
@@ -1293,7 +1293,7 @@ public class StrawberryCharacter : MonoBehaviour
 				}
 				break;
 			case State.OnButterfly:
-				ApplyForces(lainTrasversals[targetLane], true);
+				ApplyForces(laneTrasversals[targetLane], true);
 
 				var stateInfoCurrent = animator.GetCurrentAnimatorStateInfo(0);
 				if (!onButterflyEnabledInputs && stateInfoCurrent.nameHash == butterflyLoopState)

@@ -53,7 +53,7 @@ public class StrawberryInputs : UnityEngine.MonoBehaviour
     private void StartRunning()
     {
         // With a start scene, running begins only in OnEndStartScene.
-        isRunning = (showStartScene) ? false : true;
+        isRunning = !showStartScene;
     }
 
     private void EndRunning()
